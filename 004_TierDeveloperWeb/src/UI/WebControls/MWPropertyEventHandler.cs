@@ -1,0 +1,7 @@
+namespace TierDeveloper.Web.UI.WebControls
+{
+    /// <summary>
+    /// Handler for property events, taking sender and MWPropertyEventArgs.
+    /// </summary>
+    public delegate void MWPropertyEventHandler(object sender, MWPropertyEventArgs e);
+}

@@ -1,0 +1,14 @@
+namespace TierDeveloper.Web.UI.WebControls
+{
+    /// <summary>
+    /// Where a parameter value comes from; implicit values start at zero.
+    /// </summary>
+    public enum ParameterType
+    {
+        eDomainObject,
+        eFromControl,
+        eHardCoded,
+        eListControl,
+        eFromFunction
+    }
+}

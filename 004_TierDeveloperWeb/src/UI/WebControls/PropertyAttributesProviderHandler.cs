@@ -1,0 +1,7 @@
+namespace TierDeveloper.Web.UI.WebControls
+{
+    /// <summary>
+    /// Callback that receives a PropertyAttributes instance and returns nothing.
+    /// </summary>
+    public delegate void PropertyAttributesProvider(PropertyAttributes propertyAttributes);
+}
