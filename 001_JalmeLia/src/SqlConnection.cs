@@ -164,11 +164,11 @@ namespace JalmeLia
         }
 
         /// <summary>
-        /// Every status other than ABORT commits.
+        /// Every status other than eFail commits.
         /// </summary>
         public override void SetStatus(EStatus eStatus)
         {
-            if (eStatus == EStatus.ABORT)
+            if (eStatus == EStatus.eFail)
             {
                 SetAbort();
                 return;

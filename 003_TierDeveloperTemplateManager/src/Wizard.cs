@@ -80,9 +80,9 @@ namespace TierDeveloper.TemplateManager
         /// The item branch stores its context in fields before anything calls EvaluateVariable. Any
         /// other wizard type falls through and returns a failure.
         /// </summary>
-        public void Execute(object Application, int hwndOwner, ref object[] ContextParams, ref object[] CustomParams, ref wizardResult retval)
+        public void Execute(object Application, IntPtr hwndOwner, ref object[] ContextParams, ref object[] CustomParams, ref wizardResult retval)
         {
-            _DTE dte2 = (DTE)Application;
+            _DTE dte2 = (_DTE)Application;
 
             string wizardtype = (string)ContextParams[0];
 
