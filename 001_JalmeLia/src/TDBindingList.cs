@@ -765,6 +765,18 @@ namespace JalmeLia
             get { return true; }
         }
         /// <summary>
+        /// overridden FindCore: the index of the first item whose property equals key, or -1
+        /// </summary>
+        protected override int FindCore(PropertyDescriptor prop, object key)
+        {
+            for (int i = 0; i < Count; i++)
+            {
+                if (Equals(prop.GetValue(base.Items[i]), key))
+                    return i;
+            }
+            return -1;
+        }
+        /// <summary>
         /// overridden RemovedSortCore
         /// </summary>
         protected override void RemoveSortCore()
