@@ -190,12 +190,14 @@ namespace JalmeLia
         {
             _command = CreateCommand();
             _command.Prepare(sqlCmd, isStoredProc);
+            if (_transactionLevel > 0) _command.Transaction = _connection.Transaction;
         }
 
         protected void PrepareCommand(string sqlCmd, bool isStoredProc, int commandTimeout)
         {
             _command = CreateCommand();
             _command.Prepare(sqlCmd, isStoredProc, commandTimeout);
+            if (_transactionLevel > 0) _command.Transaction = _connection.Transaction;
         }
 
         /// <summary>

@@ -13,7 +13,7 @@ namespace TierDeveloper.Windows.Forms
     /// Command for an edit form. It either clears the form, opens another form, or calls a method
     /// on the persistence object and rebinds the data source with the result.
     /// </summary>
-    [TypeConverter(typeof(EditCommandDescriptorTypeConverter))]
+    [TypeConverter("TierDeveloper.Windows.Forms.Designer.EditCommandDescriptorTypeConverter, TierDeveloper.Windows.Forms")]
     public class EditCommandDescriptor : CommandDescriptor
     {
         private EditFormManager _bindingMgr;
@@ -326,7 +326,7 @@ namespace TierDeveloper.Windows.Forms
                     int i = 0;
                     foreach (ParameterDescriptor pd in ParameterDescriptors)
                     {
-                        if (pd.ParameterType == ParameterType.eFromObject || pd.ParameterType == ParameterType.eCollectionObject)
+                        if (pd.ParameterType == ParameterType.eDomainObject || pd.ParameterType == ParameterType.eCollectionObject)
                         {
                             if (dataSourceType == typeof(BindingSource))
                             {

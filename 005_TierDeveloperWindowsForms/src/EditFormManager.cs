@@ -26,7 +26,7 @@ namespace TierDeveloper.Windows.Forms
 	/// decides which object the bound controls show and edit.
 	/// </summary>
 	[Serializable]
-	[Designer(typeof(EditFormManagerDesigner))]
+	[Designer("TierDeveloper.Windows.Forms.Designer.EditFormManagerDesigner, TierDeveloper.Windows.Forms")]
     [Category("IxteVik WinControls")][ToolboxItem(true)]
     [ToolboxBitmap(typeof(EditFormManager),"Images.editformmanager.bmp")]
 	public class EditFormManager : FormManager
@@ -603,7 +603,7 @@ namespace TierDeveloper.Windows.Forms
                 if (
                     !blockForAuthorization &&
                     Common.ParameterizedLink(commandDescriptor) &&
-                    commandDescriptor.TargetType == ELinkType.PositiveLink
+                    commandDescriptor.TargetType == eTargetType.Form
                    )
                 {
                     Common.SetPropertyOfControl(commandDescriptor.Control, "Enabled", enabled);

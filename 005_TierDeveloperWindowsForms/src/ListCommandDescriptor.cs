@@ -8,7 +8,7 @@ namespace TierDeveloper.Windows.Forms
     /// Command bound to a list form control. Its target type decides whether clicking it opens a
     /// form, resets the data source, or calls a persistence method.
     /// </summary>
-    [TypeConverterAttribute(typeof(ListCommandDescriptorTypeConverter))]
+    [TypeConverterAttribute("TierDeveloper.Windows.Forms.Designer.ListCommandDescriptorTypeConverter, TierDeveloper.Windows.Forms")]
     public class ListCommandDescriptor : CommandDescriptor
     {
         ListFormManager _bindingMgr;
@@ -288,7 +288,7 @@ namespace TierDeveloper.Windows.Forms
                             objValue[i++] = Utility.Common.ChangeType(objParameter, desc.DataType);
                         }
 
-                        else if (desc.ParameterType == ParameterType.eGlobal)
+                        else if (desc.ParameterType == ParameterType.eCollectionObject)
                         {
                             // Global parameters pass the whole bound list.
                             objValue[i++] = BindingMgr.BindingSource.List;

@@ -13,7 +13,7 @@ using System.Drawing.Drawing2D;
 namespace TierDeveloper.Windows.Forms
 {
     [global::System.Serializable()]
-    [global::System.ComponentModel.Designer(typeof(ListFormManagerDesigner))]
+    [global::System.ComponentModel.Designer("TierDeveloper.Windows.Forms.Designer.ListFormManagerDesigner, TierDeveloper.Windows.Forms")]
     [ToolboxItem(true)]
     [Category("IxteVik WinControls")]
     [ToolboxBitmap(typeof(ListFormManager), "Images.listformmanager.bmp")]
@@ -419,7 +419,7 @@ namespace TierDeveloper.Windows.Forms
                     // Only fixed-target parameterized links have Enabled set here.
                     if (Common.ParameterizedLink(cd))
                     {
-                        if (cd.TargetType == PropertyTargetType.Fixed)
+                        if (cd.TargetType == eTargetType.Form)
                         {
                             Common.SetPropertyOfControl(cd.Control, "Enabled", enabled);
                         }

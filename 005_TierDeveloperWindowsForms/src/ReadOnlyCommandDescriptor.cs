@@ -16,7 +16,7 @@ namespace TierDeveloper.Windows.Forms
     /// collected values, or calls a persistence method with values from the screen and then clicks
     /// dependent commands.
     /// </summary>
-    [TypeConverter(typeof(ReadOnlyCommandDescriptorTypeConverter))]
+    [TypeConverter("TierDeveloper.Windows.Forms.Designer.ReadOnlyCommandDescriptorTypeConverter, TierDeveloper.Windows.Forms")]
     public class ReadOnlyCommandDescriptor : CommandDescriptor
     {
         #region Member Variables
@@ -255,8 +255,8 @@ namespace TierDeveloper.Windows.Forms
                         }                       
                         else if (p.ParameterType == ParameterType.eHardCoded)
                         {
-                            object o = Common.ResolveParameter(p);
-                            T.Add("prm" + i, o.ToString());
+                            object value = Common.ResolveParameter(p);
+                            T.Add("prm" + i, value.ToString());
                         }
                         else
                             T.Add("prm" + i, Common.ReadFromControl(p.Control, typeof(String)));

@@ -13,7 +13,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Reflection;
 
-using TierDeveloper.Remoting;
 using TierDeveloper.Windows.Forms.Utility;
 using TierDeveloper.Windows.Forms.Designer;
 
@@ -22,7 +21,7 @@ using System.Drawing;
 namespace TierDeveloper.Windows.Forms
 {
     [Category("IxteVik WinControls"), Serializable]
-    [Designer(typeof(TierDeveloper.Windows.Forms.Designer.ReadOnlyFormManagerDesigner)),
+    [Designer("TierDeveloper.Windows.Forms.Designer.ReadOnlyFormManagerDesigner, TierDeveloper.Windows.Forms"),
     ToolboxBitmap(typeof(ReadOnlyFormManager), "Images.readonlyformmanager.bmp"),
     ToolboxItem(true)
     ]
@@ -60,7 +59,7 @@ namespace TierDeveloper.Windows.Forms
         {
             foreach (CommandDescriptor cmdDescriptor in CommandDescriptors)
             {
-                if (Common.ParameterizedLink(cmdDescriptor) && cmdDescriptor.TargetType == CommandTargetType.InsteadOfActionEvent)
+                if (Common.ParameterizedLink(cmdDescriptor) && cmdDescriptor.TargetType == eTargetType.Form)
                 {
                     if (cmdDescriptor.Control.GetType() == typeof(LinkLabel))
                     {

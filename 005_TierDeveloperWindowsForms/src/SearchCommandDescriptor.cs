@@ -8,7 +8,7 @@ using TierDeveloper.Windows.Forms.Designer;
 
 namespace TierDeveloper.Windows.Forms
 {
-    [TypeConverter(typeof(SearchCommandDescriptorTypeConverter))]
+    [TypeConverter("TierDeveloper.Windows.Forms.Designer.SearchCommandDescriptorTypeConverter, TierDeveloper.Windows.Forms")]
 	public class SearchCommandDescriptor : CommandDescriptor
     {
         #region Declarations
@@ -288,7 +288,7 @@ namespace TierDeveloper.Windows.Forms
 
                     foreach (ParameterDescriptor prmDescr in this.ParameterDescriptors)
                     {
-                        if (prmDescr.ParameterType == ParameterType.eFromClass)
+                        if (prmDescr.ParameterType == ParameterType.eDomainObject)
                         {
                             object strM = Utility.Common.CreateInstance(this.ListControlDescriptor.DomainObject, false, this.BindingMgr.RemotingConfigFilePath);
                             BindingMgr.ReadForm(strM);

@@ -10,7 +10,6 @@ using System.Windows.Forms.Design;
 using System.Windows.Forms.Design.Behavior;
 using TierDeveloper.Windows.Forms.Utility;
 using TierDeveloper.Windows.Forms.Designer;
-using TierDeveloper.Windows.Forms.Authorised;
 
 namespace TierDeveloper.Windows.Forms
 {
@@ -22,7 +21,7 @@ namespace TierDeveloper.Windows.Forms
     [Category("IxteVik WinControls")]
     [ToolboxBitmap(typeof(SearchFormManager), "Images.searchformmanager.bmp")]
     [ToolboxItem(true)]
-    [Designer(typeof(SearchFormManagerDesigner))]
+    [Designer("TierDeveloper.Windows.Forms.Designer.SearchFormManagerDesigner, TierDeveloper.Windows.Forms")]
     public class SearchFormManager : FormManager
     {
         #region Global Variables

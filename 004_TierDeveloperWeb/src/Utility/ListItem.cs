@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Reflection;
 using System.Web.Compilation;
 using TierDeveloper;
-using TierDeveloper.BOMaker.CodeAuthoring;
 
 
 
@@ -75,7 +74,7 @@ namespace TierDeveloper.Web.Utility
         [Browsable(true),
         Category("Data"),
         TierDeveloper.Web.UI.WebControls.PropertyAttributesProviderAttribute("ShowDomainObject"),
-        Editor(typeof(TierDeveloper.Web.UI.WebControls.Designer.TargetListTypeEditor), typeof(UITypeEditor)),
+        Editor("TierDeveloper.Web.UI.WebControls.Designer.TargetListTypeEditor, TierDeveloper.Web", typeof(UITypeEditor)),
         DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public Type DomainObjectType
         {
@@ -104,7 +103,7 @@ namespace TierDeveloper.Web.Utility
         [Browsable(true),
         Category("Data"),
         TierDeveloper.Web.UI.WebControls.PropertyAttributesProviderAttribute("ShowPersistenceObject"),
-        Editor(typeof(TierDeveloper.Web.UI.WebControls.Designer.TargetListTypeEditor), typeof(UITypeEditor)),
+        Editor("TierDeveloper.Web.UI.WebControls.Designer.TargetListTypeEditor, TierDeveloper.Web", typeof(UITypeEditor)),
         DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public Type PersistenceObjectType
         {
@@ -209,7 +208,7 @@ namespace TierDeveloper.Web.Utility
         DefaultValue(""),
         Description("Specify method Parameters"),
         TierDeveloper.Web.UI.WebControls.PropertyAttributesProviderAttribute("ShowParameters"),
-        Editor(typeof(TierDeveloper.Web.Base.Designer.ListItemTypeEditor), typeof(UITypeEditor)),
+        Editor("TierDeveloper.Web.Base.Designer.ListItemTypeEditor, TierDeveloper.Web", typeof(UITypeEditor)),
         DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public TierDeveloper.Web.UI.WebControls.DescritporCollection<TierDeveloper.Web.UI.WebControls.ParameterDescriptor> PrimaryMethodParameters
         {
@@ -387,7 +386,7 @@ namespace TierDeveloper.Web.Utility
         [Browsable(true),
         Category("Data"),
         TierDeveloper.Web.UI.WebControls.PropertyAttributesProviderAttribute("ShowPersistenceObject"),
-        Editor(typeof(TierDeveloper.Web.UI.WebControls.Designer.PersistenceItemTypeEditor), typeof(UITypeEditor)),
+        Editor("TierDeveloper.Web.UI.WebControls.Designer.PersistenceItemTypeEditor, TierDeveloper.Web", typeof(UITypeEditor)),
         DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public Type PersistenceObjectType
         {
@@ -467,7 +466,7 @@ namespace TierDeveloper.Web.Utility
         DefaultValue(""),
         Description("Specify method Parameters"),
         TierDeveloper.Web.UI.WebControls.PropertyAttributesProviderAttribute("ShowParameters"),
-        Editor(typeof(TierDeveloper.Web.Base.Designer.BulkItemTypeEditor), typeof(UITypeEditor)),
+        Editor("TierDeveloper.Web.Base.Designer.BulkItemTypeEditor, TierDeveloper.Web", typeof(UITypeEditor)),
         DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public TierDeveloper.Web.UI.WebControls.DescritporCollection<TierDeveloper.Web.UI.WebControls.ParameterDescriptor> PrimaryMethodParameters
         {

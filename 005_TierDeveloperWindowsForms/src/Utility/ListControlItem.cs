@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing.Design;
 
 using TierDeveloper.Windows.Forms.Designer;
-using TierDeveloper.Windows.Forms.Base.Designer;
 
 namespace TierDeveloper.Windows.Forms.Utility
 {
@@ -39,7 +38,7 @@ namespace TierDeveloper.Windows.Forms.Utility
 			this.MethodDefinition = method;
 		}
 
-		[Editor(typeof(ClassTypeEditor),(typeof (UITypeEditor))),
+		[Editor("TierDeveloper.Windows.Forms.Utility.ClassTypeEditor, TierDeveloper.Windows.Forms",(typeof (UITypeEditor))),
 		 Category("Data"),
 		 DefaultValue(null),
 		 TypeConverter("ClassTypeConverter"),
@@ -51,7 +50,7 @@ namespace TierDeveloper.Windows.Forms.Utility
 			set {_domainObject = value;}
 		}
 		
-		[Editor(typeof(ClassTypeEditor),(typeof (UITypeEditor))),
+		[Editor("TierDeveloper.Windows.Forms.Utility.ClassTypeEditor, TierDeveloper.Windows.Forms",(typeof (UITypeEditor))),
 		 Category("Data"),
 		 DefaultValue(null),
 		 TypeConverter("ClassTypeConverter"),
@@ -72,7 +71,7 @@ namespace TierDeveloper.Windows.Forms.Utility
 
 		[
 		Category("Data"),
-		Editor(typeof(ListItemTypeEditor), typeof(UITypeEditor)),
+		Editor("TierDeveloper.Windows.Forms.Base.Designer.ListItemTypeEditor, TierDeveloper.Windows.Forms", typeof(UITypeEditor)),
 		DefaultValue(""),
 		Description("Specify method Parameters"),
 		PropertyAttributesProvider("ShowParameters")]

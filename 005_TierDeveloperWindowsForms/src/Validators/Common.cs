@@ -5,7 +5,7 @@ using System.Drawing;
 
 namespace TierDeveloper.Windows.Forms.Validators 
 {
-    class Common
+    class ValidatorsCommon
     {
         #region Form Utility
         #region Constants

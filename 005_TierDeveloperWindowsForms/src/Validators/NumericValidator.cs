@@ -58,10 +58,10 @@ namespace TierDeveloper.Windows.Forms.Validators
             {
                 // Any text containing a period is rejected before parsing, so "3.0" is invalid
                 // even though it would parse as a number.
-                if (ControlToValidate.Text.IndexOf(".") != -1) return false;
+                if (((Control)ControlToValidate).Text.IndexOf(".") != -1) return false;
                 // The parsed value is unused; the call only matters because it throws on empty or
                 // unparsable text.
-                double retVal = double.Parse(ControlToValidate.Text);
+                double retVal = double.Parse(((Control)ControlToValidate).Text);
                 return true;
             } 
             catch

@@ -384,25 +384,4 @@ namespace TierDeveloper.Web.UI.WebControls
         }
 
     }
-
-    [AttributeUsage(AttributeTargets.Property)]
-    public class PropertyAttributesProviderAttribute : Attribute
-    {
-        private string propertyAttributesProviderName;
-
-        public PropertyAttributesProviderAttribute(string propertyAttributesProviderName)
-        {
-            this.propertyAttributesProviderName = propertyAttributesProviderName;
-        }
-
-        public System.Reflection.MethodInfo GetPropertyAttributesProvider(object target)
-        {
-            return target.GetType().GetMethod(propertyAttributesProviderName);
-        }
-
-        public string Name
-        {
-            get { return propertyAttributesProviderName; }
-        }
-    }
 }

@@ -10,6 +10,7 @@ namespace TierDeveloper.Web.UI.WebControls
         Update,
         Delete,
         Save,
-        Custom
+        Custom,
+        Read = Load
     }
 }

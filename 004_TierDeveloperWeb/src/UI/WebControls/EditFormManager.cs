@@ -20,7 +20,7 @@ namespace TierDeveloper.Web.UI.WebControls
 	[ParseChildren(true)]
 	[Category("TierDeveloper Web Controls")]
 	[ToolboxData("<{0}:EditFormManager runat=server></{0}:EditFormManager1>")]
-	[Designer(typeof(EditFormManagerDesigner))]
+	[Designer("TierDeveloper.Web.UI.WebControls.Designer.EditFormManagerDesigner, TierDeveloper.Web")]
 	[AspNetHostingPermission(SecurityAction.Demand, Level = AspNetHostingPermissionLevel.Minimal), 
 	AspNetHostingPermission(SecurityAction.InheritanceDemand, Level = AspNetHostingPermissionLevel.Minimal)]
 	public class EditFormManager : FormManager
@@ -200,7 +200,7 @@ namespace TierDeveloper.Web.UI.WebControls
 				}
 				if(!isPermitted && Common.ParameterizedLink(cdS))
 				{
-					if(ctrl!=null && cdS.TargetType == ETargetType.eObject || cdS.OperationType == EOperation.Delete)
+					if(ctrl!=null && cdS.TargetType == eTargetType.PersistenceMethod || cdS.OperationType == EOperation.Delete)
 						Common.SetPropertyOfControl(ctrl, "Enabled", enabled);
 				}
 				--i;

@@ -15,7 +15,7 @@ namespace TierDeveloper.Web.UI.WebControls
     [ToolboxData("<{0}:ListFormManager runat=server></{0}:ListFormManager>")]
     [ParseChildren(true), PersistChildren(false)]
     [DefaultProperty("FieldDescriptors")]
-    [Designer(typeof(TierDeveloper.Web.UI.WebControls.Designer.ListFormManagerDesigner))]
+    [Designer("TierDeveloper.Web.UI.WebControls.Designer.ListFormManagerDesigner, TierDeveloper.Web")]
     [Category("TierDeveloper Web Controls")]
     [AspNetHostingPermission(SecurityAction.Demand, Level = AspNetHostingPermissionLevel.Minimal), AspNetHostingPermission(SecurityAction.InheritanceDemand, Level = AspNetHostingPermissionLevel.Minimal)]
     public class ListFormManager : FormManager
@@ -209,7 +209,7 @@ namespace TierDeveloper.Web.UI.WebControls
             return false;
         }
 
-        private string CreateQueryString(CommandDescriptor cd)
+        internal string CreateQueryString(CommandDescriptor cd)
         {
             // The link targets the page named by PrimaryTarget plus ".aspx", with parameters
             // appended as prm0, prm1 and so on in descriptor order.
@@ -488,7 +488,7 @@ namespace TierDeveloper.Web.UI.WebControls
                 {
                     // Only parameterized commands whose target type is a URL are switched here.
                     if (Common.ParameterizedLink(lcd) && contButton != null)
-                         if (lcd.TargetType == TargetType.eURL) 
+                         if (lcd.TargetType == eTargetType.Url) 
                         Common.SetPropertyOfControl(contButton, "Enabled", enabled);     
                 }
             }

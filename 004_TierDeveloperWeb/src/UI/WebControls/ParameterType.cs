@@ -9,6 +9,8 @@ namespace TierDeveloper.Web.UI.WebControls
         eFromControl,
         eHardCoded,
         eListControl,
-        eFromFunction
+        eFromFunction,
+        eCurrentObject = eDomainObject,
+        eFormPostBack = eDomainObject
     }
 }

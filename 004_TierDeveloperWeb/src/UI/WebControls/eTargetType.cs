@@ -9,6 +9,7 @@ namespace TierDeveloper.Web.UI.WebControls
         /// <summary>
         /// None is last, so it is four, not zero or default.
         /// </summary>
-        None
+        None,
+        Url = Form
     }
 }

@@ -5,9 +5,6 @@ using System.ComponentModel.Design;
 using System.Security.Permissions;
 using System.Windows.Forms;
 using TierDeveloper;
-using TierDeveloper.BOMaker;
-using TierDeveloper.BOMaker.ClassAuthoring;
-using TierDeveloper.BOMaker.CodeAuthoring;
 
 namespace TierDeveloper.Web.UI.WebControls.Designer
 {

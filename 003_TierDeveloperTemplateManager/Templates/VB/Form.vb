@@ -1,0 +1,4 @@
+' <%= filename %>: added to <%= projectname %> on <%= curdate %>.
+Public Class <%= filenamebase %>
+
+End Class
