@@ -13,10 +13,9 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
-using TierDeveloper.Web.Utility;
-using TierDeveloper.Web.UI.WebControls;
+using TierDeveloper.Windows.Forms.Utility;
 
-namespace TierDeveloper.Web.UI.WebControls
+namespace TierDeveloper.Windows.Forms
 {
 	/// <summary>
 	/// Summary description for WizardForm.
@@ -448,8 +447,8 @@ namespace TierDeveloper.Web.UI.WebControls
 
 		private void WizardForm_Load(object sender, EventArgs e)
 		{
-			_domainObject = new SelectObjectPage(SelectedDomainObject, _assemblies, _descovery, PageType.DomainObjectPage);
-			_persistentObject = new SelectObjectPage(SelectedPersistentObject, _assemblies, _descovery, PageType.PersistentObjectPage);
+			_domainObject = new SelectObjectPage(SelectedDomainObject, _assemblies, PageType.DomainObjectPage);
+			_persistentObject = new SelectObjectPage(SelectedPersistentObject, _assemblies, PageType.PersistentObjectPage);
 
 			// The domain page is added first, so it has index 0 and is shown first.
 			Controls.AddRange(new Control[] { _domainObject, _persistentObject });

@@ -167,6 +167,8 @@ namespace TierDeveloper.Windows.Forms
         {
             // Reads the projects through the DTE object returned by elRefManager.GetDTE.
             EnvDTE80.DTE2 dte = elRefManager.GetDTE();
+            if (dte == null) // no Visual Studio in this process: no projects to list
+                return;
             EnvDTE.Projects prjs = dte.Solution.Projects;
 
             foreach (EnvDTE.Project prj in prjs)

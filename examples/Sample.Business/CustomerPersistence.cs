@@ -112,6 +112,16 @@ namespace Sample.Business
             }
         }
 
+        /// <summary>Fills the given customer from the row of its CustomerId (a method that fills its argument).</summary>
+        public void Load(Customer customer)
+        {
+            Customer row = Get(customer.CustomerId);
+            foreach (string field in new[] { "Name", "Email", "CategoryId", "Balance", "BirthDate", "Active", "Photo" })
+                customer[field].Value = row[field].Value;
+            customer.IsNew = false;
+            customer.Dirty = false;
+        }
+
         public TDBindingList<Customer> GetAll()
         {
             return ReadList("SELECT " + Columns + " FROM Customer ORDER BY CustomerId", null);
@@ -121,6 +131,27 @@ namespace Sample.Business
         public TDBindingList<Customer> Search(string name)
         {
             return ReadList("SELECT " + Columns + " FROM Customer WHERE Name LIKE @Name ORDER BY Name", (name ?? "") + "%");
+        }
+
+        /// <summary>Customers of one category, or those without a category when categoryId is null.</summary>
+        public TDBindingList<Customer> GetByCategory(int? categoryId)
+        {
+            TDBindingList<Customer> list = new TDBindingList<Customer>();
+            try
+            {
+                PrepareCommand("SELECT " + Columns + " FROM Customer WHERE " +
+                    (categoryId.HasValue ? "CategoryId = @CategoryId" : "CategoryId IS NULL") + " ORDER BY CustomerId", false);
+                if (categoryId.HasValue)
+                    AddCmdParameter("@CategoryId", EDataType.eInteger, categoryId.Value, EParamDirection.eInput);
+                ExecuteReader();
+                while (Read())
+                    list.Add(ReadCustomer());
+            }
+            finally
+            {
+                ReleaseCommand();
+            }
+            return list;
         }
 
         /// <summary>Number of customers, through ExecuteScalar.</summary>

@@ -1,7 +1,7 @@
 /*
  * Stand-in for the Crystal Reports report engine (CrystalDecisions.CrystalReports.Engine,
  * CrystalDecisions.Shared): a ReportDocument remembers the report file it was loaded from (the
- * .rpt layout itself is not read) and holds the data set it is given, which the viewers show.
+ * .rpt layout itself is not read; a relative name is also looked for next to the program) and holds the data set it is given, which the viewers show.
  */
 using System;
 using System.IO;
@@ -45,6 +45,8 @@ namespace CrystalDecisions.CrystalReports.Engine
 
         public virtual void Load(string filename, OpenReportMethod openMethod)
         {
+            if (!File.Exists(filename) && !Path.IsPathRooted(filename))
+                filename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, filename);
             if (!File.Exists(filename))
                 throw new FileNotFoundException("Report file not found.", filename);
             _fileName = filename;

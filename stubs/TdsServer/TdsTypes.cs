@@ -55,7 +55,7 @@ namespace Stubs.TdsServer
     {
         public const byte Guid = 0x24, IntN = 0x26, BitN = 0x68, DecimalN = 0x6A, NumericN = 0x6C, FltN = 0x6D,
             MoneyN = 0x6E, DateTimeN = 0x6F, BigVarBinary = 0xA5, BigVarChar = 0xA7, BigBinary = 0xAD, BigChar = 0xAF,
-            NVarChar = 0xE7, NChar = 0xEF, Text = 0x23, Image = 0x22, NText = 0x63;
+            NVarChar = 0xE7, NChar = 0xEF, Text = 0x23, Image = 0x22, NText = 0x63, Variant = 0x62;
         public const int Max = 0xFFFF;
 
         /// <summary>Latin1_General_CI_AS (code page 1252), also sent in the login's collation ENVCHANGE.</summary>
@@ -110,6 +110,8 @@ namespace Stubs.TdsServer
                     TdsType s = new TdsType(id, r.UShort());
                     r.Bytes(5);
                     return s;
+                case Variant:
+                    return new TdsType(id, r.Int());
                 case Text: case NText: case Image:
                     TdsType l = new TdsType(id, r.Int());
                     if (id != Image) r.Bytes(5);
@@ -132,6 +134,7 @@ namespace Stubs.TdsServer
             if (Id == Text) return new TdsType(BigVarChar, Max);
             if (Id == NText) return new TdsType(NVarChar, Max);
             if (Id == Image) return new TdsType(BigVarBinary, Max);
+            if (Id == Variant) return new TdsType(NVarChar, Max);
             return this;
         }
 
@@ -158,6 +161,8 @@ namespace Stubs.TdsServer
 
         public object ReadValue(PayloadReader r)
         {
+            if (Id == Variant)
+                return ReadVariant(r);
             if (IsLong)
             {
                 int n = r.Int();
@@ -206,6 +211,29 @@ namespace Stubs.TdsServer
                     return new decimal(lo, mid, hi, b[0] == 0, Scale);
             }
             throw new NotSupportedException("TDS type 0x" + Id.ToString("X2"));
+        }
+
+        /// <summary>
+        /// sql_variant: total length, base type, property bytes, data. The base type's TYPE_INFO
+        /// and length prefix are rebuilt around the data, then read as that type.
+        /// </summary>
+        private static object ReadVariant(PayloadReader r)
+        {
+            int total = r.Int();
+            if (total == 0) return DBNull.Value;
+            byte baseType = r.Byte();
+            byte[] props = r.Bytes(r.Byte());
+            byte[] data = r.Bytes(total - 2 - props.Length);
+            TokenWriter w = new TokenWriter();
+            w.Byte(baseType);
+            if (baseType == Guid) w.Byte(16);
+            else if (baseType == DecimalN || baseType == NumericN) w.Byte(17);
+            w.Bytes(props);
+            if (props.Length >= 2 && baseType != DecimalN && baseType != NumericN) w.UShort(data.Length);
+            else if (baseType == Guid || baseType == DecimalN || baseType == NumericN) w.Byte(data.Length);
+            w.Bytes(data);
+            PayloadReader inner = new PayloadReader(w.ToArray(), 0);
+            return Read(inner).ReadValue(inner);
         }
 
         private static byte[] Pad(byte[] b, int from)
@@ -380,7 +408,7 @@ namespace Stubs.TdsServer
                     return new TdsType(BigVarBinary, size > 0 && size <= 8000 ? size : Max);
                 case "CHAR": case "VARCHAR": case "NCHAR": case "NVARCHAR": case "TEXT": case "NTEXT":
                     return new TdsType(NVarChar, size > 0 && size <= 4000 ? size * 2 : Max);
-                case "":
+                case "": case "SQL_VARIANT":
                     break;
                 default:
                     return new TdsType(NVarChar, Max);

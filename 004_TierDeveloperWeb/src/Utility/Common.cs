@@ -20,6 +20,7 @@ using TierDeveloper.Web.UI.Validators;
 using Microsoft.Practices.EnterpriseLibrary.Security;
 using Microsoft.Practices.EnterpriseLibrary.PolicyInjection;
 using Point = System.Drawing.Point;
+using DTEManager = TierDeveloper.Windows.Forms.Utility.DTEManager;
 
 namespace TierDeveloper.Web.Utility
 {

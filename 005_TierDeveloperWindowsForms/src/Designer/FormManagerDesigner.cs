@@ -136,7 +136,7 @@ namespace TierDeveloper.Windows.Forms.Designer
             MessageBox.Show("       Version:  1.1" + "\n" + "       Copyright © Alachisoft 2000-2008       ", "About EditFormManager");
         }
 
-        public void Initialize(IComponent component)
+        public override void Initialize(IComponent component)
         {
             base.Initialize(component);
             EditFormManager overloadedBinder = (EditFormManager)this.Component;

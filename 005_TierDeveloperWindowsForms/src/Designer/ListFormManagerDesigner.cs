@@ -95,7 +95,7 @@ namespace TierDeveloper.Windows.Forms.Designer
         /// <remarks>
         /// Override this method to provide any specific one-time initialization functionality.
         /// </remarks>
-        public void Initialize(System.ComponentModel.IComponent component)
+        public override void Initialize(System.ComponentModel.IComponent component)
         {
             // The base initialization must run first so that Component is assigned before it is
             // cast.
@@ -103,7 +103,7 @@ namespace TierDeveloper.Windows.Forms.Designer
             // This cast throws if the designer is attached to anything other than a
             // ListFormManager.
             ListFormManager manager = (ListFormManager)this.Component;
-            this.FormManager.DesignTime = manager.Mode;
+            FormManager.DesignTime = manager.Mode;
         }
 
 

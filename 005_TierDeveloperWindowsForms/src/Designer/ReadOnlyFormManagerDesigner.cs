@@ -45,7 +45,7 @@ namespace TierDeveloper.Windows.Forms.Designer
                             "       Copyright © Alachisoft 2000-2008       ", "About ReadOnlyFormManager");
         }
 
-        public void Initialize(System.ComponentModel.IComponent component)
+        public override void Initialize(System.ComponentModel.IComponent component)
         {
             base.Initialize(component);
             // The cast assumes the designer is only attached to a ReadOnlyFormManager, and throws

@@ -51,13 +51,13 @@ namespace TierDeveloper.Windows.Forms.Designer
 		#endregion//Dessiner Verbs
 
 		#region Component Initialization
-		public void Initialize(IComponent component)
+		public override void Initialize(IComponent component)
 		{
 			// Base initialization must run first because it sets Component, which the cast below
 			// reads. A component that is not a SearchFormManager makes the cast throw.
 			base.Initialize(component);
 			SearchFormManager manager = (SearchFormManager)this.Component;
-			this.FormManager.DesignTime = manager.Mode;
+			FormManager.DesignTime = manager.Mode;
 		}
 		#endregion
 

@@ -11,11 +11,9 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Windows.Forms;
-using System.Web;
-using TierDeveloper.Web.Utility;
-using TierDeveloper.Web.UI.WebControls;
+using TierDeveloper.Windows.Forms.Utility;
 
-namespace TierDeveloper.Web.UI.Dialogs
+namespace TierDeveloper.Windows.Forms.Dialogs
 {
 	/// <summary>
 	/// Summary description for ObjectSelection.
@@ -210,6 +208,15 @@ namespace TierDeveloper.Web.UI.Dialogs
 				lblTitlebar.Text = "Select the Persistence Object";
 				lblSubTitlebar.Text = "In which assembly is the persistence object located? (If your object does not appear, cancel the wizard and rebuild the project that contains your object. )";
 			}
+		}
+
+		/// <summary>
+		/// Opens with the given class preselected.
+		/// </summary>
+		public ObjectSelection(PageType pageType, Type selectedObject)
+			: this(pageType)
+		{
+			_selectedObject = selectedObject;
 		}
 
 		public Type SelectedObject

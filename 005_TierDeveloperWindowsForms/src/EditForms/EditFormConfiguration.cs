@@ -1475,7 +1475,7 @@ namespace TierDeveloper.Windows.Forms.EditForms
             {
                 // With no domain object yet, the user must pick one first. Cancelling that wizard
                 // cancels this dialog.
-                using (ObjectSelectionWizard os = new ObjectSelectionWizard())
+                using (ObjectSelectionWizard os = new ObjectSelectionWizard((ITypeDiscoveryService)BindingManager.Site.GetService(typeof(ITypeDiscoveryService))))
                 {
                     DialogResult dr = os.ShowDialog(this);
 
@@ -1632,7 +1632,7 @@ namespace TierDeveloper.Windows.Forms.EditForms
             using (ObjectSelection osl = new ObjectSelection(PageType.DomainObjectPage, this.BindingManager.DomainObject))
             {
                 osl.SelectedObject = this.BindingManager.DomainObject;
-                osl.Assemblies = DTEManager.GetReferencedAssemblies();
+                osl.Assemblies = DTEManager.GetReferencedAssemblies(BindingManager.Site);
 
                 DialogResult dr = osl.ShowDialog(this);
 
@@ -1656,7 +1656,7 @@ namespace TierDeveloper.Windows.Forms.EditForms
             using (ObjectSelection osPer = new ObjectSelection(PageType.PersistentObjectPage, this.BindingManager.PersistenceObject))
             {
                 osPer.SelectedObject = this.BindingManager.PersistenceObject;
-                osPer.Assemblies = DTEManager.GetReferencedAssemblies();
+                osPer.Assemblies = DTEManager.GetReferencedAssemblies(BindingManager.Site);
 
                 DialogResult dr = osPer.ShowDialog(this);
 
@@ -1921,7 +1921,7 @@ namespace TierDeveloper.Windows.Forms.EditForms
                 using (ObjectSelection osPer = new ObjectSelection(PageType.PersistentObjectPage, BindingManager.PersistenceObject))
                 {
                     osPer.SelectedObject = this.BindingManager.PersistenceObject;
-                    osPer.Assemblies = DTEManager.GetReferencedAssemblies();
+                    osPer.Assemblies = DTEManager.GetReferencedAssemblies(BindingManager.Site);
 
                     DialogResult dr = osPer.ShowDialog(this);
 

@@ -2228,7 +2228,7 @@ namespace TierDeveloper.Windows.Forms.ListForms
 			// dialog too.
 			if (BindingManager.DomainObject == null)
 			{
-				using (ObjectSelectionWizard dlg = new ObjectSelectionWizard())
+				using (ObjectSelectionWizard dlg = new ObjectSelectionWizard((ITypeDiscoveryService)BindingManager.Site.GetService(typeof(ITypeDiscoveryService))))
 				{
 					DialogResult res = dlg.ShowDialog(this);
 					if (res == DialogResult.OK)
@@ -2365,7 +2365,7 @@ namespace TierDeveloper.Windows.Forms.ListForms
 			using (ObjectSelection objSelection = new ObjectSelection(PageType.DomainObjectPage, BindingManager.DomainObject))
 			{
 				objSelection.SelectedObject = BindingManager.DomainObject;
-				objSelection.Assemblies = DTEManager.GetReferencedAssemblies();
+				objSelection.Assemblies = DTEManager.GetReferencedAssemblies(BindingManager.Site);
 				DialogResult dr = objSelection.ShowDialog(this);
 				if (dr == DialogResult.OK)
 				{
@@ -2387,7 +2387,7 @@ namespace TierDeveloper.Windows.Forms.ListForms
 			using (ObjectSelection objSelection = new ObjectSelection(PageType.PersistentObjectPage, BindingManager.PersistenceObject))
 			{
 				objSelection.SelectedObject = BindingManager.PersistenceObject;
-				objSelection.Assemblies = DTEManager.GetReferencedAssemblies();
+				objSelection.Assemblies = DTEManager.GetReferencedAssemblies(BindingManager.Site);
 				DialogResult dr = objSelection.ShowDialog(this);
 				if (dr == DialogResult.OK)
 				{
@@ -2643,7 +2643,7 @@ namespace TierDeveloper.Windows.Forms.ListForms
 				using (ObjectSelection objSelection = new ObjectSelection(PageType.PersistentObjectPage, BindingManager.PersistenceObject))
 				{
 					objSelection.SelectedObject = BindingManager.PersistenceObject;
-					objSelection.Assemblies = DTEManager.GetReferencedAssemblies();
+					objSelection.Assemblies = DTEManager.GetReferencedAssemblies(BindingManager.Site);
 					DialogResult dr = objSelection.ShowDialog(this);
 					if (dr == DialogResult.OK)
 					{

@@ -1216,7 +1216,7 @@ namespace TierDeveloper.Windows.Forms.ReadOnlyForms
 
             if (BindingManager.DomainObject == null)
             {
-                using (ObjectSelectionWizard wizard = new ObjectSelectionWizard())
+                using (ObjectSelectionWizard wizard = new ObjectSelectionWizard((ITypeDiscoveryService)BindingManager.Site.GetService(typeof(ITypeDiscoveryService))))
                 {
                     DialogResult result = wizard.ShowDialog(this);
 
@@ -1381,7 +1381,7 @@ namespace TierDeveloper.Windows.Forms.ReadOnlyForms
                 new ObjectSelection(PageType.DomainObjectPage, BindingManager.DomainObject))
             {
                 pSelector.SelectedObject = BindingManager.DomainObject;
-                pSelector.Assemblies = DTEManager.GetReferencedAssemblies();
+                pSelector.Assemblies = DTEManager.GetReferencedAssemblies(BindingManager.Site);
                 DialogResult Res = pSelector.ShowDialog(this);
                 if (Res == DialogResult.OK)
                 {
@@ -1405,7 +1405,7 @@ namespace TierDeveloper.Windows.Forms.ReadOnlyForms
                     new ObjectSelection(PageType.PersistentObjectPage, BindingManager.PersistenceObject))
             {
                 pSelector.SelectedObject = BindingManager.PersistenceObject;
-                pSelector.Assemblies = DTEManager.GetReferencedAssemblies();
+                pSelector.Assemblies = DTEManager.GetReferencedAssemblies(BindingManager.Site);
                 DialogResult Res = pSelector.ShowDialog(this);
                 if (Res == DialogResult.OK)
                 {
@@ -1679,7 +1679,7 @@ namespace TierDeveloper.Windows.Forms.ReadOnlyForms
                         new ObjectSelection(PageType.PersistentObjectPage, BindingManager.PersistenceObject))
                 {
                     pSelector.SelectedObject = BindingManager.PersistenceObject;
-                    pSelector.Assemblies = DTEManager.GetReferencedAssemblies();
+                    pSelector.Assemblies = DTEManager.GetReferencedAssemblies(BindingManager.Site);
                     DialogResult Res = pSelector.ShowDialog(this);
                     if (Res == DialogResult.OK)
                     {

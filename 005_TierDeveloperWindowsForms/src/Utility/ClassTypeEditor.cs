@@ -26,9 +26,9 @@ namespace TierDeveloper.Windows.Forms.Utility
 
             // The current value is passed in so the dialog can start with that type; the cast
             // throws if the value is not a Type.
-            using (ObjectSelection form = new ObjectSelection(isGetFormTypeWindow ? PageType.eForm : PageType.ePersistence, (Type)value))
+            using (ObjectSelection form = new ObjectSelection(isGetFormTypeWindow ? PageType.DomainObjectPage : PageType.PersistentObjectPage, (Type)value))
             {
-                form.Assemblies = DTEManager.GetReferencedAssemblies();	//Get ProjectAssemblies  
+                form.Assemblies = DTEManager.GetReferencedAssemblies(provider);	//Get ProjectAssemblies  
                 DialogResult dr = form.ShowDialog();
 
                 if (dr == DialogResult.OK)

@@ -25,9 +25,9 @@ namespace TierDeveloper.Windows.Forms.Utility
 
             // Unlike ClassTypeEditor, the current value is not passed in, so the dialog does not
             // start on the current type.
-            using (ObjectSelection form = new ObjectSelection(isGetFormTypeWindow ? PageType.eForm : PageType.ePersistence))
+            using (ObjectSelection form = new ObjectSelection(isGetFormTypeWindow ? PageType.DomainObjectPage : PageType.PersistentObjectPage))
             {
-                form.Assemblies = DTEManager.GetReferencedAssemblies();	//Get ProjectAssemblies  
+                form.Assemblies = DTEManager.GetReferencedAssemblies(provider);	//Get ProjectAssemblies  
                 DialogResult dr = form.ShowDialog();
 
                 if (dr == DialogResult.OK)

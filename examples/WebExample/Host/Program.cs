@@ -9,33 +9,6 @@ using System.Web.Hosting;
 
 namespace WebExample
 {
-    /// <summary>A request as the site sees it; crosses into the site's application domain.</summary>
-    [Serializable]
-    public class SiteRequest
-    {
-        public string Method = "GET";
-        public string Page;             // path under the site root, e.g. "CustomerList.aspx"
-        public string Query = "";       // without '?'
-        public string[][] Headers = new string[0][];
-        public byte[] Body = new byte[0];
-    }
-
-    [Serializable]
-    public class SiteResponse
-    {
-        public int Status;
-        public List<string[]> Headers = new List<string[]>();
-        public byte[] Body;
-
-        public string Header(string name)
-        {
-            foreach (string[] h in Headers)
-                if (string.Equals(h[0], name, StringComparison.OrdinalIgnoreCase))
-                    return h[1];
-            return null;
-        }
-    }
-
     /// <summary>Lives in the site's application domain (ApplicationHost) and runs one request at a time.</summary>
     public class SiteHost : MarshalByRefObject
     {
@@ -55,43 +28,73 @@ namespace WebExample
             get { return AppDomain.CurrentDomain; }
         }
 
-        public SiteResponse Process(SiteRequest request)
+        /// <summary>
+        /// Runs one request (headers as name/value pairs) and returns the response body. Only
+        /// framework types cross the domain boundary, as the caller may load this assembly from
+        /// another folder.
+        /// </summary>
+        public byte[] Process(string method, string page, string query, string[][] headers, byte[] body,
+            out int status, out string[][] responseHeaders)
         {
-            WorkerRequest wr = new WorkerRequest(request);
+            WorkerRequest wr = new WorkerRequest(method, page, query, headers, body);
             HttpRuntime.ProcessRequest(wr);
             wr.Done.WaitOne();
-            wr.Response.Body = wr.Output.ToArray();
-            return wr.Response;
+            status = wr.Status;
+            responseHeaders = wr.ResponseHeaders.ToArray();
+            return wr.Output.ToArray();
         }
     }
 
     /// <summary>SimpleWorkerRequest with the verb, headers and body of the request, keeping the response bytes.</summary>
     internal class WorkerRequest : SimpleWorkerRequest
     {
-        private readonly SiteRequest _request;
-        public readonly SiteResponse Response = new SiteResponse();
+        private readonly string _method;
+        private readonly string[][] _headers;
+        private readonly byte[] _body;
+        public int Status = 200;
+        public readonly List<string[]> ResponseHeaders = new List<string[]>();
         public readonly MemoryStream Output = new MemoryStream();
         public readonly ManualResetEvent Done = new ManualResetEvent(false);
 
-        public WorkerRequest(SiteRequest request)
-            : base(request.Page, request.Query, TextWriter.Null)
+        public WorkerRequest(string method, string page, string query, string[][] headers, byte[] body)
+            : base(page, query, TextWriter.Null)
         {
-            _request = request;
+            _method = method;
+            _headers = headers;
+            _body = body ?? new byte[0];
         }
 
-        public override string GetHttpVerbName() { return _request.Method; }
+        public override string GetHttpVerbName() { return _method; }
         public override string GetRemoteAddress() { return "127.0.0.1"; }
-        public override byte[] GetPreloadedEntityBody() { return _request.Body; }
+
+        // Request.Url (and the URLs pages build from it) take the name and port of the Host header.
+        private string HostHeader
+        {
+            get { return GetKnownRequestHeader(HeaderHost) ?? "127.0.0.1"; }
+        }
+
+        public override string GetServerName()
+        {
+            int colon = HostHeader.LastIndexOf(':');
+            return colon < 0 ? HostHeader : HostHeader.Substring(0, colon);
+        }
+
+        public override int GetLocalPort()
+        {
+            int colon = HostHeader.LastIndexOf(':');
+            return colon < 0 ? 80 : int.Parse(HostHeader.Substring(colon + 1));
+        }
+        public override byte[] GetPreloadedEntityBody() { return _body; }
         public override bool IsEntireEntityBodyIsPreloaded() { return true; }
-        public override int GetTotalEntityBodyLength() { return _request.Body.Length; }
-        public override int GetPreloadedEntityBodyLength() { return _request.Body.Length; }
+        public override int GetTotalEntityBodyLength() { return _body.Length; }
+        public override int GetPreloadedEntityBodyLength() { return _body.Length; }
 
         public override string GetKnownRequestHeader(int index)
         {
             string name = GetKnownRequestHeaderName(index);
-            if (index == HeaderContentLength && _request.Body.Length > 0)
-                return _request.Body.Length.ToString();
-            foreach (string[] h in _request.Headers)
+            if (index == HeaderContentLength && _body.Length > 0)
+                return _body.Length.ToString();
+            foreach (string[] h in _headers)
                 if (string.Equals(h[0], name, StringComparison.OrdinalIgnoreCase))
                     return h[1];
             return null;
@@ -100,22 +103,22 @@ namespace WebExample
         public override string[][] GetUnknownRequestHeaders()
         {
             List<string[]> unknown = new List<string[]>();
-            foreach (string[] h in _request.Headers)
+            foreach (string[] h in _headers)
                 if (GetKnownRequestHeaderIndex(h[0]) < 0)
                     unknown.Add(h);
             return unknown.ToArray();
         }
 
-        public override void SendStatus(int statusCode, string statusDescription) { Response.Status = statusCode; }
+        public override void SendStatus(int statusCode, string statusDescription) { Status = statusCode; }
 
         public override void SendKnownResponseHeader(int index, string value)
         {
-            Response.Headers.Add(new[] { GetKnownResponseHeaderName(index), value });
+            ResponseHeaders.Add(new[] { GetKnownResponseHeaderName(index), value });
         }
 
         public override void SendUnknownResponseHeader(string name, string value)
         {
-            Response.Headers.Add(new[] { name, value });
+            ResponseHeaders.Add(new[] { name, value });
         }
 
         public override void SendResponseFromMemory(byte[] data, int length) { Output.Write(data, 0, length); }
@@ -160,28 +163,22 @@ namespace WebExample
                 HttpListenerContext context = listener.GetContext();
                 try
                 {
-                    SiteRequest request = new SiteRequest();
-                    request.Method = context.Request.HttpMethod;
-                    request.Page = context.Request.Url.AbsolutePath.TrimStart('/');
-                    if (request.Page == "")
-                        request.Page = "Default.aspx";
-                    request.Query = context.Request.Url.Query.TrimStart('?');
+                    string page = context.Request.Url.AbsolutePath.TrimStart('/');
                     List<string[]> headers = new List<string[]>();
                     foreach (string name in context.Request.Headers.AllKeys)
                         headers.Add(new[] { name, context.Request.Headers[name] });
-                    request.Headers = headers.ToArray();
                     MemoryStream body = new MemoryStream();
                     context.Request.InputStream.CopyTo(body);
-                    request.Body = body.ToArray();
 
-                    SiteResponse response = host.Process(request);
-                    context.Response.StatusCode = response.Status;
-                    foreach (string[] h in response.Headers)
-                    {
-                        if (h[0].Equals("Content-Length", StringComparison.OrdinalIgnoreCase)) continue;
-                        context.Response.Headers.Add(h[0], h[1]);
-                    }
-                    context.Response.OutputStream.Write(response.Body, 0, response.Body.Length);
+                    int status;
+                    string[][] responseHeaders;
+                    byte[] output = host.Process(context.Request.HttpMethod, page == "" ? "Default.aspx" : page,
+                        context.Request.Url.Query.TrimStart('?'), headers.ToArray(), body.ToArray(), out status, out responseHeaders);
+                    context.Response.StatusCode = status;
+                    foreach (string[] h in responseHeaders)
+                        if (!h[0].Equals("Content-Length", StringComparison.OrdinalIgnoreCase))
+                            context.Response.Headers.Add(h[0], h[1]);
+                    context.Response.OutputStream.Write(output, 0, output.Length);
                 }
                 catch (Exception ex)
                 {

@@ -6,6 +6,7 @@ using System.Drawing.Design;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Windows.Forms.Design;
+using MWHatchStyleEventArgs = TierDeveloper.Windows.Forms.MWHatchStyleEventArgs;
 
 
 namespace TierDeveloper.Web.UI.WebControls

@@ -1,3 +1,4 @@
+using MWCancelEventArgs = TierDeveloper.Windows.Forms.MWCancelEventArgs;
 namespace TierDeveloper.Web.UI.WebControls
 {
     /// <summary>

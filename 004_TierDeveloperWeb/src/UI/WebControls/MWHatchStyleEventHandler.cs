@@ -1,3 +1,4 @@
+using MWHatchStyleEventArgs = TierDeveloper.Windows.Forms.MWHatchStyleEventArgs;
 namespace TierDeveloper.Web.UI.WebControls
 {
     /// <summary>

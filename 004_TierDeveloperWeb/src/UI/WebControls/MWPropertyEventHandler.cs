@@ -1,3 +1,4 @@
+using MWPropertyEventArgs = TierDeveloper.Windows.Forms.MWPropertyEventArgs;
 namespace TierDeveloper.Web.UI.WebControls
 {
     /// <summary>

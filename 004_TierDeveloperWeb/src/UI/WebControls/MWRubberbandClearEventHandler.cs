@@ -1,3 +1,4 @@
+using MWRubberbandClearEventArgs = TierDeveloper.Windows.Forms.MWRubberbandClearEventArgs;
 namespace TierDeveloper.Web.UI.WebControls
 {
     /// <summary>

@@ -1,3 +1,4 @@
+using MWRubberbandPaintEventArgs = TierDeveloper.Windows.Forms.MWRubberbandPaintEventArgs;
 namespace TierDeveloper.Web.UI.WebControls
 {
     /// <summary>

@@ -6,11 +6,10 @@ using System;
 using System.ComponentModel;
 using System.Drawing.Design;
 using System.Windows.Forms;
-using TierDeveloper.Web.Utility;
-using TierDeveloper.Web.UI.Dialogs;
-using TierDeveloper.Web.UI.WebControls;
+using TierDeveloper.Windows.Forms.Utility;
+using TierDeveloper.Windows.Forms.Dialogs;
 
-namespace TierDeveloper.Web.Base.Designer
+namespace TierDeveloper.Windows.Forms.Base.Designer
 {
 	internal class BulkItemTypeEditor : UITypeEditor
 	{
@@ -28,7 +27,7 @@ namespace TierDeveloper.Web.Base.Designer
 
 			CommandDescriptor cmdDescriptor = control.CommandDescriptor;
 
-			using (ParameterConfiguration  dialog = new ParameterConfiguration(dsManager))
+			using (ParameterConfiguration  dialog = new ParameterConfiguration(dsManager.ParentControl))
 			{
 				dialog.BindingManager = dsManager;
 

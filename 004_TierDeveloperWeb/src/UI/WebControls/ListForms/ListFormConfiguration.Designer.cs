@@ -275,7 +275,7 @@ namespace TierDeveloper.Web.UI.WebControls.ListForms
             this.tvFields.Name = "tvFields";
             this.tvFields.RubberbandGradientBlend = new TierDeveloper.Web.UI.WebControls.MWRubberbandGradientBlend[0];
             this.tvFields.RubberbandGradientColorBlend = new TierDeveloper.Web.UI.WebControls.MWRubberbandGradientColorBlend[0];
-            this.tvFields.RubberbandSelection = TierDeveloper.Web.UI.WebControls.RubberbandSelectionMode.RubberbandDashed;
+            this.tvFields.RubberbandSelection = TierDeveloper.Windows.Forms.RubberbandSelectionMode.RubberbandDashed;
             this.tvFields.SelectedImageIndex = 0;
             this.tvFields.SelNodes = ((System.Collections.Hashtable)(resources.GetObject("tvFields.SelNodes")));
             this.tvFields.Size = new System.Drawing.Size(187, 274);

@@ -22,6 +22,7 @@ using IButtonControl = System.Web.UI.WebControls.IButtonControl;
 using DataGrid = System.Web.UI.WebControls.DataGrid;
 using TreeNode = System.Windows.Forms.TreeNode;
 using TreeNodeCollection = System.Windows.Forms.TreeNodeCollection;
+using DTEManager = TierDeveloper.Windows.Forms.Utility.DTEManager;
 
 namespace TierDeveloper.Web.UI.WebControls.ListForms
 {

@@ -10,7 +10,7 @@ using System.ComponentModel.Design;
 using System.CodeDom;
 
 
-namespace TierDeveloper.Web.Utility
+namespace TierDeveloper.Windows.Forms.Utility
 {
     public static class DTEManager
     {
@@ -255,6 +255,24 @@ namespace TierDeveloper.Web.Utility
             return assemblies;
         }
         /// <summary>
+        /// The project's references through Visual Studio's DTE; where no DTE answers (no Visual
+        /// Studio in this process), those the designer's ITypeDiscoveryService reports.
+        /// </summary>
+        public static List<Assembly> GetReferencedAssemblies(IServiceProvider provider)
+        {
+            try
+            {
+                return GetReferencedAssemblies();
+            }
+            catch
+            {
+                if (provider == null)
+                    throw;
+                return GetReferencedAssemblies((ITypeDiscoveryService)provider.GetService(typeof(ITypeDiscoveryService)));
+            }
+        }
+
+        /// <summary>
         /// Checks is there are multiple instances of same assembly referenced by type
         /// </summary>
         /// <param name="pAssembly">Candidate assembly</param>
@@ -305,7 +323,7 @@ namespace TierDeveloper.Web.Utility
             }
         }
 
-        internal static Type GetTypeFromAssemblies(List<Assembly> assembliesCollection, string typeName, bool ignoreCase)
+        public static Type GetTypeFromAssemblies(List<Assembly> assembliesCollection, string typeName, bool ignoreCase)
         {
             if (assembliesCollection == null)
                 return null;
@@ -326,7 +344,7 @@ namespace TierDeveloper.Web.Utility
         /// Finds the automation object of the Visual Studio instance hosting this process.
         /// </summary>
         /// <returns></returns>
-        private static DTE2 GetDTE()
+        internal static DTE2 GetDTE()
         {
             // First, try VS2005 ProgID
             //  This allows us to interface to VS2005 even when VS2008 is installed, and is backwards compatible
