@@ -260,13 +260,13 @@ namespace TierDeveloper.Windows.Forms
                             
                             continue;
                         }
-                        // CheckState is bound with formatting on, so the Binding converts between
-                        // the property value and the check state.
+                        // Checked is bound with formatting on (Mono's Binding cannot convert a bool to
+                        // CheckState), so the Binding converts between the property value and the box.
                         if (component.GetType() == typeof(System.Windows.Forms.CheckBox))
                         {
                             Binding bindingCheckbox =
                                 ((Control) component).DataBindings.Add(
-                                    "CheckState", this._bindingSource, fDescritptor.DisplayName, true);
+                                    "Checked", this._bindingSource, fDescritptor.DisplayName, true);
                             bindingCheckbox.BindingComplete += new BindingCompleteEventHandler(_bindingSource_BindingComplete);
                             continue;
                         }
@@ -846,7 +846,7 @@ namespace TierDeveloper.Windows.Forms
                         {
                             Binding binding =
                                 ((Control) component).DataBindings.Add(
-                                    "CheckState", this._bindingSource, fDescritptor.DisplayName, true);
+                                    "Checked", this._bindingSource, fDescritptor.DisplayName, true);
                             binding.BindingComplete += new BindingCompleteEventHandler(_bindingSource_BindingComplete);
                             continue;
                         }
@@ -948,7 +948,7 @@ namespace TierDeveloper.Windows.Forms
                         {
                             Binding binding =
                                 ((Control) component).DataBindings.Add(
-                                    "CheckState", this._bindingSource, fDescritptor.DisplayName, true);
+                                    "Checked", this._bindingSource, fDescritptor.DisplayName, true);
                             binding.BindingComplete += new BindingCompleteEventHandler(_bindingSource_BindingComplete);
                             continue;
                         }

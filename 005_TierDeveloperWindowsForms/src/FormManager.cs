@@ -803,7 +803,7 @@ namespace TierDeveloper.Windows.Forms
         /// </summary>
         protected override void Dispose(bool disposing)
         {
-            if (_bDesingMode)
+            if (_bDesingMode && disposing) // the finalizer must not touch the other managers
                 InvalidateFormManagers();
 
             base.Dispose(disposing);

@@ -296,7 +296,7 @@ namespace TierDeveloper.Windows.Forms
                         }
                         else if (ctrl.GetType() == typeof(CheckBox))
                         {
-                            ((Control)ctrl).DataBindings.Add("CheckState", _bindingSource, field.DisplayName, true);
+                            ((Control)ctrl).DataBindings.Add("Checked", _bindingSource, field.DisplayName, true);
                         }
                         else if (ctrl.GetType() == typeof(PictureBox))
                         {

@@ -26,6 +26,11 @@ namespace TierDeveloper.Web.UI.Dialogs
         public ObjectSelection(PageType pageType)
             : base(pageType == PageType.DomainObjectPage ? TierDeveloper.Windows.Forms.PageType.DomainObjectPage : TierDeveloper.Windows.Forms.PageType.PersistentObjectPage) { }
     }
+
+    public class PropertyEditor : TierDeveloper.Windows.Forms.Dialogs.PropertyEditor
+    {
+        public PropertyEditor(object selectedObject) : base(selectedObject) { }
+    }
 }
 
 namespace TierDeveloper.Web.Utility

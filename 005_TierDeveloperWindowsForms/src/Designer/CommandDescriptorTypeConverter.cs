@@ -4,6 +4,7 @@ using System.ComponentModel.Design.Serialization;
 using System.Globalization;
 using System.Reflection;
 using System.Windows.Forms;
+using TierDeveloper.Windows.Forms.Utility;
 
 namespace TierDeveloper.Windows.Forms.Designer
 {

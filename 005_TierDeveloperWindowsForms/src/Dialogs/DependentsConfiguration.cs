@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using TierDeveloper.Windows.Forms.Utility;
 
 namespace TierDeveloper.Windows.Forms.Dialogs
 {

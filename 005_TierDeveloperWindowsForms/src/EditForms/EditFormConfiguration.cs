@@ -1033,7 +1033,7 @@ namespace TierDeveloper.Windows.Forms.EditForms
         /// </summary>
         private void RemoveFieldDescriptor(String sName)
         {
-            BindingManager.FieldDescriptors.Remove(sName);
+            BindingManager.FieldDescriptors.Remove(Common.GetFieldDescriptorByFieldName(BindingManager.FieldDescriptors, sName));
         }
 
         /// <summary>

@@ -857,7 +857,7 @@ namespace TierDeveloper.Windows.Forms.ListForms
 		/// <param name="sName"></param>
 		private void RemoveFieldDescriptor(string sName)
 		{
-			FieldDescriptor fDesc = BindingManager.FieldDescriptors.Get(sName);
+			FieldDescriptor fDesc = Common.GetFieldDescriptorByFieldName(BindingManager.FieldDescriptors, sName);
 			RemoveFieldDescriptor(fDesc);
 		}
 

@@ -1,4 +1,4 @@
-namespace Properties {
+namespace TierDeveloper.Windows.Forms.Properties {
   [global::System.Diagnostics.DebuggerNonUserCode()]
   [global::System.CodeDom.Compiler.GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "2.0.0.0")]
   internal class Resources {
@@ -16,6 +16,20 @@ namespace Properties {
           resourceMan = temp;
         }
         return resourceMan;
+      }
+    }
+
+    internal static global::System.Drawing.Bitmap domain_objects2 {
+      get {
+        object obj = ResourceManager.GetObject("domain_objects2", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+      }
+    }
+
+    internal static global::System.Drawing.Bitmap peristence_objects {
+      get {
+        object obj = ResourceManager.GetObject("peristence_objects", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
       }
     }
 

@@ -825,7 +825,7 @@ namespace TierDeveloper.Windows.Forms.ReadOnlyForms
         // Removing field descriptor.
         private void RemoveFieldDescriptor(string sName)
         {
-            BindingManager.FieldDescriptors.Remove(sName);
+            BindingManager.FieldDescriptors.Remove(Common.GetFieldDescriptorByFieldName(BindingManager.FieldDescriptors, sName));
         }
 
         private void RemoveFieldDescriptor(FieldDescriptor fDesc)

@@ -44,21 +44,6 @@ namespace TierDeveloper.Web.UI.Dialogs
         }
     }
 
-    /// <summary>Property grid on one object (validator, target item, list control item).</summary>
-    public class PropertyEditor : DesignDialog
-    {
-        public PropertyEditor(object selectedObject)
-            : base("Properties", new PropertyGrid(), new Size(360, 420))
-        {
-            Grid.SelectedObject = selectedObject;
-        }
-
-        public PropertyGrid Grid
-        {
-            get { return (PropertyGrid)Controls[0]; }
-        }
-    }
-
     /// <summary>
     /// The pattern a form manager names new controls by: {0} is the property, {1} the control type.
     /// </summary>

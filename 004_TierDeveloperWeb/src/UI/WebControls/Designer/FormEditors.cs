@@ -96,9 +96,8 @@ namespace TierDeveloper.Web.UI.WebControls.Designer
                     if (wizard.ShowDialog(owner) != DialogResult.OK)
                         return false;
                     manager.DomainObject = wizard.SelectedDomainObject.FullName;
-                    manager.DomainAssembly = wizard.SelectedDomainObject.Assembly.GetName().Name;
                     if (wizard.SelectedPersistentObject != null)
-                        manager.PersistenceObjectType = wizard.SelectedPersistentObject;
+                        manager.PersistenceObject = wizard.SelectedPersistentObject.FullName;
                 }
             }
 
