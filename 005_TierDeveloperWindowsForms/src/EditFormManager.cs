@@ -682,6 +682,9 @@ namespace TierDeveloper.Windows.Forms
         protected override void PopulateDataSource(object objDataSource)
         {
             this.DataSource = objDataSource;
+            // A record loaded for the form: Save updates it, and its commands are enabled.
+            this.IsLoaded = true;
+            this.SetAccessability(true);
         }
 
         /// <summary>

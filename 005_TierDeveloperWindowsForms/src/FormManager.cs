@@ -62,7 +62,7 @@ namespace TierDeveloper.Windows.Forms
 
         private Type _domainObject;
 
-        [DefaultValue(null), Description("Select the Domain Object"), TypeConverter("ClassTypeConverter")]
+        [DefaultValue(null), Description("Select the Domain Object"), TypeConverter(typeof(TierDeveloper.Windows.Forms.Designer.ClassTypeConverter))]
         public Type DomainObject
         {
             get { return _domainObject; }
@@ -76,7 +76,7 @@ namespace TierDeveloper.Windows.Forms
         /// </summary>
         private Type _persistenceObject;
 
-        [DefaultValue(null), Description("Select the Persistence Object"), TypeConverter("ClassTypeConverter")]
+        [DefaultValue(null), Description("Select the Persistence Object"), TypeConverter(typeof(TierDeveloper.Windows.Forms.Designer.ClassTypeConverter))]
         public Type PersistenceObject
         {
             get { return _persistenceObject; }

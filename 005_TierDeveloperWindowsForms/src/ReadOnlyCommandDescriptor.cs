@@ -305,9 +305,8 @@ namespace TierDeveloper.Windows.Forms
                 {
                     Type domainObjectType = BindingMgr.DomainObject;
                     Type persistenceObjectType = BindingMgr.PersistenceObject;
-                    // Only two slots exist, so a command with more than two parameters throws
-                    // IndexOutOfRangeException.
-                    object[] parameters = new object[2];
+                    // One slot a parameter, so the call matches the method's parameter count.
+                    object[] parameters = new object[ParameterDescriptors.Count];
 
                     int parameterCount = 0;
 

@@ -1,18 +1,22 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
 using System.Windows.Forms;
 
 namespace TierDeveloper.Windows.Forms
 {
     /// <summary>
-    /// Picture box for a binary (image) field: the edit form manager binds Image to the field,
-    /// and a double click lets the user load another picture from a file.
+    /// Picture box for a binary (image) field: the edit form manager binds Image to the field;
+    /// the binding turns the field's bytes into a picture and a new picture (loaded by a double
+    /// click, or set by the form) back into bytes (PNG) at once.
     /// </summary>
     [ToolboxItem(true), Category("IxteVik WinControls")]
-    public class TDPictureBox : UserControl
+    public class TDPictureBox : Control
     {
         private PictureBox _pictureBox;
+        private object _fieldImage;
 
         public TDPictureBox()
         {
@@ -22,6 +26,42 @@ namespace TierDeveloper.Windows.Forms
             _pictureBox.BorderStyle = BorderStyle.FixedSingle;
             _pictureBox.DoubleClick += new EventHandler(PictureBox_DoubleClick);
             Controls.Add(_pictureBox);
+            // The field is written when the picture changes (see Image), not when focus leaves.
+            CausesValidation = false;
+            DataBindings.CollectionChanged += new CollectionChangeEventHandler(DataBindings_CollectionChanged);
+        }
+
+        private void DataBindings_CollectionChanged(object sender, CollectionChangeEventArgs e)
+        {
+            Binding binding = e.Element as Binding;
+            if (e.Action != CollectionChangeAction.Add || binding == null || binding.PropertyName != "Image")
+                return;
+            binding.Format -= new ConvertEventHandler(Binding_Format);
+            binding.Format += new ConvertEventHandler(Binding_Format);
+            binding.Parse -= new ConvertEventHandler(Binding_Parse);
+            binding.Parse += new ConvertEventHandler(Binding_Parse);
+        }
+
+        private void Binding_Format(object sender, ConvertEventArgs e)
+        {
+            if (e.Value is byte[])
+                e.Value = Image.FromStream(new MemoryStream((byte[])e.Value));
+            else if (e.Value == DBNull.Value)
+                e.Value = null;
+            // The binding sets Image to this next: that value comes from the field, not the user.
+            _fieldImage = e.Value;
+        }
+
+        private void Binding_Parse(object sender, ConvertEventArgs e)
+        {
+            if (e.Value is Image && e.DesiredType == typeof(byte[]))
+            {
+                using (MemoryStream stream = new MemoryStream())
+                {
+                    ((Image)e.Value).Save(stream, ImageFormat.Png);
+                    e.Value = stream.ToArray();
+                }
+            }
         }
 
         [Browsable(false)]
@@ -37,6 +77,10 @@ namespace TierDeveloper.Windows.Forms
             set
             {
                 _pictureBox.Image = value;
+                if (!ReferenceEquals(value, _fieldImage))
+                    foreach (Binding binding in DataBindings)
+                        if (binding.PropertyName == "Image")
+                            binding.WriteValue();
                 OnImageChanged(EventArgs.Empty);
             }
         }

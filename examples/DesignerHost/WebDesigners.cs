@@ -37,13 +37,27 @@ namespace DesignerHost
 
                 foreach (Type type in new[] { typeof(EditFormManager), typeof(ReadOnlyFormManager), typeof(SearchFormManager), typeof(ListFormManager) })
                 {
-                    FormManager manager = (FormManager)host.CreateComponent(type, type.Name.Substring(0, 1).ToLower() + type.Name.Substring(1) + "1");
-                    manager.ID = manager.Site.Name;
+                    string name = type.Name.Substring(0, 1).ToLower() + type.Name.Substring(1) + "1";
+                    FormManager manager;
+                    IDesigner designer = null;
+                    try
+                    {
+                        manager = (FormManager)host.CreateComponent(type, name);
+                        designer = host.GetDesigner(manager);
+                    }
+                    catch (Exception ex)
+                    {
+                        // Mono's System.Web.UI.Design.ControlDesigner constructor throws
+                        // NotImplementedException, so no web designer can be made here (README).
+                        log.WriteLine("{0}: designer not constructible on this runtime ({1})", name, (ex.InnerException ?? ex).GetType().Name);
+                        manager = (FormManager)Activator.CreateInstance(type);
+                    }
+                    manager.ID = name;
                     page.Controls.Add(manager);
                     manager.DomainObject = "Sample.Business.Customer";
                     manager.PersistenceObject = "Sample.Business.CustomerPersistence";
-                    IDesigner designer = host.GetDesigner(manager);
-                    log.WriteLine("{0}: designer {1}", manager.ID, designer.GetType().Name);
+                    if (designer != null)
+                        log.WriteLine("{0}: designer {1}", manager.ID, designer.GetType().Name);
                     if (type == typeof(ListFormManager))
                         continue; // its ListFormConfiguration needs the ImageListStreamer Mono cannot write (README)
 
@@ -54,9 +68,10 @@ namespace DesignerHost
                         fd.Field = field;
                         manager.FieldDescriptors.Add(fd);
                     }
-                    Invoke(designer, "Configure Binding", log);
+                    if (designer != null)
+                        Invoke(designer, "Configure Binding", log);
                     foreach (FieldDescriptor fd in manager.FieldDescriptors)
-                        log.WriteLine("  field {0} -> control {1} ({2})", fd.Field, fd.ControlName, fd.ControlType.Name);
+                        log.WriteLine("  field {0} -> control {1}", fd.Field, fd.ControlName);
 
                     EditCommandDescriptor load = new EditCommandDescriptor();
                     load.ControlName = manager.ID + "Load";
@@ -64,7 +79,13 @@ namespace DesignerHost
                     id.DataType = "Int32";
                     load.ParameterDescriptors.Add(id);
                     manager.CommandDescriptors.Add(load);
-                    Invoke(designer, "Initializing", log);
+                    if (designer != null)
+                        Invoke(designer, "Initializing", log);
+                    else
+                    {
+                        log.WriteLine("  editor Initializing");
+                        new FormInitializeEditor(null).EditComponent(manager);
+                    }
                     log.WriteLine("  initialization: {0} with {1} parameter(s)", manager.InitializationDescriptor.CommandName, manager.InitializationDescriptor.ParameterDescriptors.Count);
                 }
 
@@ -99,6 +120,7 @@ namespace DesignerHost
             log.WriteLine("EditorHatchStyle: Horizontal -> {0} (holder {1})", style, holder.Style);
 
             EditFormManager edit = (EditFormManager)page.FindControl("editFormManager1");
+            edit.ExceptionOccured += delegate { }; // BuildManager cannot resolve types outside a hosted site
             CommandDescriptor command = edit.CommandDescriptors[0];
             TierDeveloper.Web.Utility.TargetItemForEditControl target = new TierDeveloper.Web.Utility.TargetItemForEditControl();
             target.FormControl = edit;

@@ -768,7 +768,11 @@ namespace TierDeveloper.Windows.Forms.EditForms
                 // New rows have the columns property, type, control type, control name
                 // ("CreateNew") and validator ("None"). Column 5 is the validator editor button.
                 string[] rows = new string[] { PDescriptor.Name, PDescriptor.PropertyType.ToString(), szControlType , "CreateNew", "None" };
+                // Mono raises CellValueChanged while Rows.Add fills the new row; the handlers skip it.
+                bool loading = _bLoading;
+                _bLoading = true;
                 dgFields.Rows.Add(rows);
+                _bLoading = loading;
 
                 // add the tool tip to the appropriate cell
                 if (dgFields.Rows.Count > 0)
@@ -882,7 +886,10 @@ namespace TierDeveloper.Windows.Forms.EditForms
                 szValidator = "None";
 
             object[] rows = new object[] { pDesc.Name, pDesc.PropertyType.ToString(), szControlType, szControlName, szValidator, "" };
+            bool loading = _bLoading;
+            _bLoading = true;
             dgFields.Rows.Add(rows);
+            _bLoading = loading;
 
             // add the tool tip to the appropriate cell
             if (dgFields.Rows.Count > 0)
@@ -927,7 +934,10 @@ namespace TierDeveloper.Windows.Forms.EditForms
             pCDs.ControlType = pCDs.Control.GetType();
 
             string[] rows = new string[] { ((Control)pCDs.Control).Name.ToString(), ((Control)pCDs.Control).Text.ToString(), ((Control)pCDs.Control).GetType().Name.ToString(), szOperType };
+            bool loading = _bLoading;
+            _bLoading = true;
             dgCommands.Rows.Add(rows);
+            _bLoading = loading;
 
             // add the tool tip to the appropriate cell
             if (dgCommands.Rows.Count > 0)
@@ -959,7 +969,10 @@ namespace TierDeveloper.Windows.Forms.EditForms
 
                 string[] rows = new string[] { "CreateNew", szCommandName, "Button", szOperType, "", "" };
 
+                bool loading = _bLoading;
+                _bLoading = true;
                 dgCommands.Rows.Add(rows);
+                _bLoading = loading;
 
                 // add the tool tip to the appropriate cell
                 if (dgCommands.Rows.Count > 0)
@@ -1954,7 +1967,7 @@ namespace TierDeveloper.Windows.Forms.EditForms
         {
             try
             {
-                if (dgCommands.CurrentCell != null)
+                if (dgCommands.CurrentCell != null && !_bLoading)
                 {
                     EditCommandDescriptor cmd;
                     cmd = (EditCommandDescriptor)Common.GetComandDescriptorAtIndex(dgCommands.SelectedRows[0].Index, BindingManager.CommandDescriptors);

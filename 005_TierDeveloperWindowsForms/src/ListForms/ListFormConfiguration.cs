@@ -665,7 +665,11 @@ namespace TierDeveloper.Windows.Forms.ListForms
 			// The values fill, in order, Property, Data Type, Column Type, Header Text and Data
 			// Source.
 			string[] szParams = new string[] { pdsLc.Name, pdsLc.PropertyType.Name, "TextBoxColumn", pdsLc.Name, "..." };
+			// Mono raises CellValueChanged while Rows.Add fills the new row; the handlers skip it.
+			bool loading = bLoading;
+			bLoading = true;
 			dgFields.Rows.Add(szParams);
+			bLoading = loading;
 			dgFields.FirstDisplayedScrollingRowIndex = dgFields.RowCount - 1;
 			dgFields.Rows[dgFields.RowCount - 1].Selected = true;
 			dgFields.Rows[dgFields.RowCount - 1].Tag = fdsLc;
@@ -719,7 +723,10 @@ namespace TierDeveloper.Windows.Forms.ListForms
 
 			pFDs.MarkAdded = false;
 			string[] szParams = new string[] { pdsLc.Name, pdsLc.PropertyType.ToString(), szType, szHText, "...", "" };
+			bool loading = bLoading;
+			bLoading = true;
 			dgFields.Rows.Add(szParams);
+			bLoading = loading;
 			// Column type is locked for fields that already have a grid column.
 			dgFields.Rows[dgFields.Rows.Count - 1].Cells[2].ReadOnly = true;
 			dgFields.Rows[dgFields.Rows.Count - 1].Tag = pFDs;
@@ -753,7 +760,10 @@ namespace TierDeveloper.Windows.Forms.ListForms
 																						pCDs.Control.GetType().Name.ToString(), // CommnadType
 																						szTarget
 			};
+			bool loading = bLoading;
+			bLoading = true;
 			dgCommands.Rows.Add(szParams);
+			bLoading = loading;
 
 			// Adding Tool tip for button "Property Editor" and "Dependand Commands"
 			if (dgCommands.Rows.Count > 0)
@@ -788,7 +798,10 @@ namespace TierDeveloper.Windows.Forms.ListForms
 																						"", // Not Required Third Paranmeter
                                                                                         "",// Blank This column id for the dependent param
 			};
+				bool loading = bLoading;
+				bLoading = true;
 				dgCommands.Rows.Add(szParams);
+				bLoading = loading;
 
 				// Adding Tool tip for button "Property Editor" and "Dependand Commands"
 				if (dgCommands.Rows.Count > 0)
@@ -2666,7 +2679,7 @@ namespace TierDeveloper.Windows.Forms.ListForms
 
 		private void dgCommands_CellValueChanged(object sender, DataGridViewCellEventArgs e)
 		{
-			if (dgCommands.CurrentCell != null)
+			if (dgCommands.CurrentCell != null && !bLoading)
 			{
 				dgCommands.Rows[dgCommands.CurrentCell.RowIndex].Selected = true;
 

@@ -601,7 +601,11 @@ namespace TierDeveloper.Windows.Forms.ReadOnlyForms
                                 CType, "CreateNew", "None"
                         };
 
+                // Mono raises CellValueChanged while Rows.Add fills the new row; the handlers skip it.
+                bool loading = _bLoading;
+                _bLoading = true;
                 dgFields.Rows.Add(szRow);
+                _bLoading = loading;
                 dgFields.FirstDisplayedScrollingRowIndex = dgFields.RowCount - 1;
                 dgFields.Rows[dgFields.RowCount - 1].Selected = true;
                 // The descriptor lives in the row Tag. Cell edit handlers read it from there, not
@@ -682,7 +686,10 @@ namespace TierDeveloper.Windows.Forms.ReadOnlyForms
             }
             object[] selRow = { pDesc.Name, pDesc.PropertyType.ToString()
                                 , szValue, ctlName, validatorName, ""};
+            bool loading = _bLoading;
+            _bLoading = true;
             dgFields.Rows.Add(selRow);
+            _bLoading = loading;
             dgFields.Rows[dgFields.Rows.Count - 1].Cells[2].ReadOnly = true;
             dgFields.Rows[dgFields.Rows.Count - 1].Tag = pFDs;
             // Loaded fields already have controls, so they must not be created again on Apply.
@@ -715,7 +722,10 @@ namespace TierDeveloper.Windows.Forms.ReadOnlyForms
                             ((Control)(pCDs.Control)).GetType().Name.ToString(),
                             szTarget
                         };
+            bool loading = _bLoading;
+            _bLoading = true;
             dgCommands.Rows.Add(szRow);
+            _bLoading = loading;
 
             if (dgCommands.Rows.Count > 0)
             {
@@ -748,7 +758,10 @@ namespace TierDeveloper.Windows.Forms.ReadOnlyForms
                                 {
                                     "CreateNew", szName,"Button",szTarget,"",""
                                 };
+                bool loading = _bLoading;
+                _bLoading = true;
                 dgCommands.Rows.Add(szRow);
+                _bLoading = loading;
 
                 if (this.dgCommands.Rows.Count > 0)
                 {
@@ -1707,7 +1720,7 @@ namespace TierDeveloper.Windows.Forms.ReadOnlyForms
         //from column index 0 to 3.
         private void dgCommands_CellValueChanged(object sender, DataGridViewCellEventArgs e)
         {
-            if (dgCommands.CurrentCell != null)
+            if (dgCommands.CurrentCell != null && !_bLoading)
             {
                 dgCommands.Rows[dgCommands.CurrentCell.RowIndex].Selected = true;
                 // Descriptors are looked up by the selected row's position in CommandDescriptors.

@@ -16,15 +16,18 @@ namespace TierDeveloper.Windows.Forms
             List<int> orders = new List<int>();
             foreach (PropertyDescriptor pd in TypeDescriptor.GetProperties(value, attributes))
             {
-                PropertyAttributes pa = new PropertyAttributes();
+                PropertyAttributesProviderAttribute provider = (PropertyAttributesProviderAttribute)pd.Attributes[typeof(PropertyAttributesProviderAttribute)];
+                System.Reflection.MethodInfo method = provider != null ? provider.GetPropertyAttributesProvider(value) : null;
+                // The provider's parameter may be a subclass (the Web part's name for this class).
+                PropertyAttributes pa = method != null
+                    ? (PropertyAttributes)Activator.CreateInstance(method.GetParameters()[0].ParameterType)
+                    : new PropertyAttributes();
                 pa.DisplayName = pd.DisplayName;
                 pa.Category = pd.Category;
                 pa.IsBrowsable = pd.IsBrowsable;
                 PropertyOrderAttribute order = (PropertyOrderAttribute)pd.Attributes[typeof(PropertyOrderAttribute)];
                 pa.Order = order != null ? order.Order : 0;
 
-                PropertyAttributesProviderAttribute provider = (PropertyAttributesProviderAttribute)pd.Attributes[typeof(PropertyAttributesProviderAttribute)];
-                System.Reflection.MethodInfo method = provider != null ? provider.GetPropertyAttributesProvider(value) : null;
                 if (method != null)
                     method.Invoke(value, new object[] { pa });
 

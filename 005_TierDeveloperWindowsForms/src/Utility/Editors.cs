@@ -34,7 +34,7 @@ namespace TierDeveloper.Windows.Forms.Utility
                 Description("Select the Domain Object"),
                 Editor(typeof(ClassTypeEditor), typeof(UITypeEditor)),
                 Category("Data"),
-                TypeConverter("ClassTypeConverter"),
+                TypeConverter(typeof(TierDeveloper.Windows.Forms.Designer.ClassTypeConverter)),
                 PropertyAttributesProvider("ShowPersistenceObject")
             ]
             public Type PersistanceObject

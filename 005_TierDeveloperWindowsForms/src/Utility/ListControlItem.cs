@@ -41,7 +41,7 @@ namespace TierDeveloper.Windows.Forms.Utility
 		[Editor("TierDeveloper.Windows.Forms.Utility.ClassTypeEditor, TierDeveloper.Windows.Forms",(typeof (UITypeEditor))),
 		 Category("Data"),
 		 DefaultValue(null),
-		 TypeConverter("ClassTypeConverter"),
+		 TypeConverter(typeof(TierDeveloper.Windows.Forms.Designer.ClassTypeConverter)),
 		 Description("Select the Domain Object"),
 		PropertyAttributesProvider("ShowDomainObject")]
 		public System.Type DomainObject
@@ -53,7 +53,7 @@ namespace TierDeveloper.Windows.Forms.Utility
 		[Editor("TierDeveloper.Windows.Forms.Utility.ClassTypeEditor, TierDeveloper.Windows.Forms",(typeof (UITypeEditor))),
 		 Category("Data"),
 		 DefaultValue(null),
-		 TypeConverter("ClassTypeConverter"),
+		 TypeConverter(typeof(TierDeveloper.Windows.Forms.Designer.ClassTypeConverter)),
 		 Description("Select the Domain Object"),
 		PropertyAttributesProvider("ShowPersistenceObject")]
         public System.Type PersistanceObject

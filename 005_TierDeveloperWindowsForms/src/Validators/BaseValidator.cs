@@ -31,10 +31,16 @@ namespace TierDeveloper.Windows.Forms.Validators
             set
             {
                 if (_controlToValidate is Control)
+                {
                     ((Control)_controlToValidate).Validating -= new CancelEventHandler(Control_Validating);
+                    ((Control)_controlToValidate).Enter -= new EventHandler(Control_Enter);
+                }
                 _controlToValidate = value;
                 if (_controlToValidate is Control && !DesignMode)
+                {
                     ((Control)_controlToValidate).Validating += new CancelEventHandler(Control_Validating);
+                    ((Control)_controlToValidate).Enter += new EventHandler(Control_Enter);
+                }
             }
         }
 
@@ -61,6 +67,17 @@ namespace TierDeveloper.Windows.Forms.Validators
         }
 
         protected abstract bool EvaluateIsValid();
+
+        /// <summary>
+        /// Moves the check after the handlers added since (the control's data bindings, bound when
+        /// the form loads): Mono's binding handler sets Cancel from its own result, which would
+        /// undo a rejection made before it.
+        /// </summary>
+        private void Control_Enter(object sender, EventArgs e)
+        {
+            ((Control)sender).Validating -= new CancelEventHandler(Control_Validating);
+            ((Control)sender).Validating += new CancelEventHandler(Control_Validating);
+        }
 
         private void Control_Validating(object sender, CancelEventArgs e)
         {
