@@ -33,18 +33,21 @@ namespace DesignerHost
                 designer.PrintManager(edit);
                 designer.Verb(edit, "Initialization");
                 designer.PrintInitialization(edit);
+                designer.Verb(edit, "About");
 
                 ListFormManager list = designer.Add<ListFormManager>("listFormManager1");
                 designer.Verb(list, "Configure Binding");
                 designer.PrintManager(list);
                 designer.Verb(list, "Initialization");
                 designer.PrintInitialization(list);
+                designer.Verb(list, "About");
 
                 ReadOnlyFormManager view = designer.Add<ReadOnlyFormManager>("readOnlyFormManager1");
                 designer.Verb(view, "Configure Binding");
                 designer.PrintManager(view);
                 designer.Verb(view, "Initialization");
                 designer.PrintInitialization(view);
+                designer.Verb(view, "About");
 
                 SearchFormManager search = designer.Add<SearchFormManager>("searchFormManager1");
                 designer.Verb(search, "Configure Binding");
@@ -54,6 +57,7 @@ namespace DesignerHost
                 BindingSourceEx source = designer.Add<BindingSourceEx>("bindingSourceEx1");
                 designer.Verb(source, "Datasource");
                 log.WriteLine("bindingSourceEx1: DomainObject {0}, PersistenceObject {1}, Method {2}", source.DomainObject, source.PersistenceObject, source.Method);
+                designer.Verb(source, "About");
 
                 MenuManager menu = designer.Add<MenuManager>("menuManager1");
             menu.ParentForm = designer.Form;
@@ -96,7 +100,14 @@ namespace DesignerHost
             Form = (Form)Host.RootComponent;
             Form.Size = new System.Drawing.Size(640, 480);
             IComponentChangeService changes = (IComponentChangeService)Surface.GetService(typeof(IComponentChangeService));
-            changes.ComponentAdded += delegate { Added++; };
+            // Visual Studio's Control.Name answers the site's name; Mono's does not, so the designer sets it.
+            changes.ComponentAdded += delegate(object sender, ComponentEventArgs e)
+            {
+                Added++;
+                Control control = e.Component as Control;
+                if (control != null && control.Site != null && string.IsNullOrEmpty(control.Name))
+                    control.Name = e.Component.Site.Name;
+            };
             changes.ComponentChanged += delegate { Changed++; };
             _answerer = new DialogAnswerer(this);
         }
@@ -172,6 +183,12 @@ namespace DesignerHost
                 return "\"" + arg + "\"";
             if (arg is Type)
                 return "typeof(" + ((Type)arg).Name + ")";
+            if (arg is DataGridViewColumn)
+                return ((DataGridViewColumn)arg).Name;
+            if (arg is CommandDescriptor)
+                return ((CommandDescriptor)arg).ControlName;
+            if (arg is ListControlDescriptor || arg is ParameterDescriptor)
+                return Describe(arg);
             IComponent component = arg as IComponent;
             if (component != null && component.Site != null)
                 return component.Site.Name;
@@ -180,7 +197,7 @@ namespace DesignerHost
             {
                 List<string> items = new List<string>();
                 foreach (object item in array)
-                    items.Add(item is ParameterDescriptor ? Describe(item) : Show(item));
+                    items.Add(Show(item));
                 return arg.GetType().GetElementType().Name + "[" + array.Length + "]{" + string.Join(", ", items.ToArray()) + "}";
             }
             ICollection collection = arg as ICollection;
@@ -240,7 +257,6 @@ namespace DesignerHost
             listTarget.PrimaryMethodParameters = load.ParameterDescriptors;
             EditProperty(listTarget, "PrimaryMethodParameters");
 
-            ListControlDescriptor unused = null;
             ListCommandDescriptor fill = new ListCommandDescriptor(list);
             fill.TargetType = eTargetType.PersistenceMethod;
             ListControlItem listItem = new ListControlItem();
@@ -256,9 +272,22 @@ namespace DesignerHost
             bulk.CommandDescriptor = new EditCommandDescriptor(edit);
             bulk.CommandDescriptor.TargetType = eTargetType.PersistenceMethod;
             EditProperty(bulk, "PersistanceObject");
-            bulk.MethodDefinition = FindTarget("Search(");
+            bulk.MethodDefinition = FindTarget("GetPhoto(");
             bulk.PrimaryMethodParameters = bulk.CommandDescriptor.ParameterDescriptors;
             EditProperty(bulk, "PrimaryMethodParameters");
+
+            // A command that opens another form, its persistence object and the values it passes.
+            EditCommandDescriptor toForm = new EditCommandDescriptor(edit);
+            toForm.TargetType = eTargetType.Form;
+            FormTargetItem formTarget = new FormTargetItem();
+            formTarget.FormControl = edit;
+            formTarget.CommandDescriptor = toForm;
+            formTarget.ParameterDescriptors = toForm.ParameterDescriptors;
+            formTarget.TargetName = "CustomerListForm";
+            formTarget.AutoPopulate = true;
+            EditProperty(formTarget, "PersistenceObjectType");
+            formTarget.TargetMethod = FindControlTarget("Get(");
+            EditProperty(formTarget, "ParameterDescriptors");
 
             Button open = (Button)Host.CreateComponent(typeof(Button), "openCustomers");
             Form.Controls.Add(open);
@@ -271,6 +300,7 @@ namespace DesignerHost
             menuTarget.CommandDescriptor = menuCommand;
             menuTarget.TargetName = "CustomerListForm";
             menuTarget.AutoPopulate = true;
+            menuTarget.ParameterDescriptors = menuCommand.ParameterDescriptors;
             EditProperty(menuTarget, "PersistenceObjectType");
             menuTarget.TargetMethod = FindControlTarget("Get(");
             menuCommand.PrimaryTarget = menuTarget.TargetName;
@@ -470,8 +500,9 @@ namespace DesignerHost
                 case "PropertyEditor": Properties(dialog, step); break;
                 case "ParameterConfiguration": Parameters(dialog, step); break;
                 case "DependentsConfiguration": Check(dialog, "lstCommands", 0); Done(dialog, "btnOk"); break;
-                case "Initialization": Check(dialog, "lstParameters", 0); Choose(dialog, "cmbCommand", 1); Done(dialog, "btnOk"); break;
+                case "Initialization": Initialization(dialog); break;
                 case "SearchFormConfiguration": Search(dialog); break;
+                case "NamingConvention": ((TextBox)dialog.Controls["txtPattern"]).Text = "{0}{1}"; Done(dialog, "btnOk"); break;
                 case "SelectAssemblies": Reference(dialog, step); break;
                 case "RegularExpressionEditor": ((ListBox)dialog.Controls["lstStandard"]).SelectedIndex = 0; Done(dialog, "btnOk"); break;
                 default:
@@ -547,11 +578,15 @@ namespace DesignerHost
                     Click(dialog, "btnFldAdd");
                     if (edit)
                     {
+                        Click(dialog, "btnFldNConvention");
                         SetCell(dialog, fields, "CustomerId", 4, "NumericRangeValidator");
                         SetCell(dialog, fields, "Name", 4, "RequiredFieldValidator");
                         SetCell(dialog, fields, "Email", 4, "TextValidator");
                         SetCell(dialog, fields, "Email", 4, "RegularExpressionValidator");
                         SetCell(dialog, fields, "Balance", 4, "NumericValidator");
+                        // Mono's designer cannot site a DateTimePicker (its ControlDesigner sets Text to
+                        // the name), so the date is entered in a text box.
+                        SetCell(dialog, fields, "BirthDate", 2, "TextBox");
                         SetCell(dialog, fields, "BirthDate", 4, "DateValidator");
                         SetCell(dialog, fields, "BirthDate", 4, "DateRangeValidator");
                     }
@@ -595,8 +630,11 @@ namespace DesignerHost
             }
             else if (item is TargetItemForListControl)
             {
+                // A list loads all customers; a read-only form loads the one it shows.
                 TargetItemForListControl target = (TargetItemForListControl)item;
-                target.PrimaryMethod = FindTarget("GetAll(");
+                target.PrimaryMethod = Array.Exists(Targets.TargetList, t => t.Contains("GetAll(")) ? FindTarget("GetAll(") : FindTarget("Load(");
+                if (target.CommandDescriptor.ParameterDescriptors.Count > 0)
+                    _host.EditProperty(target, "PrimaryMethodParameters");
             }
             else if (item is BindingSourceEx)
             {
@@ -638,6 +676,17 @@ namespace DesignerHost
                     row.Cells["colValue"].Value = type == "String" ? "A" : "1";
                 }
             }
+            Done(dialog, "btnOk");
+        }
+
+        /// <summary>The form's values go to the edit form's id box; the manager's first command runs on opening.</summary>
+        private void Initialization(Form dialog)
+        {
+            FormManager manager = (FormManager)Get(dialog, "_manager");
+            if (manager is EditFormManager)
+                Check(dialog, "lstParameters", ((CheckedListBox)dialog.Controls["lstParameters"]).Items.IndexOf("CustomerIdTextBox"));
+            ComboBox commands = (ComboBox)dialog.Controls["cmbCommand"];
+            commands.SelectedIndex = commands.Items.IndexOf(manager.CommandDescriptors[0].ControlName);
             Done(dialog, "btnOk");
         }
 
@@ -691,7 +740,7 @@ namespace DesignerHost
         /// <summary>Presses the button that closes the dialog; if the dialog stays open (it refused), it is cancelled.</summary>
         private void Done(Form dialog, string button)
         {
-            _host.Answered.Add(dialog.GetType().Name);
+            _host.Answered.Add(dialog.GetType() == typeof(Form) ? dialog.Name : dialog.GetType().Name);
             Click(dialog, button);
         }
 

@@ -722,7 +722,7 @@ namespace TierDeveloper.Windows.Forms.ListForms
 			}
 
 			pFDs.MarkAdded = false;
-			string[] szParams = new string[] { pdsLc.Name, pdsLc.PropertyType.ToString(), szType, szHText, "...", "" };
+			string[] szParams = new string[] { pdsLc.Name, pdsLc.PropertyType.ToString(), szType, szHText, "..." }; // five columns: Mono refuses values beyond them
 			bool loading = bLoading;
 			bLoading = true;
 			dgFields.Rows.Add(szParams);

@@ -592,13 +592,13 @@ namespace TierDeveloper.Windows.Forms.ReadOnlyForms
                         FDesc.ControlType = typeof(Label);
                         break;
                 }
-                // The row order is Property, Type, Control Type, Control Name, and then "None",
-                // which has no matching column in the grid built here.
+                // The row order is Property, Type, Control Type, Control Name; the grid has no
+                // validator column, so no "None" (Mono refuses values beyond the columns).
                 string[] szRow =
                         {
                                 pDesc.Name,
                                 pDesc.PropertyType.ToString(),
-                                CType, "CreateNew", "None"
+                                CType, "CreateNew"
                         };
 
                 // Mono raises CellValueChanged while Rows.Add fills the new row; the handlers skip it.
@@ -685,7 +685,7 @@ namespace TierDeveloper.Windows.Forms.ReadOnlyForms
                 validatorName = "None";
             }
             object[] selRow = { pDesc.Name, pDesc.PropertyType.ToString()
-                                , szValue, ctlName, validatorName, ""};
+                                , szValue, ctlName }; // four columns: Mono refuses values beyond them
             bool loading = _bLoading;
             _bLoading = true;
             dgFields.Rows.Add(selRow);

@@ -210,6 +210,7 @@ namespace TierDeveloper.Windows.Forms.SearchForms
                         search = new SearchCommandDescriptor(button, _manager, _manager.PersistenceObject, method, new ParameterDescriptor[0],
                             new SearchCommandDescriptor[0]);
                     Common.SplitMethodDefinition(_manager.PersistenceObject, search, false);
+                    BindParametersToFields(search);
                     AddCommand(search, button, "Search");
                 }
                 if (chkClear.Checked)
@@ -225,6 +226,34 @@ namespace TierDeveloper.Windows.Forms.SearchForms
             }
             DialogResult = DialogResult.OK;
             Close();
+        }
+
+        /// <summary>
+        /// A search parameter named like a criteria field (e.g. "name" and Name) takes its value
+        /// from that field's box; the others keep the defaults the method's signature gave them.
+        /// </summary>
+        private void BindParametersToFields(SearchCommandDescriptor search)
+        {
+            foreach (MethodInfo method in _manager.PersistenceObject.GetMethods())
+            {
+                ParameterInfo[] infos = method.GetParameters();
+                if (method.Name != search.PrimaryTarget || infos.Length != search.ParameterDescriptors.Count)
+                    continue;
+                for (int i = 0; i < infos.Length; i++)
+                {
+                    ParameterDescriptor pd = search.ParameterDescriptors[i];
+                    foreach (FieldDescriptor fd in _manager.FieldDescriptors)
+                    {
+                        if (pd.ParameterType == ParameterType.eHardCoded && string.Equals(fd.Field, infos[i].Name, StringComparison.OrdinalIgnoreCase))
+                        {
+                            pd.ParameterType = ParameterType.eFromControl;
+                            pd.Control = fd.Control;
+                            pd.ParameterValue = null;
+                        }
+                    }
+                }
+                return;
+            }
         }
 
         private void AddField(IDesignerHost host, Control parent, string field)
