@@ -1,5 +1,6 @@
-// Designer-host example: does Visual Studio's designer part for the Windows Forms components and
-// prints what each verb, component editor and type editor put on the form. Run under xvfb-run.
+// Designer-host example: does Visual Studio's designer part for the Windows Forms components and the
+// web form managers (WebDesigners.cs), and prints what each verb, action, component editor and type
+// editor put on the form or page. Run under xvfb-run.
 using System;
 using System.Windows.Forms;
 
@@ -15,6 +16,7 @@ namespace DesignerHost
                 Console.WriteLine("unhandled: " + e.Exception);
             };
             WinFormsDesigners.Run(Console.Out);
+            WebDesigners.Run(Console.Out);
             return 0;
         }
     }

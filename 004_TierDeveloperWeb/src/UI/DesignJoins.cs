@@ -24,7 +24,7 @@ namespace TierDeveloper.Web.UI.Dialogs
     public class ObjectSelection : TierDeveloper.Windows.Forms.Dialogs.ObjectSelection
     {
         public ObjectSelection(PageType pageType)
-            : base(pageType == PageType.DomainObjectPage ? TierDeveloper.Windows.Forms.PageType.DomainObjectPage : TierDeveloper.Windows.Forms.PageType.PersistentObjectPage) { }
+            : base((TierDeveloper.Windows.Forms.PageType)pageType) { } // same members, same order
     }
 
     public class PropertyEditor : TierDeveloper.Windows.Forms.Dialogs.PropertyEditor

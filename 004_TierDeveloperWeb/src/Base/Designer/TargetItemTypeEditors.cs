@@ -59,6 +59,25 @@ namespace TierDeveloper.Web.Base.Designer
         }
     }
 
+    /// <summary>Parameters of a search's list item and of its bulk (persistence) item, named by string in ListItem.cs.</summary>
+    public class ListItemTypeEditor : CommandParameterTypeEditor
+    {
+        public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
+        {
+            ListControlItem ti = (ListControlItem)context.Instance;
+            return Edit(ti.FormControl, ti.CommandDescriptor, ti.MethodDefinition, value);
+        }
+    }
+
+    public class BulkItemTypeEditor : CommandParameterTypeEditor
+    {
+        public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
+        {
+            BulkControlItem ti = (BulkControlItem)context.Instance;
+            return Edit(ti.FormControl, ti.CommandDescriptor, ti.MethodDefinition, value);
+        }
+    }
+
     /// <summary>Parameters given to a target form (query string prmN) or its load method.</summary>
     public class FormParameterTypeEditor : CommandParameterTypeEditor
     {
@@ -84,7 +103,7 @@ namespace TierDeveloper.Web.Base.Designer
 
 namespace TierDeveloper.Web.UI.WebControls.Designer
 {
-    /// <summary>The persistence class of a target form, chosen in ObjectSelection.</summary>
+    /// <summary>The persistence (or, for a Domain* property, domain) class, chosen in ObjectSelection.</summary>
     public class TargetItemTypeEditor : UITypeEditor
     {
         public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
@@ -94,7 +113,8 @@ namespace TierDeveloper.Web.UI.WebControls.Designer
 
         public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
         {
-            using (ObjectSelection dlg = new ObjectSelection(PageType.PersistentObjectPage))
+            bool domain = context != null && context.PropertyDescriptor != null && context.PropertyDescriptor.Name.StartsWith("Domain");
+            using (ObjectSelection dlg = new ObjectSelection(domain ? PageType.DomainObjectPage : PageType.PersistentObjectPage))
             {
                 dlg.SelectedObject = value as Type;
                 ITypeDiscoveryService discovery = provider == null ? null : (ITypeDiscoveryService)provider.GetService(typeof(ITypeDiscoveryService));
@@ -108,6 +128,21 @@ namespace TierDeveloper.Web.UI.WebControls.Designer
         public override bool GetPaintValueSupported(ITypeDescriptorContext context)
         {
             return false;
+        }
+    }
+
+    /// <summary>The class editors ListItem.cs names by string.</summary>
+    public class TargetListTypeEditor : TargetItemTypeEditor { }
+
+    public class PersistenceItemTypeEditor : TargetItemTypeEditor { }
+
+    /// <summary>ListValidator keeps the chosen class by its full name.</summary>
+    public class ListValidatorTypeEditor : TargetItemTypeEditor
+    {
+        public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
+        {
+            Type chosen = base.EditValue(context, provider, null) as Type;
+            return chosen == null ? value : chosen.FullName;
         }
     }
 }
