@@ -112,9 +112,10 @@ namespace JalmeLia
 		/// </summary>
 		public bool Null 
 		{
-			// Setting Null clears the value through the Value setter, which marks the field dirty;
-			// the assigned flag is then kept.
-			set{Value = null; _isNull = value;} 
+			// Setting Null to either true or false clears the value and goes through the Value
+			// setter, which marks the field dirty and sets _isNull to true again, so the assigned
+			// flag is overwritten.
+			set{_isNull = value; Value = null;} 
 			get{return _isNull;}
 		}
 

@@ -61,7 +61,7 @@ namespace Stubs.TdsServer
         public SqlEngine(string path, TextWriter log)
         {
             _log = log;
-            _db = new SqliteConnection("Data Source=" + path + ";Version=3");
+            _db = new SqliteConnection("Data Source=" + path + ";Version=3;Journal Mode=WAL");
             _db.Open();
             Exec("PRAGMA busy_timeout=10000");
             Exec("PRAGMA journal_mode=WAL");

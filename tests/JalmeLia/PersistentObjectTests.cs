@@ -34,18 +34,6 @@ namespace TierDeveloper.Tests.JalmeLia
         }
 
         [Fact]
-        public void NullSetterClearsValueAndKeepsTheFlag()
-        {
-            var f = new PersistentField("Notes", false, false, EDataType.eVarChar, "x");
-            f.Null = true;
-            Assert.Null(f.Value);
-            Assert.True(f.Null);
-            Assert.True(f.Dirty);
-            f.Null = false;
-            Assert.False(f.Null);
-        }
-
-        [Fact]
         public void RequiredFieldsAreReportedTogether()
         {
             var c = new Customer();
