@@ -19,7 +19,7 @@ using System.Reflection;
 namespace TierDeveloper.Windows.Forms
 {
     [TypeConverter(typeof(PropertiesDeluxeTypeConverter))]
-    [Designer("TierDeveloper.Windows.Forms.BindingSourceExDesigner, TierDeveloper.Windows.Forms")]
+    [Designer(typeof(BindingSourceExDesigner))]
     [ToolboxItem(false)]
     public class BindingSourceEx : System.Windows.Forms.BindingSource, ISupportInitialize
     {
@@ -41,7 +41,7 @@ namespace TierDeveloper.Windows.Forms
         [PropertyOrder(0)]
         [Category("Look Up Values")]
         [Description("Select the Domain Object")]
-        [System.ComponentModel.EditorAttribute("TierDeveloper.Windows.Forms.Utility.ClassTypeEditor, TierDeveloper.Windows.Forms", typeof(System.Drawing.Design.UITypeEditor))]
+        [System.ComponentModel.EditorAttribute(typeof(ClassTypeEditor), typeof(System.Drawing.Design.UITypeEditor))]
         public Type DomainObject
         {
             get { return _domainObject; }
@@ -60,7 +60,7 @@ namespace TierDeveloper.Windows.Forms
         [PropertyOrder(3)]
         [Category("Look Up Values")]
         [Description("Select the Persistence Object")]
-        [System.ComponentModel.EditorAttribute("TierDeveloper.Windows.Forms.Utility.ClassTypeEditor, TierDeveloper.Windows.Forms", typeof(System.Drawing.Design.UITypeEditor))]
+        [System.ComponentModel.EditorAttribute(typeof(ClassTypeEditor), typeof(System.Drawing.Design.UITypeEditor))]
         public Type PersistenceObject
         {
             get { return _persistenceObject; }

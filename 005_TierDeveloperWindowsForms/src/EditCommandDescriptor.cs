@@ -13,7 +13,7 @@ namespace TierDeveloper.Windows.Forms
     /// Command for an edit form. It either clears the form, opens another form, or calls a method
     /// on the persistence object and rebinds the data source with the result.
     /// </summary>
-    [TypeConverter("TierDeveloper.Windows.Forms.Designer.EditCommandDescriptorTypeConverter, TierDeveloper.Windows.Forms")]
+    [TypeConverter(typeof(EditCommandDescriptorTypeConverter))]
     public class EditCommandDescriptor : CommandDescriptor
     {
         private EditFormManager _bindingMgr;

@@ -26,7 +26,7 @@ namespace TierDeveloper.Windows.Forms
 	/// decides which object the bound controls show and edit.
 	/// </summary>
 	[Serializable]
-	[Designer("TierDeveloper.Windows.Forms.Designer.EditFormManagerDesigner, TierDeveloper.Windows.Forms")]
+	[Designer(typeof(EditFormManagerDesigner))]
     [Category("IxteVik WinControls")][ToolboxItem(true)]
     [ToolboxBitmap(typeof(EditFormManager),"Images.editformmanager.bmp")]
 	public class EditFormManager : FormManager

@@ -29,7 +29,7 @@ namespace TierDeveloper.Windows.Forms
     /// result is passed to PopulateDataSource.
     /// </summary>
     [Serializable]
-    [ToolboxItem(true), Category("IxteVik WinControls"), Designer("TierDeveloper.Windows.Forms.Designer.FormManagerDesigner, TierDeveloper.Windows.Forms")]
+    [ToolboxItem(true), Category("IxteVik WinControls"), Designer(typeof(FormManagerDesigner))]
     public abstract class FormManager : System.ComponentModel.Component, System.ComponentModel.ISupportInitialize
     {
         #region Prooperties

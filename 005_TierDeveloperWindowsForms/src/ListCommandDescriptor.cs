@@ -8,7 +8,7 @@ namespace TierDeveloper.Windows.Forms
     /// Command bound to a list form control. Its target type decides whether clicking it opens a
     /// form, resets the data source, or calls a persistence method.
     /// </summary>
-    [TypeConverterAttribute("TierDeveloper.Windows.Forms.Designer.ListCommandDescriptorTypeConverter, TierDeveloper.Windows.Forms")]
+    [TypeConverterAttribute(typeof(ListCommandDescriptorTypeConverter))]
     public class ListCommandDescriptor : CommandDescriptor
     {
         ListFormManager _bindingMgr;

@@ -13,7 +13,7 @@ using System.Drawing.Drawing2D;
 namespace TierDeveloper.Windows.Forms
 {
     [global::System.Serializable()]
-    [global::System.ComponentModel.Designer("TierDeveloper.Windows.Forms.Designer.ListFormManagerDesigner, TierDeveloper.Windows.Forms")]
+    [global::System.ComponentModel.Designer(typeof(ListFormManagerDesigner))]
     [ToolboxItem(true)]
     [Category("IxteVik WinControls")]
     [ToolboxBitmap(typeof(ListFormManager), "Images.listformmanager.bmp")]

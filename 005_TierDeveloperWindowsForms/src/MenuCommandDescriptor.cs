@@ -14,7 +14,7 @@ namespace TierDeveloper.Windows.Forms
     /// Command for a menu, toolbar or link control that opens a target form inside the hosting MDI
     /// form and passes it parameters through a HashTable property.
     /// </summary>
-    [TypeConverter("TierDeveloper.Windows.Forms.Designer.MenuCommandDescriptorTypeConverter, TierDeveloper.Windows.Forms")]
+    [TypeConverter(typeof(MenuCommandDescriptorTypeConverter))]
     public class MenuCommandDescriptor : CommandDescriptor
     {
         private Control _container;

@@ -101,8 +101,7 @@ namespace TierDeveloper.Windows.Forms
 		}
 
 		/// <summary>
-		/// The discovery service supplies the assembly list shown on both pages and is also handed
-		/// to the pages themselves.
+		/// The discovery service supplies the assembly list shown on both pages.
 		/// </summary>
 		public ObjectSelectionWizard(System.ComponentModel.Design.ITypeDiscoveryService typeDescoveryService)
 			: this()

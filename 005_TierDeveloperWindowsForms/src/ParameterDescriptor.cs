@@ -10,7 +10,7 @@ namespace TierDeveloper.Windows.Forms
     ///     Describes a parameter whose value comes from a domain object, a control,
     ///     a grid column or a hard coded value.
     /// </summary>
-    [TypeConverterAttribute("TierDeveloper.Windows.Forms.Designer.ParameterDescriptorTypeConverter, TierDeveloper.Windows.Forms")]
+    [TypeConverterAttribute(typeof(ParameterDescriptorTypeConverter))]
     public class ParameterDescriptor : IDisposable
     {
         #region Fields

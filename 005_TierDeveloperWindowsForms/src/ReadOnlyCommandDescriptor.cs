@@ -16,7 +16,7 @@ namespace TierDeveloper.Windows.Forms
     /// collected values, or calls a persistence method with values from the screen and then clicks
     /// dependent commands.
     /// </summary>
-    [TypeConverter("TierDeveloper.Windows.Forms.Designer.ReadOnlyCommandDescriptorTypeConverter, TierDeveloper.Windows.Forms")]
+    [TypeConverter(typeof(ReadOnlyCommandDescriptorTypeConverter))]
     public class ReadOnlyCommandDescriptor : CommandDescriptor
     {
         #region Member Variables

@@ -21,7 +21,7 @@ using System.Drawing;
 namespace TierDeveloper.Windows.Forms
 {
     [Category("IxteVik WinControls"), Serializable]
-    [Designer("TierDeveloper.Windows.Forms.Designer.ReadOnlyFormManagerDesigner, TierDeveloper.Windows.Forms"),
+    [Designer(typeof(TierDeveloper.Windows.Forms.Designer.ReadOnlyFormManagerDesigner)),
     ToolboxBitmap(typeof(ReadOnlyFormManager), "Images.readonlyformmanager.bmp"),
     ToolboxItem(true)
     ]
@@ -51,8 +51,7 @@ namespace TierDeveloper.Windows.Forms
         }
 
         /// <summary>
-        /// Only commands that are parameterized links acting instead of the action event are
-        /// switched. The type checks are exact, so subclasses of Button or LinkLabel are left
+        /// Only commands that are parameterized links whose target is a form are switched. The type checks are exact, so subclasses of Button or LinkLabel are left
         /// unchanged.
         /// </summary>
         public override void SetAccessability(bool enabled)

@@ -8,7 +8,7 @@ using TierDeveloper.Windows.Forms.Designer;
 
 namespace TierDeveloper.Windows.Forms
 {
-    [TypeConverter("TierDeveloper.Windows.Forms.Designer.SearchCommandDescriptorTypeConverter, TierDeveloper.Windows.Forms")]
+    [TypeConverter(typeof(SearchCommandDescriptorTypeConverter))]
 	public class SearchCommandDescriptor : CommandDescriptor
     {
         #region Declarations

@@ -21,7 +21,7 @@ namespace TierDeveloper.Windows.Forms
     [Category("IxteVik WinControls")]
     [ToolboxBitmap(typeof(SearchFormManager), "Images.searchformmanager.bmp")]
     [ToolboxItem(true)]
-    [Designer("TierDeveloper.Windows.Forms.Designer.SearchFormManagerDesigner, TierDeveloper.Windows.Forms")]
+    [Designer(typeof(SearchFormManagerDesigner))]
     public class SearchFormManager : FormManager
     {
         #region Global Variables

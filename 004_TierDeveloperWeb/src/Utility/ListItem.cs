@@ -74,7 +74,7 @@ namespace TierDeveloper.Web.Utility
         [Browsable(true),
         Category("Data"),
         TierDeveloper.Web.UI.WebControls.PropertyAttributesProviderAttribute("ShowDomainObject"),
-        Editor("TierDeveloper.Web.UI.WebControls.Designer.TargetListTypeEditor, TierDeveloper.Web", typeof(UITypeEditor)),
+        Editor(typeof(TierDeveloper.Web.UI.WebControls.Designer.TargetListTypeEditor), typeof(UITypeEditor)),
         DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public Type DomainObjectType
         {
@@ -103,7 +103,7 @@ namespace TierDeveloper.Web.Utility
         [Browsable(true),
         Category("Data"),
         TierDeveloper.Web.UI.WebControls.PropertyAttributesProviderAttribute("ShowPersistenceObject"),
-        Editor("TierDeveloper.Web.UI.WebControls.Designer.TargetListTypeEditor, TierDeveloper.Web", typeof(UITypeEditor)),
+        Editor(typeof(TierDeveloper.Web.UI.WebControls.Designer.TargetListTypeEditor), typeof(UITypeEditor)),
         DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public Type PersistenceObjectType
         {
@@ -208,7 +208,7 @@ namespace TierDeveloper.Web.Utility
         DefaultValue(""),
         Description("Specify method Parameters"),
         TierDeveloper.Web.UI.WebControls.PropertyAttributesProviderAttribute("ShowParameters"),
-        Editor("TierDeveloper.Web.Base.Designer.ListItemTypeEditor, TierDeveloper.Web", typeof(UITypeEditor)),
+        Editor(typeof(TierDeveloper.Web.Base.Designer.ListItemTypeEditor), typeof(UITypeEditor)),
         DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public TierDeveloper.Web.UI.WebControls.DescritporCollection<TierDeveloper.Web.UI.WebControls.ParameterDescriptor> PrimaryMethodParameters
         {
@@ -386,7 +386,7 @@ namespace TierDeveloper.Web.Utility
         [Browsable(true),
         Category("Data"),
         TierDeveloper.Web.UI.WebControls.PropertyAttributesProviderAttribute("ShowPersistenceObject"),
-        Editor("TierDeveloper.Web.UI.WebControls.Designer.PersistenceItemTypeEditor, TierDeveloper.Web", typeof(UITypeEditor)),
+        Editor(typeof(TierDeveloper.Web.UI.WebControls.Designer.PersistenceItemTypeEditor), typeof(UITypeEditor)),
         DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public Type PersistenceObjectType
         {
@@ -466,7 +466,7 @@ namespace TierDeveloper.Web.Utility
         DefaultValue(""),
         Description("Specify method Parameters"),
         TierDeveloper.Web.UI.WebControls.PropertyAttributesProviderAttribute("ShowParameters"),
-        Editor("TierDeveloper.Web.Base.Designer.BulkItemTypeEditor, TierDeveloper.Web", typeof(UITypeEditor)),
+        Editor(typeof(TierDeveloper.Web.Base.Designer.BulkItemTypeEditor), typeof(UITypeEditor)),
         DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public TierDeveloper.Web.UI.WebControls.DescritporCollection<TierDeveloper.Web.UI.WebControls.ParameterDescriptor> PrimaryMethodParameters
         {

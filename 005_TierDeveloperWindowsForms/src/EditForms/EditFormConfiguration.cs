@@ -1046,7 +1046,7 @@ namespace TierDeveloper.Windows.Forms.EditForms
         /// </summary>
         private void RemoveFieldDescriptor(String sName)
         {
-            BindingManager.FieldDescriptors.Remove(Common.GetFieldDescriptorByFieldName(BindingManager.FieldDescriptors, sName));
+            BindingManager.FieldDescriptors.Remove(sName);
         }
 
         /// <summary>

@@ -870,7 +870,7 @@ namespace TierDeveloper.Windows.Forms.ListForms
 		/// <param name="sName"></param>
 		private void RemoveFieldDescriptor(string sName)
 		{
-			FieldDescriptor fDesc = Common.GetFieldDescriptorByFieldName(BindingManager.FieldDescriptors, sName);
+			FieldDescriptor fDesc = BindingManager.FieldDescriptors.Get(sName);
 			RemoveFieldDescriptor(fDesc);
 		}
 

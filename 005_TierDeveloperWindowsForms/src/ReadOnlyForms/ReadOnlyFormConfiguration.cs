@@ -838,7 +838,7 @@ namespace TierDeveloper.Windows.Forms.ReadOnlyForms
         // Removing field descriptor.
         private void RemoveFieldDescriptor(string sName)
         {
-            BindingManager.FieldDescriptors.Remove(Common.GetFieldDescriptorByFieldName(BindingManager.FieldDescriptors, sName));
+            BindingManager.FieldDescriptors.Remove(sName);
         }
 
         private void RemoveFieldDescriptor(FieldDescriptor fDesc)

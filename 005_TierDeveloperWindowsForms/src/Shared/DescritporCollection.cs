@@ -16,5 +16,23 @@ namespace TierDeveloper.Windows.Forms
             : base(items)
         {
         }
+
+        /// <summary>Returns the first descriptor whose ControlName is controlName, or null.</summary>
+        public T Get(string controlName)
+        {
+            System.Reflection.PropertyInfo name = typeof(T).GetProperty("ControlName");
+            if (name != null)
+                foreach (T descriptor in this)
+                    if ((string)name.GetValue(descriptor, null) == controlName)
+                        return descriptor;
+            return default(T);
+        }
+
+        /// <summary>Removes the first descriptor whose ControlName is controlName.</summary>
+        public bool Remove(string controlName)
+        {
+            T descriptor = Get(controlName);
+            return descriptor != null && Remove(descriptor);
+        }
     }
 }

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Drawing.Design;
 
 using TierDeveloper.Windows.Forms.Designer;
+using TierDeveloper.Windows.Forms.Base.Designer;
 
 namespace TierDeveloper.Windows.Forms.Utility
 {
@@ -38,7 +39,7 @@ namespace TierDeveloper.Windows.Forms.Utility
 			this.MethodDefinition = method;
 		}
 
-		[Editor("TierDeveloper.Windows.Forms.Utility.ClassTypeEditor, TierDeveloper.Windows.Forms",(typeof (UITypeEditor))),
+		[Editor(typeof(ClassTypeEditor),(typeof (UITypeEditor))),
 		 Category("Data"),
 		 DefaultValue(null),
 		 TypeConverter(typeof(TierDeveloper.Windows.Forms.Designer.ClassTypeConverter)),
@@ -50,7 +51,7 @@ namespace TierDeveloper.Windows.Forms.Utility
 			set {_domainObject = value;}
 		}
 		
-		[Editor("TierDeveloper.Windows.Forms.Utility.ClassTypeEditor, TierDeveloper.Windows.Forms",(typeof (UITypeEditor))),
+		[Editor(typeof(ClassTypeEditor),(typeof (UITypeEditor))),
 		 Category("Data"),
 		 DefaultValue(null),
 		 TypeConverter(typeof(TierDeveloper.Windows.Forms.Designer.ClassTypeConverter)),
@@ -71,7 +72,7 @@ namespace TierDeveloper.Windows.Forms.Utility
 
 		[
 		Category("Data"),
-		Editor("TierDeveloper.Windows.Forms.Base.Designer.ListItemTypeEditor, TierDeveloper.Windows.Forms", typeof(UITypeEditor)),
+		Editor(typeof(ListItemTypeEditor), typeof(UITypeEditor)),
 		DefaultValue(""),
 		Description("Specify method Parameters"),
 		PropertyAttributesProvider("ShowParameters")]

@@ -60,7 +60,7 @@ namespace TierDeveloper.Windows.Forms.Validators
         #region properties
         [
             Description("Select the Domain Object"),
-            Editor("TierDeveloper.Windows.Forms.Utility.ClassTypeEditor, TierDeveloper.Windows.Forms", typeof(UITypeEditor)),
+            Editor(typeof(ClassTypeEditor), typeof(UITypeEditor)),
             PropertyOrder(0),
             Category("Look Up Values")
         ]
@@ -102,7 +102,7 @@ namespace TierDeveloper.Windows.Forms.Validators
 
         [
             Description("Select the Persistence Object"),
-            Editor("TierDeveloper.Windows.Forms.Utility.ClassTypeEditor, TierDeveloper.Windows.Forms", typeof(UITypeEditor)),
+            Editor(typeof(ClassTypeEditor), typeof(UITypeEditor)),
             PropertyOrder(3),
             Category("Look Up Values")
         ]

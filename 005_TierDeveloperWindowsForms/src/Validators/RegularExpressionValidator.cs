@@ -27,7 +27,7 @@ namespace TierDeveloper.Windows.Forms.Validators {
             InitializeComponent();
         }
 
-        [System.ComponentModel.Editor("TierDeveloper.Windows.Forms.Validators.RegularExpressionTypeEditor, TierDeveloper.Windows.Forms", typeof(System.Drawing.Design.UITypeEditor)), Description("Provide Validation Expression for Regular Expression Validator")]
+        [System.ComponentModel.Editor(typeof(RegularExpressionTypeEditor), typeof(System.Drawing.Design.UITypeEditor)), Description("Provide Validation Expression for Regular Expression Validator")]
         public string ValidationExpression {
             get {
                 return this.validationExpression;

@@ -72,6 +72,10 @@ namespace TierDeveloper.Web.UI.Dialogs
         private readonly FormManager _formManager;
         private DescritporCollection<ParameterDescriptor> _parameters;
         private readonly DataGridView _grid;
+        private Type _selectedObject;
+        private string _selectedCommand;
+        private string _selectedTarget;
+        private string _methodDefinition;
 
         public ParameterConfiguration(FormManager formManager)
             : base("Parameters", new DataGridView(), new Size(480, 260))
@@ -90,13 +94,29 @@ namespace TierDeveloper.Web.UI.Dialogs
             OkButton.Click += delegate { Apply(); };
         }
 
-        public Type SelectedObject { get; set; }
+        public Type SelectedObject
+        {
+            get { return _selectedObject; }
+            set { _selectedObject = value; }
+        }
 
-        public string SelectedCommand { get; set; }
+        public string SelectedCommand
+        {
+            get { return _selectedCommand; }
+            set { _selectedCommand = value; }
+        }
 
-        public string SelectedTarget { get; set; }
+        public string SelectedTarget
+        {
+            get { return _selectedTarget; }
+            set { _selectedTarget = value; }
+        }
 
-        public string MethodDefinition { get; set; }
+        public string MethodDefinition
+        {
+            get { return _methodDefinition; }
+            set { _methodDefinition = value; }
+        }
 
         public DescritporCollection<ParameterDescriptor> ParameterDescriptors
         {

@@ -147,7 +147,7 @@ namespace TierDeveloper.Web.UI.Validators
         Category("Look Up Values"),
         Description("Select the Domain Object"),
         DefaultValue(""),
-        Editor("TierDeveloper.Web.UI.WebControls.Designer.ListValidatorTypeEditor, TierDeveloper.Web", typeof(UITypeEditor))
+        Editor(typeof(ListValidatorTypeEditor), typeof(UITypeEditor))
         ]
         public string DomainObject
         {
@@ -176,7 +176,7 @@ namespace TierDeveloper.Web.UI.Validators
         Category("Look Up Values"),
         Description("Select the Persistence Object"),
         DefaultValue(""),
-        Editor("TierDeveloper.Web.UI.WebControls.Designer.ListValidatorTypeEditor, TierDeveloper.Web", typeof(UITypeEditor))
+        Editor(typeof(ListValidatorTypeEditor), typeof(UITypeEditor))
         ]
         public string PersistenceObject
         {

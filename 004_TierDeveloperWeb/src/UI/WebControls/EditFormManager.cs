@@ -20,7 +20,7 @@ namespace TierDeveloper.Web.UI.WebControls
 	[ParseChildren(true)]
 	[Category("TierDeveloper Web Controls")]
 	[ToolboxData("<{0}:EditFormManager runat=server></{0}:EditFormManager1>")]
-	[Designer("TierDeveloper.Web.UI.WebControls.Designer.EditFormManagerDesigner, TierDeveloper.Web")]
+	[Designer(typeof(EditFormManagerDesigner))]
 	[AspNetHostingPermission(SecurityAction.Demand, Level = AspNetHostingPermissionLevel.Minimal), 
 	AspNetHostingPermission(SecurityAction.InheritanceDemand, Level = AspNetHostingPermissionLevel.Minimal)]
 	public class EditFormManager : FormManager

@@ -21,6 +21,8 @@ namespace TierDeveloper.Web.UI.WebControls
         private Color _foreColor;
         private Color _backColor;
         private bool _filling;
+        private IWindowsFormsEditorService _iwfes;
+        private ITypeDescriptorContext _itdc;
 
         public EditorHatchStyleUI(HatchStyle hatchStyle, Color foreColor, Color backColor)
         {
@@ -38,9 +40,17 @@ namespace TierDeveloper.Web.UI.WebControls
             _filling = false;
         }
 
-        public IWindowsFormsEditorService IWFES { get; set; }
+        public IWindowsFormsEditorService IWFES
+        {
+            get { return _iwfes; }
+            set { _iwfes = value; }
+        }
 
-        public ITypeDescriptorContext ITDC { get; set; }
+        public ITypeDescriptorContext ITDC
+        {
+            get { return _itdc; }
+            set { _itdc = value; }
+        }
 
         public HatchStyle HatchStyle
         {

@@ -15,7 +15,7 @@ namespace TierDeveloper.Web.UI.WebControls
     [ToolboxData("<{0}:ListFormManager runat=server></{0}:ListFormManager>")]
     [ParseChildren(true), PersistChildren(false)]
     [DefaultProperty("FieldDescriptors")]
-    [Designer("TierDeveloper.Web.UI.WebControls.Designer.ListFormManagerDesigner, TierDeveloper.Web")]
+    [Designer(typeof(TierDeveloper.Web.UI.WebControls.Designer.ListFormManagerDesigner))]
     [Category("TierDeveloper Web Controls")]
     [AspNetHostingPermission(SecurityAction.Demand, Level = AspNetHostingPermissionLevel.Minimal), AspNetHostingPermission(SecurityAction.InheritanceDemand, Level = AspNetHostingPermissionLevel.Minimal)]
     public class ListFormManager : FormManager

@@ -19,7 +19,7 @@ namespace TierDeveloper.Web.UI.WebControls
     DefaultProperty("FieldDescriptors"),
     PersistChildren(false),
     ParseChildren(true),
-    Designer("TierDeveloper.Web.UI.WebControls.Designer.ReadOnlyFormManagerDesigner, TierDeveloper.Web"),
+    Designer(typeof(ReadOnlyFormManagerDesigner)),
     AspNetHostingPermission(SecurityAction.Demand, Level = AspNetHostingPermissionLevel.Minimal),
     AspNetHostingPermission(SecurityAction.InheritanceDemand, Level = AspNetHostingPermissionLevel.Minimal),
     Category("TierDeveloper Web Controls")

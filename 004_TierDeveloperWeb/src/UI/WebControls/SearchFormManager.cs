@@ -20,7 +20,7 @@ namespace TierDeveloper.Web.UI.WebControls
     DefaultProperty("FieldDescriptors"),
     PersistChildren(false),
     ParseChildren(true),
-    Designer("TierDeveloper.Web.UI.WebControls.Designer.SearchFormManagerDesigner, TierDeveloper.Web"),
+    Designer(typeof(SearchFormManagerDesigner)),
     AspNetHostingPermission(SecurityAction.Demand, Level = AspNetHostingPermissionLevel.Minimal),
     AspNetHostingPermission(SecurityAction.InheritanceDemand, Level = AspNetHostingPermissionLevel.Minimal),
     Category("TierDeveloper Web Controls")

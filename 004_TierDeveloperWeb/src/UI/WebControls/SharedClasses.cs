@@ -4,19 +4,7 @@ using System;
 // one-line subclasses give them the names 004's callers use.
 namespace TierDeveloper.Web.UI.WebControls
 {
-    public class DescritporCollection<T> : TierDeveloper.Windows.Forms.DescritporCollection<T>
-    {
-        /// <summary>Removes the first descriptor whose ControlName is controlName (the list dialog's call).</summary>
-        public bool Remove(string controlName)
-        {
-            System.Reflection.PropertyInfo name = typeof(T).GetProperty("ControlName");
-            int index = name == null ? -1 : FindIndex(d => (string)name.GetValue(d, null) == controlName);
-            if (index < 0)
-                return false;
-            RemoveAt(index);
-            return true;
-        }
-    }
+    public class DescritporCollection<T> : TierDeveloper.Windows.Forms.DescritporCollection<T> { }
 
     public class PropertyAttributes : TierDeveloper.Windows.Forms.PropertyAttributes { }
 

@@ -128,6 +128,7 @@ namespace TierDeveloper.Web.UI.WebControls.Designer
         {
             private readonly IServiceProvider _site;
             private readonly IWin32Window _owner;
+            private bool _accepted;
 
             public EditorService(IServiceProvider site, IWin32Window owner)
             {
@@ -135,12 +136,15 @@ namespace TierDeveloper.Web.UI.WebControls.Designer
                 _owner = owner;
             }
 
-            public bool Accepted { get; private set; }
+            public bool Accepted
+            {
+                get { return _accepted; }
+            }
 
             public DialogResult ShowDialog(Form dialog)
             {
                 DialogResult result = dialog.ShowDialog(_owner);
-                Accepted = result == DialogResult.OK;
+                _accepted = result == DialogResult.OK;
                 return result;
             }
 
