@@ -230,6 +230,10 @@ namespace DesignerHost
             if (dependents != null && dependents.Commands.Items.Count > 0)
                 dependents.Commands.SetItemChecked(0, true);
             DataGridView grid = form.Controls.Count > 0 ? form.Controls[0] as DataGridView : null;
+            if (form is ParameterConfiguration && grid.Rows.Count == 0)
+                foreach (Button add in form.Controls.Find("btnAdd", true))
+                    if (add.Enabled)
+                        add.PerformClick();   // a page target: one parameter added
             if (form is ParameterConfiguration && grid.Rows.Count > 0)
             {
                 grid.Rows[0].Cells[1].Value = ParameterType.eFromControl.ToString();

@@ -43,7 +43,9 @@ namespace TierDeveloper.Tests.Web
             int id = _site.AddCustomer("Pia").CustomerId;
             string url = "CustomerEdit.aspx?Method=Get(Int32)&prm0=" + id;
             Assert.Contains("disabled", new Browser(_site.Host).Get(url).Tag("btnDelete"));
-            Assert.Contains("disabled", new Browser(_site.Host).Get("Login.aspx?user=bob").Get(url).Tag("btnDelete"));
+            Browser bob = new Browser(_site.Host).Get("Login.aspx?user=bob").Get(url);
+            Assert.Contains("disabled", bob.Tag("btnDelete"));
+            Assert.Contains("disabled", bob.Click("btnSave").Tag("btnDelete"));
             Assert.DoesNotContain("disabled", new Browser(_site.Host).Get("Login.aspx?user=alice").Get(url).Tag("btnDelete"));
         }
 

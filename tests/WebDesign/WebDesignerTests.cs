@@ -62,6 +62,23 @@ namespace TierDeveloper.Tests.WebDesign
         }
 
         [Fact]
+        public void AParameterEditorForAPageTargetAddsTheRowsTheUserAdds()
+        {
+            using (WebDesignHost web = new WebDesignHost(TextWriter.Null))
+            {
+                FormTargetItem target = new FormTargetItem();
+                target.FormControl = web.Add<ReadOnlyFormManager>("readOnlyFormManager1");
+                target.TargetName = "CustomerView.aspx";
+                target.ParameterDescriptors = new DescritporCollection<ParameterDescriptor>();
+                web.EditProperty(target, "ParameterDescriptors");
+
+                ParameterDescriptor p = target.ParameterDescriptors.Single();
+                Assert.Equal(new[] { "String", "txtCustomerId" }, new[] { p.DataType, p.ControlName });
+                Assert.Equal(ParameterType.eFromControl, p.Type);
+            }
+        }
+
+        [Fact]
         public void TheHatchStyleEditorReturnsTheStylePickedInItsDropDown()
         {
             using (WebDesignHost web = new WebDesignHost(TextWriter.Null))

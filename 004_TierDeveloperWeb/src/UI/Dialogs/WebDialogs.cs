@@ -65,13 +65,16 @@ namespace TierDeveloper.Web.UI.Dialogs
 
     /// <summary>
     /// Where each parameter of a command's target gets its value. One row per parameter
-    /// descriptor; OK writes the rows back into ParameterDescriptors in place.
+    /// descriptor; a target without a method signature (a page) takes any number of parameters, so
+    /// rows can then be added and removed. OK writes the rows back into ParameterDescriptors in place.
     /// </summary>
     public class ParameterConfiguration : DesignDialog
     {
         private readonly FormManager _formManager;
         private DescritporCollection<ParameterDescriptor> _parameters;
         private readonly DataGridView _grid;
+        private readonly Button _addButton = new Button();
+        private readonly Button _removeButton = new Button();
         private Type _selectedObject;
         private string _selectedCommand;
         private string _selectedTarget;
@@ -91,6 +94,19 @@ namespace TierDeveloper.Web.UI.Dialogs
             _grid.Columns.Add(source);
             _grid.Columns.Add("Value", "Control / Value");
             _grid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
+            _addButton.Name = "btnAdd";
+            _addButton.Text = "Add";
+            _addButton.Location = new Point(6, 6);
+            _addButton.Click += delegate { _grid.Rows.Add("String", ParameterType.eHardCoded.ToString(), ""); };
+            _removeButton.Text = "Remove";
+            _removeButton.Location = new Point(91, 6);
+            _removeButton.Click += delegate
+            {
+                if (_grid.CurrentRow != null)
+                    _grid.Rows.Remove(_grid.CurrentRow);
+            };
+            OkButton.Parent.Controls.Add(_addButton);
+            OkButton.Parent.Controls.Add(_removeButton);
             OkButton.Click += delegate { Apply(); };
         }
 
@@ -124,10 +140,18 @@ namespace TierDeveloper.Web.UI.Dialogs
             set { _parameters = value; }
         }
 
+        /// <summary>A target named without a signature (a page) takes any parameters.</summary>
+        private bool FreeParameters
+        {
+            get { return MethodDefinition == null || MethodDefinition.IndexOf('(') < 0; }
+        }
+
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
             Text = "Parameters of " + (MethodDefinition ?? SelectedTarget ?? SelectedCommand);
+            _grid.Columns[0].ReadOnly = !FreeParameters;
+            _addButton.Enabled = _removeButton.Enabled = FreeParameters;
             _grid.Rows.Clear();
             if (_parameters == null)
                 return;
@@ -143,9 +167,12 @@ namespace TierDeveloper.Web.UI.Dialogs
         {
             if (_parameters == null)
                 return;
-            for (int i = 0; i < _parameters.Count && i < _grid.Rows.Count; i++)
+            for (int i = 0; i < _grid.Rows.Count; i++)
             {
+                if (i == _parameters.Count)
+                    _parameters.Add(new ParameterDescriptor());
                 ParameterDescriptor p = _parameters[i];
+                p.DataType = (string)_grid.Rows[i].Cells[0].Value;
                 p.Type = (ParameterType)Enum.Parse(typeof(ParameterType), (string)_grid.Rows[i].Cells[1].Value);
                 string value = (string)_grid.Rows[i].Cells[2].Value ?? "";
                 if (p.Type == ParameterType.eFromControl || p.Type == ParameterType.eListControl)
@@ -153,6 +180,8 @@ namespace TierDeveloper.Web.UI.Dialogs
                 else
                     p.Value = value;
             }
+            if (_parameters.Count > _grid.Rows.Count)
+                _parameters.RemoveRange(_grid.Rows.Count, _parameters.Count - _grid.Rows.Count);
         }
     }
 

@@ -94,6 +94,7 @@ namespace TierDeveloper.Web.UI.WebControls
 							((Button)ctrl).Enabled = IsLoaded;
 				--i;
 			}
+			InvalidateCommandControls();
 		}
 
 		protected override void OnLoad(EventArgs e)
@@ -265,8 +266,7 @@ namespace TierDeveloper.Web.UI.WebControls
 							isPermitted = Common.IsControlSecured(isPermitted, EditPermission);
 						}
 					}
-					if(!isPermitted)
-						Common.SetPropertyOfControl(ctrl, "Enabled", IsLoaded);
+					Common.SetPropertyOfControl(ctrl, "Enabled", IsLoaded && !isPermitted);
 				}
 				--i;
 			}
