@@ -695,10 +695,11 @@ namespace DesignerHost
             CheckedListBox fields = (CheckedListBox)dialog.Controls["lstFields"];
             fields.SetItemChecked(fields.Items.IndexOf("Name"), true);
             ComboBox methods = (ComboBox)dialog.Controls["cmbMethod"];
+            // Opened on a configured search: the user now keeps the method and drops the result list.
+            Choose(dialog, "cmbResult", methods.SelectedIndex > 0 ? 0 : 1);
             foreach (object method in methods.Items)
                 if (method.ToString().Contains("Search("))
                     methods.SelectedItem = method;
-            Choose(dialog, "cmbResult", 1);
             ((CheckBox)dialog.Controls["chkClear"]).Checked = true;
             Done(dialog, "btnOk");
         }

@@ -49,6 +49,27 @@ namespace TierDeveloper.Tests.WindowsFormsDesign
         }
 
         [Fact]
+        public void ConfiguringASearchFormAgainChangesItsCommandsInsteadOfAddingMore()
+        {
+            using (WinFormsDesignHost designer = new WinFormsDesignHost(TextWriter.Null))
+            {
+                designer.Add<ListFormManager>("listFormManager1");
+                SearchFormManager search = designer.Add<SearchFormManager>("searchFormManager1");
+                designer.Verb(search, "Configure Binding");
+                Assert.NotNull(((SearchCommandDescriptor)search.CommandDescriptors[0]).ListControlDescriptor);
+                designer.Verb(search, "Configure Binding");
+
+                Assert.Equal(2, search.CommandDescriptors.Count);
+                Assert.Equal(eTargetType.PersistenceMethod, search.CommandDescriptors[0].TargetType);
+                Assert.Null(((SearchCommandDescriptor)search.CommandDescriptors[0]).ListControlDescriptor);
+                Assert.Equal(eTargetType.ClearForm, search.CommandDescriptors[1].TargetType);
+                Assert.Null(designer.Form.Controls["SearchButton1"]);
+                Assert.Null(designer.Form.Controls["ClearButton1"]);
+                Assert.Equal("Name", search.FieldDescriptors.Single().Field);
+            }
+        }
+
+        [Fact]
         public void TypeEditorsPickClassesAndParametersAndAddReferences()
         {
             using (WinFormsDesignHost designer = new WinFormsDesignHost(TextWriter.Null))

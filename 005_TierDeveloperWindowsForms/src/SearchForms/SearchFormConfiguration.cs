@@ -14,9 +14,10 @@ namespace TierDeveloper.Windows.Forms.SearchForms
     /// Configures a SearchFormManager: the criteria fields (a label and a text box on the form
     /// per checked property of the domain object, read into a criteria object when the search
     /// runs), the persistence method that searches, the ListFormManager that shows its result and
-    /// whether a Clear button is added. OK puts the new controls on the form and their
-    /// FieldDescriptors and SearchCommandDescriptors on the manager; unchecked fields are removed
-    /// with their controls.
+    /// whether a Clear button is added. It opens on the manager's current configuration. OK puts
+    /// the new controls on the form and their FieldDescriptors and SearchCommandDescriptors on the
+    /// manager, or changes the search and clear commands already there; unchecked fields, and
+    /// commands no longer wanted, are removed with their controls.
     /// </summary>
     public class SearchFormConfiguration : BaseForm
     {
@@ -25,6 +26,8 @@ namespace TierDeveloper.Windows.Forms.SearchForms
         private SearchFormManagerDesigner _designer;
         private List<PropertyInfo> _fields = new List<PropertyInfo>();
         private List<ListFormManager> _lists = new List<ListFormManager>();
+        private SearchCommandDescriptor _search;
+        private SearchCommandDescriptor _clear;
 
         private Label lblObjects;
         private Label lblFields;
@@ -149,7 +152,8 @@ namespace TierDeveloper.Windows.Forms.SearchForms
             foreach (PropertyInfo property in _manager.DomainObject.GetProperties())
             {
                 Type type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
-                if (!property.CanWrite || !Common.IsSupportedType(type) || type == typeof(byte[]))
+                if (!property.CanWrite || !Common.IsSupportedType(type) || type == typeof(byte[])
+                    || property.Name == "IsNew" || property.Name == "Dirty" || property.Name == "Item" || property.Name == "Fields")
                     continue;
                 _fields.Add(property);
                 lstFields.Items.Add(property.Name, Common.GetFieldDescriptorByFieldName(_manager.FieldDescriptors, property.Name) != null);
@@ -171,6 +175,21 @@ namespace TierDeveloper.Windows.Forms.SearchForms
                 }
             }
             cmbResult.SelectedIndex = cmbResult.Items.Count > 1 ? 1 : 0;
+
+            foreach (CommandDescriptor command in _manager.CommandDescriptors)
+            {
+                SearchCommandDescriptor search = command as SearchCommandDescriptor;
+                if (search != null && search.TargetType == eTargetType.ClearForm)
+                    _clear = search;
+                else if (search != null && (search.TargetType == eTargetType.PersistenceMethod || search.TargetType == eTargetType.ListControl))
+                    _search = search;
+            }
+            chkClear.Checked = _clear != null;
+            if (_search != null)
+            {
+                cmbMethod.SelectedIndex = Math.Max(0, cmbMethod.Items.IndexOf(_search.PrimaryMethodDefinition));
+                cmbResult.SelectedIndex = _search.ListControlDescriptor == null ? 0 : _lists.IndexOf(_search.ListControlDescriptor.Control as ListFormManager) + 1;
+            }
         }
 
         private void btnNaming_Click(object sender, EventArgs e)
@@ -199,7 +218,22 @@ namespace TierDeveloper.Windows.Forms.SearchForms
                 }
 
                 string method = (string)cmbMethod.SelectedItem;
-                if (!string.IsNullOrEmpty(method))
+                if (!string.IsNullOrEmpty(method) && _search != null)
+                {
+                    // The search already there gets the new result list, and the new method with
+                    // its parameters only when the method changed.
+                    _search.TargetType = cmbResult.SelectedIndex > 0 ? eTargetType.ListControl : eTargetType.PersistenceMethod;
+                    _search.ListControlDescriptor = cmbResult.SelectedIndex > 0 ? new ListControlDescriptor(_lists[cmbResult.SelectedIndex - 1], _manager.DomainObject) : null;
+                    if (_search.ListControlDescriptor != null)
+                        _search.ListControlDescriptor.FormControl = _manager;
+                    if (_search.PrimaryMethodDefinition != method)
+                    {
+                        _search.PrimaryMethodDefinition = method;
+                        Common.SplitMethodDefinition(_manager.PersistenceObject, _search, false);
+                        BindParametersToFields(_search);
+                    }
+                }
+                else if (!string.IsNullOrEmpty(method))
                 {
                     SearchCommandDescriptor search;
                     Button button = AddButton(host, parent, "Search");
@@ -213,11 +247,15 @@ namespace TierDeveloper.Windows.Forms.SearchForms
                     BindParametersToFields(search);
                     AddCommand(search, button, "Search");
                 }
-                if (chkClear.Checked)
+                else if (_search != null)
+                    RemoveCommand(host, _search);
+                if (chkClear.Checked && _clear == null)
                 {
                     Button button = AddButton(host, parent, "Clear");
                     AddCommand(new SearchCommandDescriptor(button, "ResetFormMethod", _manager, new ParameterDescriptor[0], new SearchCommandDescriptor[0]), button, "Clear");
                 }
+                else if (!chkClear.Checked && _clear != null)
+                    RemoveCommand(host, _clear);
             }
             catch (Exception ex)
             {
@@ -280,6 +318,13 @@ namespace TierDeveloper.Windows.Forms.SearchForms
             _manager.FieldDescriptors.Remove(fd);
             if (fd.Control != null && fd.Control.Site != null)
                 host.DestroyComponent(fd.Control);
+        }
+
+        private void RemoveCommand(IDesignerHost host, SearchCommandDescriptor command)
+        {
+            _manager.CommandDescriptors.Remove(command);
+            if (command.Control != null && command.Control.Site != null)
+                host.DestroyComponent(command.Control);
         }
 
         private Button AddButton(IDesignerHost host, Control parent, string text)
