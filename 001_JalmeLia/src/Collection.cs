@@ -82,8 +82,9 @@
 		/// after they have already been removed.
 		/// </summary>
 		public void Remove(object value) 
-		{   InnerList.Remove(value);
-			if (!((PersistentObject)value).IsNew)
+		{   bool wasInList = InnerList.Contains(value);
+			InnerList.Remove(value);
+			if (wasInList && !((PersistentObject)value).IsNew)
 			{   _deletedItems.Add(value);
 			}
 		}
