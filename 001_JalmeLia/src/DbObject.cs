@@ -384,7 +384,8 @@ namespace JalmeLia
         /// Ends one transaction level. Example: two BeginTransaction calls give level 2; the first
         /// SetStatus only lowers it to 1, and the second passes the status to the connection and
         /// resets the level to 0, so the outer call's status decides. At level 0 the status is
-        /// passed straight through. With a caller's connection, only the status is recorded.
+        /// passed straight through. With a caller's connection, the status is recorded and the
+        /// level is lowered, but the connection's transaction is left untouched.
         /// </summary>
         protected void SetStatus(EStatus eStatus)
         {
@@ -413,6 +414,8 @@ namespace JalmeLia
                         _transactionLevel--;
                 }
             }
+            else if (_transactionLevel > 0)
+                _transactionLevel--;
         }
 
         protected void CommitTransaction()
