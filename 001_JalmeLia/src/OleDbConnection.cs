@@ -101,6 +101,7 @@ namespace JalmeLia
 			{
 				if (_transaction != null)
 					_transaction.Rollback();
+				_transaction = null;
 				SetManualTransaction(false);
 			}
 		}
@@ -111,6 +112,7 @@ namespace JalmeLia
 			{
 				if (_transaction != null)
 					_transaction.Commit();
+				_transaction = null;
 				SetManualTransaction(false);
 			}
 		}

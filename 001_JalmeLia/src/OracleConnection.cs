@@ -118,9 +118,10 @@
 		public override void SetAbort()
 		{
 			// Commit and rollback run only while the manual-transaction flag is set, and each one
-			// clears it. The transaction reference is kept after it finishes.
+			// clears it, along with the finished transaction.
 			if (this.IsManualTransaction()) 
 			{	if (_transaction != null) this._transaction .Rollback();
+				_transaction = null;
 				SetManualTransaction(false);
 			}
 		}
@@ -132,6 +133,7 @@
 		{
 			if (this.IsManualTransaction()) 
 			{	if (_transaction != null) this._transaction .Commit();
+				_transaction = null;
 				SetManualTransaction(false);
 			}
 		}

@@ -133,10 +133,9 @@ namespace JalmeLia
             {
                 if (_transaction != null)
                 {
-                    // The transaction reference is kept after Rollback; a second BeginTransaction
-                    // replaces it.
                     _transaction.Rollback();
                 }
+                _transaction = null;
                 SetManualTransaction(false);
             }
         }
@@ -149,6 +148,7 @@ namespace JalmeLia
                 {
                     _transaction.Commit();
                 }
+                _transaction = null;
                 SetManualTransaction(false);
             }
         }
