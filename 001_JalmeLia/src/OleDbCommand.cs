@@ -193,7 +193,8 @@ namespace JalmeLia
 		public override void ExecuteReader()
 		{
 			// The reader is kept in a field so Read and the value accessors below can work on the
-			// current row.
+			// current row. An earlier reader is closed first.
+			ReleaseReader();
 			_dataReader = _dsCommand.ExecuteReader();
 		}
 

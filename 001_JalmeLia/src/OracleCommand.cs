@@ -254,8 +254,9 @@ namespace JalmeLia
 		/// </summary>
 		public override void ExecuteReader()
 		{
-			// Only one reader is held. Calling this again replaces the reference without closing
-			// the earlier reader, which can leave the connection busy.
+			// Only one reader is held. Calling this again closes the earlier reader before
+			// replacing the reference.
+			this.ReleaseReader();
 			this._dataReader = this._dsCommand.ExecuteReader();
 		}
 

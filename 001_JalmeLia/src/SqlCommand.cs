@@ -239,8 +239,9 @@ namespace JalmeLia
 
         public override void ExecuteReader()
         {
-            // The reader replaces any earlier one without closing it; call ReleaseReader first,
-            // because SqlClient allows one open reader per connection.
+            // An earlier reader is closed first, because SqlClient allows one open reader per
+            // connection.
+            ReleaseReader();
             _dataReader = _dsCommand.ExecuteReader();
         }
 
