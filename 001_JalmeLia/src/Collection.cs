@@ -101,6 +101,21 @@
 			}
 			base.OnRemove (index,value);
 		}
+
+		/// <summary>
+		/// Clear bypasses OnRemove, so the stored items are remembered as deleted here.
+		/// </summary>
+		protected override void OnClear()
+		{
+			foreach (object value in InnerList)
+			{
+				if (!((PersistentObject)value).IsNew)
+				{
+					_deletedItems.Add(value);
+				}
+			}
+			base.OnClear();
+		}
 		#endregion
 
 		#region Methods

@@ -125,9 +125,9 @@ namespace JalmeLia
             }
             set
             {
-                // Writes straight to the inner list, so no ListChanged event is raised and bound
-                // controls are not refreshed.
-                base.Items[index] = value;
+                // Goes through SetItem, so a ListChanged event is raised and bound controls are
+                // refreshed.
+                base[index] = value;
             }
         }
         /// <summary>
@@ -188,6 +188,19 @@ namespace JalmeLia
             if (!((PersistentObject)(object)item).IsNew)
                 _deletedItems.Add(item);
             base.RemoveItem(nIndex);
+        }
+
+        /// <summary>
+        /// Overridden method from BindingList<T> to catch the removal of all items
+        /// </summary>
+        protected override void ClearItems()
+        {
+            foreach (T item in base.Items)
+            {
+                if (!((PersistentObject)(object)item).IsNew)
+                    MarkedDeletedItems.Add(item);
+            }
+            base.ClearItems();
         }
         /// <summary>
         /// Removes the item at the specified index
@@ -401,7 +414,7 @@ namespace JalmeLia
                     // The relation is created only if every parent key has a matching ReferenceKey
                     // property in the child type. The parent and child key lists must line up in
                     // order.
-                    if ((hasColumnName == false) && (!dataset.Relations.Contains(relationName)))
+                    if ((hasColumnName == false) && (parentKeys.Count > 0) && (!dataset.Relations.Contains(relationName)))
                     {
                         DataRelation relation = dataset.Relations.Add(relationName, parentKeys.ToArray(), childKeys.ToArray());
                         // Nested lets XML output place child rows inside their parent rows.
@@ -671,18 +684,19 @@ namespace JalmeLia
                     PropertyOrderAttribute orderAttribute = (PropertyOrderAttribute)pd.Attributes[typeof(PropertyOrderAttribute)];
                     if (orderAttribute != null)
                     {
-                        // Order is 1-based. Keys must be unique and contiguous, or Add throws on a
-                        // duplicate; a gap gives a null entry, and the collection build then
-                        // fails.
+                        // Order is 1-based. Keys must be unique, or Add throws on a duplicate;
+                        // gaps are allowed.
                         hProps.Add(orderAttribute.Order - 1, pd);
                     }
                 }
             }
-            // For example, orders 1, 2 and 3 map to keys 0, 1 and 2; any descriptor past a gap is
-            // dropped.
-            for (int i = 0; i < hProps.Count; i++)
+            // For example, orders 1, 2 and 3 map to keys 0, 1 and 2; descriptors are taken in
+            // ascending key order.
+            ArrayList keys = new ArrayList(hProps.Keys);
+            keys.Sort();
+            foreach (object key in keys)
             {
-                pdl.Add(hProps[i]);
+                pdl.Add(hProps[key]);
             }
             return new PropertyDescriptorCollection((PropertyDescriptor[])pdl.ToArray(typeof(PropertyDescriptor)));
         }

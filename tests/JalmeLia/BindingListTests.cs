@@ -53,6 +53,19 @@ namespace TierDeveloper.Tests.JalmeLia
         }
 
         [Fact]
+        public void ClearTracksTheStoredItemsAsDeleted()
+        {
+            var list = Sample();
+            list.Clear();
+            Assert.Equal(new object[] { 1, 3 }, Array.ConvertAll(list.MarkedDeletedItems.ToArray(), o => (object)((Order)o).Id));
+            var c = new Collection();
+            c.Add(new Order(4, "d", 1, false));
+            c.Add(new Order(5, "e", 1, true));
+            c.Clear();
+            Assert.Single(c.MarkedDeletedItems);
+        }
+
+        [Fact]
         public void SortsByNameByDirectionAndThroughBindingList()
         {
             var list = Sample();
@@ -112,6 +125,7 @@ namespace TierDeveloper.Tests.JalmeLia
             var stored = new Order(1, "a", 1, false);
             c.Add(stored);
             c.Add(new Order(2, "b", 1, true), true);
+            c.Remove(stored);
             c.Remove(stored);
             c.RemoveAt(0);
             Assert.Equal(new object[] { stored }, c.MarkedDeletedItems.ToArray());
