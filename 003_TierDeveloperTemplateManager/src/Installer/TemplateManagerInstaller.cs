@@ -74,16 +74,16 @@ namespace TierDeveloper.TemplateManager.Installer
         }
 
         /// <summary>
-        /// Every key in the chain must exist. OpenSubKey returns null for a missing key, so the
-        /// next call throws and no paths are set for that version.
+        /// The key must exist. OpenSubKey returns null for a missing key, so GetValue throws and
+        /// no paths are set for that version.
         /// </summary>
         private void GetPaths(string sVisualStudioVersion)
         {
-            RegistryKey rk = Registry.LocalMachine.OpenSubKey("SOFTWARE").OpenSubKey("Microsoft").OpenSubKey("VisualStudio").OpenSubKey(sVisualStudioVersion).OpenSubKey("Projects").OpenSubKey("{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}");
-            _sCSProjItemPath = (string)rk.GetValue("ItemTemplatesDir");
+            using (RegistryKey rk = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\VisualStudio\" + sVisualStudioVersion + @"\Projects\{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}"))
+                _sCSProjItemPath = (string)rk.GetValue("ItemTemplatesDir");
 
-            rk = Registry.LocalMachine.OpenSubKey("SOFTWARE").OpenSubKey("Microsoft").OpenSubKey("VisualStudio").OpenSubKey(sVisualStudioVersion).OpenSubKey("Projects").OpenSubKey("{F184B08F-C81C-45F6-A57F-5ABD9991F28F}");
-            _sVBProjItemPath = (string)rk.GetValue("ItemTemplatesDir");
+            using (RegistryKey rk = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\VisualStudio\" + sVisualStudioVersion + @"\Projects\{F184B08F-C81C-45F6-A57F-5ABD9991F28F}"))
+                _sVBProjItemPath = (string)rk.GetValue("ItemTemplatesDir");
         }
 
 
@@ -137,9 +137,9 @@ namespace TierDeveloper.TemplateManager.Installer
             if (string.IsNullOrEmpty(_sVBProjItemPath))
                 return;
 
-            RegistryKey rk = Registry.LocalMachine.OpenSubKey("SOFTWARE").OpenSubKey("Alachisoft").OpenSubKey(TMConstants.RegistryKey);
-
-            string installDir = (string)rk.GetValue("InstallDir");
+            string installDir;
+            using (RegistryKey rk = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Alachisoft\" + TMConstants.RegistryKey))
+                installDir = (string)rk.GetValue("InstallDir");
 
             // Shows the resolved C# template path and install directory to the user before any
             // files are copied.
