@@ -35,8 +35,12 @@ namespace TierDeveloper.TemplateManager
         {
             try
             {
-                RegistryKey rk = Registry.LocalMachine.OpenSubKey("SOFTWARE").OpenSubKey("Alachisoft").OpenSubKey(@"TierDeveloper .Net 6.1");
-                _sInstallDir = (string) rk.GetValue("InstallDir");
+                using (RegistryKey rkSoftware = Registry.LocalMachine.OpenSubKey("SOFTWARE"))
+                using (RegistryKey rkVendor = rkSoftware.OpenSubKey("Alachisoft"))
+                using (RegistryKey rk = rkVendor.OpenSubKey(@"TierDeveloper .Net 6.1"))
+                {
+                    _sInstallDir = (string) rk.GetValue("InstallDir");
+                }
 
                 if (_sInstallDir == null || _sInstallDir.Length == 0)
                 {
@@ -394,9 +398,12 @@ namespace TierDeveloper.TemplateManager
 
             DirectoryEntry objDE = null;
             objDE = new DirectoryEntry("WinNT://" + strDomainName + "/" + strPrincipalName);
-            PropertyCollection coll = objDE.Properties;
-            object obVal = coll["FullName"].Value;
-            strReturnName = obVal.ToString();
+            using (objDE)
+            {
+                PropertyCollection coll = objDE.Properties;
+                object obVal = coll["FullName"].Value;
+                strReturnName = obVal.ToString();
+            }
 
             return strReturnName;
         }
