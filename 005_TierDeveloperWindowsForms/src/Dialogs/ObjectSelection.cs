@@ -286,16 +286,16 @@ namespace TierDeveloper.Windows.Forms.Dialogs
 		/// </summary>
 		private void AddAllRef()
 		{
-			TreeNode selectNode = new TreeNode();
+			TreeNode selectNode = null;
 
 			foreach (Assembly asmb in Assemblies)
 			{
 				TreeNode tn = new TreeNode(asmb.GetName().Name);
 				tn.ImageIndex = 0;
 				tn.SelectedImageIndex = 0;
-				// GetTypes throws ReflectionTypeLoadException when some of an assembly's types
-				// cannot be loaded; the exception escapes to PopulateAssemblies.
-				Type[] types = asmb.GetTypes();
+				// When some of an assembly's types cannot be loaded, only the types that did
+				// load are listed.
+				Type[] types = GetLoadableTypes(asmb);
 				foreach (Type t in types)
 				{
 					if (t.IsPublic && t.IsClass)
@@ -303,7 +303,7 @@ namespace TierDeveloper.Windows.Forms.Dialogs
 						// Namespace nodes are looked up by key, which is their Name, so all
 						// classes of one namespace share a single node; for example, two types in
 						// N.Data produce one N.Data node with two children.
-						TreeNode tnSpace = tn.Nodes[t.Namespace];
+						TreeNode tnSpace = FindNamespaceNode(tn, t.Namespace);
 
 						// no namespace node found, create one
 						if (tnSpace == null)
@@ -346,7 +346,7 @@ namespace TierDeveloper.Windows.Forms.Dialogs
 
 		private void AddFilteredRef()
 		{
-			TreeNode selectNode = new TreeNode();
+			TreeNode selectNode = null;
 
 			foreach (Assembly asmb in Assemblies)
 			{
@@ -356,12 +356,12 @@ namespace TierDeveloper.Windows.Forms.Dialogs
 				if (!name.StartsWith("System") && !name.StartsWith("Microsoft"))
 				{
 					TreeNode tn = new TreeNode(name);
-					Type[] types = asmb.GetTypes();
+					Type[] types = GetLoadableTypes(asmb);
 					foreach (Type t in types)
 					{
 						if (t.IsPublic && t.IsClass)
 						{
-							TreeNode tnSpace = tn.Nodes[t.Namespace];
+							TreeNode tnSpace = FindNamespaceNode(tn, t.Namespace);
 
 							// no namespace node found, create one
 							if (tnSpace == null)
@@ -401,6 +401,39 @@ namespace TierDeveloper.Windows.Forms.Dialogs
 				tvAssemblies.SelectedNode = selectNode;
 				selectNode.EnsureVisible();
 			}
+		}
+
+		private static Type[] GetLoadableTypes(Assembly asmb)
+		{
+			try
+			{
+				return asmb.GetTypes();
+			}
+			catch (ReflectionTypeLoadException ex)
+			{
+				List<Type> loaded = new List<Type>();
+				foreach (Type t in ex.Types)
+				{
+					if (t != null)
+					{
+						loaded.Add(t);
+					}
+				}
+				return loaded.ToArray();
+			}
+		}
+
+		private static TreeNode FindNamespaceNode(TreeNode tn, string ns)
+		{
+			string key = ns ?? string.Empty;
+			foreach (TreeNode node in tn.Nodes)
+			{
+				if (node.Name == key)
+				{
+					return node;
+				}
+			}
+			return null;
 		}
 
 		private void PopulateAssemblies()
