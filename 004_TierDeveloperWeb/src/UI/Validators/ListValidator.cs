@@ -73,7 +73,7 @@ namespace TierDeveloper.Web.UI.Validators
                 // otherwise the last computed value or null is returned.
                 if ((DomainObject != null) && (DomainObject != string.Empty))
                 {
-                    _domainAssembly = DomainObjectType.Assembly.GetName().Name;
+                    _domainAssembly = (DomainObjectType != null) ? DomainObjectType.Assembly.GetName().Name : null;
                 }
 
                 return _domainAssembly;
@@ -94,9 +94,10 @@ namespace TierDeveloper.Web.UI.Validators
             {
                 if ((PersistenceObject != null) && (PersistenceObject != string.Empty))
                 {
-                    // Throws a NullReferenceException when the type name cannot be resolved,
-                    // because GetType is told not to throw and returns null.
-                    _persistenceAssembly = BuildManager.GetType(PersistenceObject, false).Assembly.GetName().Name;
+                    // GetType is told not to throw, so an unresolved type name yields a null
+                    // assembly name.
+                    Type persistenceType = BuildManager.GetType(PersistenceObject, false);
+                    _persistenceAssembly = (persistenceType != null) ? persistenceType.Assembly.GetName().Name : null;
                 }
 
                 return _persistenceAssembly;
@@ -113,8 +114,7 @@ namespace TierDeveloper.Web.UI.Validators
         {
             get
             {
-                // The type is resolved once and cached, so changing DomainObject later does not
-                // refresh it.
+                // The type is resolved once and cached until DomainObject is changed.
                 if (_domainObjectType == null)
                 {
                     _domainObjectType = BuildManager.GetType(DomainObject, false);
@@ -158,7 +158,8 @@ namespace TierDeveloper.Web.UI.Validators
             set
             {
                 _domainObject = value;
-                if ((value != string.Empty) && (value != null))
+                _domainObjectType = null;
+                if ((value != string.Empty) && (value != null) && (DomainObjectType != null))
                 {
                     // Setting the domain object fills the shared ControlTargets list, which the
                     // DisplayMember and Value converters offer as choices; this state is static
@@ -187,7 +188,8 @@ namespace TierDeveloper.Web.UI.Validators
             set
             {
                 _persistenceObject = value;
-                if ((value != string.Empty) && (value != null))
+                _persistenceObjectType = null;
+                if ((value != string.Empty) && (value != null) && (PersistenceObjectType != null))
                 {
                     // Fills the shared method list offered by the Method converter; an empty or
                     // null name clears it.
