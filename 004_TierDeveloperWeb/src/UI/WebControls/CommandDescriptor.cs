@@ -69,7 +69,10 @@ namespace TierDeveloper.Web.UI.WebControls
                 else
                     ((Button)ctrl).Click += new System.EventHandler(Command_Click);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Trace.TraceError("Command control '" + ControlName + "' could not be wired: " + ex.Message);
+            }
         }
         #region Properties
 
@@ -295,10 +298,10 @@ namespace TierDeveloper.Web.UI.WebControls
                             if (match)
                             {
                                 object[] argumentVals;
-                                argumentVals = new object[this.Page.Request.QueryString.Count - 2];
+                                argumentVals = new object[pInfos.Length];
                                 object prmVals = new object();
                                 int i = 0;
-                                for (int x = 0; x < this.Page.Request.QueryString.Count - 2; x++)
+                                for (int x = 0; x < pInfos.Length; x++)
                                 {
                                     System.Reflection.ParameterInfo pInfo = pInfos[x];
                                     prmVals = this.Page.Request.QueryString["prm" + i];
