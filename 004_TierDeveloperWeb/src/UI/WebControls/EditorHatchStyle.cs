@@ -72,7 +72,11 @@ namespace TierDeveloper.Web.UI.WebControls
             sfCenter.Alignment = sfCenter.LineAlignment = StringAlignment.Center;
             // The swatch uses black on white, the reverse of the colours passed to the drop-down
             // UI.
-            e.Graphics.FillRectangle(new HatchBrush((HatchStyle)e.Value, Color.Black, Color.White), e.Bounds);
+            using (HatchBrush hb = new HatchBrush((HatchStyle)e.Value, Color.Black, Color.White))
+            {
+                e.Graphics.FillRectangle(hb, e.Bounds);
+            }
+            sfCenter.Dispose();
             e.Graphics.Restore(gs);
             base.PaintValue(e);
         }
