@@ -41,5 +41,14 @@ namespace TierDeveloper.Tests.Web
             Browser b = new Browser(_site.Host).Get("CustomerReport.aspx?Method=GetAll()&PersistenceObject=Sample.Business.CustomerPersistence");
             Assert.Contains(b.Rows("report_report"), r => r.Contains("Rolf"));
         }
+
+        [Fact]
+        public void PagesOpenedWithAnUnrelatedKeyInTheQueryStringStillLoad()
+        {
+            _site.AddCustomer("Rune");
+            Assert.Equal("", new Browser(_site.Host).Get("CustomerView.aspx?from=menu").Text("lblName"));
+            Browser b = new Browser(_site.Host).Get("CustomerReport.aspx?Method=GetAll()&PersistenceObject=Sample.Business.CustomerPersistence&from=menu");
+            Assert.Contains(b.Rows("report_report"), r => r.Contains("Rune"));
+        }
     }
 }

@@ -21,7 +21,7 @@ namespace TierDeveloper.Web.UI.Validators
     /// EvaluateIsValid always passes, so it never fails page validation itself.
     /// </summary>
     [
-    ToolboxData("<{0}:ListValidator runat=server></{0}:ListValidator1>"),
+    ToolboxData("<{0}:ListValidator runat=server></{0}:ListValidator>"),
     DefaultProperty("ErrorMessage"),
     ToolboxItem(false)
     ]

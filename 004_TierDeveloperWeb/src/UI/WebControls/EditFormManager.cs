@@ -19,7 +19,7 @@ namespace TierDeveloper.Web.UI.WebControls
 	[DefaultProperty("FieldDescriptors")]
 	[ParseChildren(true)]
 	[Category("TierDeveloper Web Controls")]
-	[ToolboxData("<{0}:EditFormManager runat=server></{0}:EditFormManager1>")]
+	[ToolboxData("<{0}:EditFormManager runat=server></{0}:EditFormManager>")]
 	[Designer(typeof(EditFormManagerDesigner))]
 	[AspNetHostingPermission(SecurityAction.Demand, Level = AspNetHostingPermissionLevel.Minimal), 
 	AspNetHostingPermission(SecurityAction.InheritanceDemand, Level = AspNetHostingPermissionLevel.Minimal)]

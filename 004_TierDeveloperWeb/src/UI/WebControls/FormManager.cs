@@ -24,7 +24,7 @@ namespace TierDeveloper.Web.UI.WebControls
 	[Category("IxteVik WebControls")]
 	[DefaultProperty("FieldDescriptors")]
 	[ParseChildren(true)]
-	[ToolboxData("<{0}:FormManager runat=server></{0}:FormManager1>")]
+	[ToolboxData("<{0}:FormManager runat=server></{0}:FormManager>")]
 	[Designer(typeof(FormManagerDesigner))]
 	[AspNetHostingPermission(SecurityAction.Demand, Level = AspNetHostingPermissionLevel.Minimal),
 	AspNetHostingPermission(SecurityAction.InheritanceDemand, Level = AspNetHostingPermissionLevel.Minimal)]
@@ -468,6 +468,7 @@ namespace TierDeveloper.Web.UI.WebControls
 					string url = Page.Request.Url.ToString();
 
 					int i = 0;
+					bool prmMissing = false;
 
 					object oValue = new object();
 
@@ -480,6 +481,11 @@ namespace TierDeveloper.Web.UI.WebControls
 							Control ctrl = GetControl(pDc.ControlName);
 							oValue = Page.Request.QueryString["prm"+i];
 							i++;
+							if(oValue == null)
+							{
+								prmMissing = true;
+								continue;
+							}
 							if(ctrl.GetType() == typeof(DropDownList))
 								((DropDownList)ctrl).SelectedValue = oValue.ToString();
 							else if(ctrl.GetType() == typeof(Label))
@@ -496,7 +502,7 @@ namespace TierDeveloper.Web.UI.WebControls
 						CommandDescriptor cDs = (CommandDescriptor)it.Current;
 						if(cDs.ControlName == cmdCtrl.ID)
 						{
-							if((cDs.ParameterDescriptors.Count>0 && Page.Request.QueryString.Count>0) ||
+							if((cDs.ParameterDescriptors.Count>0 && Page.Request.QueryString.Count>0 && !prmMissing) ||
 								cDs.ParameterDescriptors.Count==0)
 							{
 								cDs.Command_Click(GetControl(cDs.ControlName), null);
