@@ -4,6 +4,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing.Drawing2D;
+using System.Runtime.InteropServices;
 
 namespace TierDeveloper.Web.UI.WebControls {
     /// <summary>
@@ -13,6 +14,9 @@ namespace TierDeveloper.Web.UI.WebControls {
     public sealed class ImageListBox : ListBox {
         ImageList imageList;
         Icon oIcon;
+
+        [DllImport("user32.dll")]
+        private static extern bool DestroyIcon(IntPtr hIcon);
 
         /// <summary>
         /// Builds a 16 by 16 outlined square icon, which is drawn beside entries that have no
@@ -31,7 +35,10 @@ namespace TierDeveloper.Web.UI.WebControls {
             graphic.FillRectangle(new SolidBrush(Color.Transparent), rect);
             // The icon is made from a handle taken from the bitmap, so disposing the bitmap
             // afterwards leaves the icon usable.
-            oIcon = Icon.FromHandle(ico.GetHicon());
+            IntPtr hIcon = ico.GetHicon();
+            using (Icon tmpIcon = Icon.FromHandle(hIcon)) oIcon = (Icon)tmpIcon.Clone();
+            try { DestroyIcon(hIcon); }
+            catch (TypeLoadException) { }
             graphic.Dispose();
             ico.Dispose();
             ListBoxIcon = oIcon;
@@ -79,19 +86,19 @@ namespace TierDeveloper.Web.UI.WebControls {
                 // image.
                 if (ImageList == null || ImageList.Images.Count == 0 || e.Index == Items.Count - 1) {
                     e.Graphics.DrawIcon(oIcon, new Rectangle(e.Bounds.X + 2, e.Bounds.Y + 5, oIcon.Width, oIcon.Height));
-                    e.Graphics.DrawString(Items[e.Index].ToString(), e.Font, new SolidBrush(e.ForeColor), e.Bounds.X + 16 + 3, e.Bounds.Y + 5);
+                    using (SolidBrush brush = new SolidBrush(e.ForeColor)) e.Graphics.DrawString(Items[e.Index].ToString(), e.Font, brush, e.Bounds.X + 16 + 3, e.Bounds.Y + 5);
                     return;
                 }
 
                 if (e.Index < Items.Count - 1) {
-                    e.Graphics.DrawImage(ImageList.Images[e.Index], new Rectangle(e.Bounds.X + 2, e.Bounds.Y + 5, ImageList.ImageSize.Width, ImageList.ImageSize.Height));
+                    using (Image img = ImageList.Images[e.Index]) e.Graphics.DrawImage(img, new Rectangle(e.Bounds.X + 2, e.Bounds.Y + 5, ImageList.ImageSize.Width, ImageList.ImageSize.Height));
                 }
                 else {
                     e.Graphics.DrawIcon(oIcon, new Rectangle(e.Bounds.X + 2, e.Bounds.Y + 5, oIcon.Width, oIcon.Height));
                 }
 
                 // The text starts after the image width plus a 3 pixel gap.
-                e.Graphics.DrawString(Items[e.Index].ToString(), e.Font, new SolidBrush(e.ForeColor), e.Bounds.X + ImageList.Images[e.Index].Width + 3, e.Bounds.Y + 5);
+                using (SolidBrush brush = new SolidBrush(e.ForeColor)) e.Graphics.DrawString(Items[e.Index].ToString(), e.Font, brush, e.Bounds.X + ImageList.ImageSize.Width + 3, e.Bounds.Y + 5);
             }
         }
     }
