@@ -50,6 +50,17 @@ namespace TierDeveloper.Tests.Web
         }
 
         [Fact]
+        public void EachVisitorSortsTheirOwnList()
+        {
+            _site.AddCustomer("Nora");
+            _site.AddCustomer("carol-2");
+            Browser a = new Browser(_site.Host).Get("CustomerList.aspx");
+            new Browser(_site.Host).Get("Login.aspx?user=carol").Get("CustomerList.aspx").Click("btnMine");
+            a.PostBack("grid", "Sort$CustomerId");   // newest first
+            Assert.Contains(a.Rows("grid"), r => r[2] == "Nora");
+        }
+
+        [Fact]
         public void UserParameterIsTheSignedInName()
         {
             _site.AddCustomer("carol-1");

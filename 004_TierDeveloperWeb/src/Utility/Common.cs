@@ -1562,7 +1562,7 @@ namespace TierDeveloper.Web.Utility
                     break;
 
                 case "Calendar":
-                    stringValue = ((Calendar)control).VisibleDate;
+                    stringValue = ((Calendar)control).SelectedDate;
                     break;
 
                 case "Label":

@@ -38,15 +38,17 @@ namespace TierDeveloper.Web.UI.WebControls
         [DesignerSerializationVisibilityAttribute(DesignerSerializationVisibility.Hidden)]
         public object DataSource
         {
-            // The data source is kept in the application-wide Cache under the control ID plus
-            // "DS", so controls with the same ID on different pages or sessions share one entry.
-            get { return Page.Cache[ID + "DS"]; }
+            // The data source is kept in session state under the page path and the control ID plus
+            // "DS", so each session and page has its own entry.
+            get { return Page.Session[Page.Request.Path + ID + "DS"]; }
             set
             {
-                // Assigning null still rebinds the grid but leaves the previously cached list in
-                // place, so DataSource keeps returning the old value.
+                // Assigning null rebinds the grid and removes the previously stored list, so
+                // DataSource then returns null.
                 if (value != null)
-                    Page.Cache[ID + "DS"] = value;
+                    Page.Session[Page.Request.Path + ID + "DS"] = value;
+                else
+                    Page.Session.Remove(Page.Request.Path + ID + "DS");
                 GridView gv = (GridView)GetControl(TargetGrid);
                 gv.AutoGenerateColumns = false;
                 gv.DataSource = value;
@@ -284,9 +286,9 @@ namespace TierDeveloper.Web.UI.WebControls
                     navTarget = navTarget + "&";
                 
                 if (prms[i].GetType() == typeof(System.DateTime))
-                    navTarget = navTarget + "prm" + i + "=" + ((DateTime)prms[i]).ToShortDateString();
+                    navTarget = navTarget + "prm" + i + "=" + HttpUtility.UrlEncode(((DateTime)prms[i]).ToShortDateString());
                 else
-                    navTarget = navTarget + "prm" + i + "=" + prms[i].ToString();
+                    navTarget = navTarget + "prm" + i + "=" + HttpUtility.UrlEncode(prms[i].ToString());
             }
             return navTarget;
         }
@@ -294,7 +296,7 @@ namespace TierDeveloper.Web.UI.WebControls
 
         protected void TargetGrid_PageIndexChanging(object sender, GridViewPageEventArgs e)
         {
-            // Paging and sorting need the cached list, so without it the grid event does nothing.
+            // Paging and sorting need the stored list, so without it the grid event does nothing.
             if (DataSource == null)
                 return;
             GridView grid = (GridView)sender;
@@ -430,12 +432,12 @@ namespace TierDeveloper.Web.UI.WebControls
                 FieldDescriptor fd = ((FieldDescriptor)lfd.Current);
                 PropertyInfo propInfo = targetType.GetProperty(fd.Field);
                 object toset;
-                // Int properties are filled through Convert.ToInt16, so text outside the Int16
-                // range throws even though the value fits an int.
+                // Int properties are filled through Convert.ToInt32, so any text in the int
+                // range is accepted.
                 if (propInfo.PropertyType == typeof(int))
-                {   toset = Convert.ToInt16(((TextBox)GetControl(fd.ControlName)).Text);   }
+                {   toset = Convert.ToInt32(((TextBox)GetControl(fd.ControlName)).Text);   }
                 else if (propInfo.PropertyType == typeof(DateTime))
-                {   toset = Convert.ToDateTime(((Calendar)GetControl(fd.ControlName)).VisibleDate);   }
+                {   toset = Convert.ToDateTime(((Calendar)GetControl(fd.ControlName)).SelectedDate);   }
                 else if (propInfo.PropertyType == typeof(byte[]))
                 {   // in case we have imagefild, it is bytearray... set it as it is.
                     // Byte array properties are skipped, so image data keeps its current value on
