@@ -36,6 +36,8 @@ namespace TierDeveloper.Web.UI.WebControls.ListForms
         private GridView _grdvControl;
 		private bool _modified;
 		private bool _applied;
+		private string _origDomainObject;
+		private ArrayList _origFieldDescriptors;
         string grdName = "gridview1";
 		#endregion
 
@@ -150,6 +152,15 @@ namespace TierDeveloper.Web.UI.WebControls.ListForms
 			else
 			{
 				this.DialogResult = DialogResult.Cancel;
+				if (this._origFieldDescriptors != null)
+				{
+					this.ListControl.DomainObject = this._origDomainObject;
+					this.ListControl.FieldDescriptors.Clear();
+					foreach (FieldDescriptor origDs in this._origFieldDescriptors)
+					{
+						this.ListControl.FieldDescriptors.Add(origDs);
+					}
+				}
 				foreach (ListCommandDescriptor cmdDs in this.ListControl.CommandDescriptors)
 				{
 					cmdDs.MarkDeleted = false;
@@ -304,6 +315,11 @@ namespace TierDeveloper.Web.UI.WebControls.ListForms
 				// mappings, since they named properties of the old type.
 				if (dlgRes == DialogResult.OK && this.ListControl.DomainObjectType != dlg.SelectedObject)
 				{
+					if (this._origFieldDescriptors == null)
+					{
+						this._origDomainObject = this.ListControl.DomainObject;
+						this._origFieldDescriptors = new ArrayList(this.ListControl.FieldDescriptors);
+					}
 					this.ListControl.FieldDescriptors.Clear();
 					this.dgFields.Rows.Clear();
                     this.ListControl.DomainObject = dlg.SelectedObject.FullName;
@@ -491,7 +507,7 @@ namespace TierDeveloper.Web.UI.WebControls.ListForms
 				int currRow = this.dgFields.SelectedRows[0].Index;
 				if (currRow > 0)
 				{
-					FieldDescriptor fDs = (FieldDescriptor)this.ListControl.FieldDescriptors[currRow];
+					FieldDescriptor fDs = (FieldDescriptor)this.dgFields.Rows[currRow].Tag;
 					//if the field has not been added to the control... we don't need to move it..
 					if (!fDs.MarkAdded)
 					{
@@ -501,8 +517,8 @@ namespace TierDeveloper.Web.UI.WebControls.ListForms
 						//when we reterieve the grid.
 					else
 					{
-						// The descriptor list and the grid rows are reordered together, so a row's
-						// index keeps matching the index of its descriptor.
+						// The descriptor list and the grid rows are reordered together; the row's
+						// descriptor is found through its Tag.
 						this.ListControl.FieldDescriptors.Remove(fDs);
 						this.MoveRow(currRow - 1);
 						this.ListControl.FieldDescriptors.Insert(currRow - 1, fDs);
@@ -541,7 +557,7 @@ namespace TierDeveloper.Web.UI.WebControls.ListForms
 				// The bottom row cannot move down; the upper bound is Rows.Count - 1.
 				if (currRow < this.dgFields.Rows.Count - 1)
 				{
-					FieldDescriptor fDs = (FieldDescriptor)this.ListControl.FieldDescriptors[currRow];
+					FieldDescriptor fDs = (FieldDescriptor)this.dgFields.Rows[currRow].Tag;
 					//if the field has not been added to the control... we don't need to move it..
 					if (!fDs.MarkAdded)
 					{
@@ -1150,7 +1166,11 @@ namespace TierDeveloper.Web.UI.WebControls.ListForms
             Control ctrl = this.ListControl.GetControl(fDs.ControlName);
 			if (ctrl != null)
 			{
-                ((BaseValidator)this.ListControl.GetControl(fDs.ValidatorName)).ControlToValidate = fDs.ControlName;
+                BaseValidator val = (BaseValidator)this.ListControl.GetControl(fDs.ValidatorName);
+                if (val != null)
+                {
+                    val.ControlToValidate = fDs.ControlName;
+                }
 			}
 		}
 		#endregion
@@ -1501,8 +1521,9 @@ namespace TierDeveloper.Web.UI.WebControls.ListForms
         private void UpdateComboBox(ref FieldDescriptor fDs)
         {
             System.Web.UI.ControlCollection pageControls = ListControl.Parent.Controls;
-            // This cast needs column 3 to be a combo box cell.
-            DataGridViewComboBoxCell cellValues = (System.Windows.Forms.DataGridViewComboBoxCell)this.dgFields.SelectedRows[0].Cells[3];
+            // Column 3 is only refilled when it is a combo box cell.
+            DataGridViewComboBoxCell cellValues = this.dgFields.SelectedRows[0].Cells[3] as System.Windows.Forms.DataGridViewComboBoxCell;
+            if (cellValues == null) { return; }
             cellValues.Items.Clear();
             cellValues.Items.Add("CreateNew");
             foreach (Control ctrl in pageControls)
@@ -1527,6 +1548,7 @@ namespace TierDeveloper.Web.UI.WebControls.ListForms
             
                List<Control> cTree = new List<Control>();
                Common.GetAllControls(ListControl.Parent, ref cTree);
+               while (cmbTargetGrid.Items.Count > 1) { cmbTargetGrid.Items.RemoveAt(1); }
                 foreach (Control ctrl in cTree)
                 {
                     if (ctrl.GetType() == typeof(GridView))
@@ -1673,12 +1695,13 @@ namespace TierDeveloper.Web.UI.WebControls.ListForms
 		private void ValidateGrid()
 		{
 			GridView ctrl = (GridView)this.ListControl.GetControl(this.ListControl.TargetGrid);
+			if (ctrl == null) { return; }
 			// The loop runs backwards so RemoveAt does not shift the columns still to be checked;
-			// a column is kept only when some descriptor's ControlName equals its DataField.
+			// a bound column is kept only when some descriptor's ControlName equals its DataField.
 			for (int j = (ctrl.Columns.Count - 1); j >= 0; j--)
 			{
 				DataControlField col = ctrl.Columns[j];
-				if (!this.IsListControl(((BoundField)col).DataField))
+				if (col is BoundField && !this.IsListControl(((BoundField)col).DataField))
 				{
 					ctrl.Columns.RemoveAt(j);
 					this._modified = true;
