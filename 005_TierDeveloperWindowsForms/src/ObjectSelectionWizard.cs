@@ -98,6 +98,7 @@ namespace TierDeveloper.Windows.Forms
 		public ObjectSelectionWizard()
 		{
 			InitializeComponent();
+			m_finishButton.EnabledChanged += new System.EventHandler(this.OnFinishEnabledChanged);
 		}
 
 		/// <summary>
@@ -248,7 +249,12 @@ namespace TierDeveloper.Windows.Forms
 						// The button states assume two pages: stepping back lands on the first
 						// page, where Next is possible and Back is not.
 						if (m_selectedIndex - 1 >= 0)
+						{
+							int before = m_selectedIndex;
 							ActivatePage(m_selectedIndex - 1);
+							if (m_selectedIndex == before)
+								break;
+						}
 
 						m_nextButton.Enabled = true;
 						m_backButton.Enabled = false;
@@ -272,6 +278,11 @@ namespace TierDeveloper.Windows.Forms
 		{
 			DialogResult = DialogResult.Cancel; //defaults to no or cancel
 			Close();
+		}
+
+		private void OnFinishEnabledChanged(object sender, EventArgs e)
+		{
+			this.AcceptButton = m_finishButton.Enabled ? m_finishButton : m_nextButton;
 		}
 
 		private void OnClickFinish(object sender, EventArgs e)
@@ -330,12 +341,12 @@ namespace TierDeveloper.Windows.Forms
 		}
 
 		/// <summary>
-		/// Performs the same check as DomainObjectSelected, but here the selection state drives
-		/// Finish instead of Next.
+		/// Performs the same check as DomainObjectSelected for Finish only: Finish is disabled
+		/// first and enabled only when both selections are classes.
 		/// </summary>
 		public void PersistentObjectSelected(bool selected)
 		{
-			m_finishButton.Enabled = selected;
+			m_finishButton.Enabled = false;
 			if (!selected)
 			{
 				m_finishButton.Enabled = false;
@@ -375,7 +386,12 @@ namespace TierDeveloper.Windows.Forms
 						break;
 					case NextPage:
 						if (m_selectedIndex + 1 < m_pages.Count)
+						{
+							int before = m_selectedIndex;
 							ActivatePage(m_selectedIndex + 1);
+							if (m_selectedIndex == before)
+								break;
+						}
 
 						m_nextButton.Enabled = false;
 						m_backButton.Enabled = true;
