@@ -151,7 +151,7 @@ namespace TierDeveloper.Web.UI.WebControls
 
         private static void NewObject(EditFormManager form)
         {
-            form.Page.Cache.Remove(form.ID + "DS");
+            form.Page.Session.Remove(form.ID + "DS");
             form.DataSource = Activator.CreateInstance(form.DomainObjectType);
             form.IsLoaded = false;
             form.InvalidateCommandControls();

@@ -36,20 +36,22 @@ namespace TierDeveloper.Web.UI.WebControls
 		{
 			get
 			{
-					_dataSource = Page.Cache[this.ID+"DS"];
+					_dataSource = Page.Session[this.ID+"DS"];
 				
 				if(_dataSource == null && DomainObjectType != null)
 					_dataSource = Activator.CreateInstance(DomainObjectType);
 				ReadForm(_dataSource);
 				
-					Page.Cache[this.ID+"DS"] = _dataSource;
+					Page.Session[this.ID+"DS"] = _dataSource;
 				
 				return _dataSource;
 			}
 			set
 			{
 				if(value!=null)
-					Page.Cache[this.ID+"DS"] = value;
+					Page.Session[this.ID+"DS"] = value;
+				else
+					Page.Session.Remove(this.ID+"DS");
 				this._dataSource = value;
 				PopulateForm();
 				IsLoaded = _dataSource==null?false:true;

@@ -12,10 +12,10 @@ using TierDeveloper.Web.Utility;
 namespace TierDeveloper.Web.UI.WebControls
 {
     /// <summary>
-    /// Read-only form whose data source is kept in the page cache so it survives postbacks.
+    /// Read-only form whose data source is kept in the user's session so it survives postbacks.
     /// </summary>
     [
-    ToolboxData("<{0}:ReadOnlyFormManager runat=server></{0}:ReadOnlyFormManager1>"),
+    ToolboxData("<{0}:ReadOnlyFormManager runat=server></{0}:ReadOnlyFormManager>"),
     DefaultProperty("FieldDescriptors"),
     PersistChildren(false),
     ParseChildren(true),
@@ -32,20 +32,22 @@ namespace TierDeveloper.Web.UI.WebControls
         {
             get
             {
-                // The getter always reloads from the cache and overwrites the field, so the cached
+                // The getter always reloads from the session and overwrites the field, so the stored
                 // value wins over one that was only set directly.
-                _dataSource = Page.Cache[ID + "DS"];
+                _dataSource = Page.Session[ID + "DS"];
                 return _dataSource;  
             }
             set 
             {
-                // A null assignment clears the form but leaves the previous cache entry, so the
-                // getter still returns the older object.
+                // A null assignment clears the form and removes the stored entry.
                 if (value != null)
                 {
-                    // The cache is application-wide and keyed only by control ID, so every user
-                    // and page with the same ID shares this entry.
-                    Page.Cache[ID+"DS"] = value;
+                    // The entry is kept in the user's session, keyed by control ID.
+                    Page.Session[ID+"DS"] = value;
+                }
+                else
+                {
+                    Page.Session.Remove(ID+"DS");
                 }
 
 
@@ -101,6 +103,11 @@ namespace TierDeveloper.Web.UI.WebControls
                 Common.ClearForm(this);
 
                 object oSource = _dataSource;
+
+                if (oSource == null)
+                {
+                    return;
+                }
 
                 IEnumerator customFieldEnum = FieldDescriptors.GetEnumerator();
 
@@ -249,32 +256,31 @@ namespace TierDeveloper.Web.UI.WebControls
                         {
                             Control cntrl = FormControl.GetControl(pd.ControlName);
 
-                            // Exact type comparison means subclasses of these controls contribute
-                            // no parameter and leave a gap; unmatched controls add nothing and i
-                            // does not advance.
-                            if (cntrl.GetType() == typeof(TextBox))
+                            // Subclasses of these controls are matched too; unmatched controls
+                            // add nothing and i does not advance.
+                            if (cntrl is TextBox)
                             {
                                 oParams[i++] = Common.ChangeType(((TextBox)cntrl).Text, Common.GetParamType(pd.DataType));
                             }
-                            else if (cntrl.GetType() == typeof(Label))
+                            else if (cntrl is Label)
                             {
                                 oParams[i++] = Common.ChangeType(((Label)cntrl).Text, Common.GetParamType(pd.DataType));
                             }
-                            else if (cntrl.GetType() == typeof(CheckBox))
+                            else if (cntrl is CheckBox)
                             {
                                 oParams[i++] = Common.ChangeType(((CheckBox)cntrl).Checked, Common.GetParamType(pd.DataType));
                             }
-                            else if (cntrl.GetType() == typeof(DropDownList))
+                            else if (cntrl is DropDownList)
                             {
                                 oParams[i++] = Common.ChangeType(((DropDownList)cntrl).SelectedValue, Common.GetParamType(pd.DataType));
                             }
-                            else if (cntrl.GetType() == typeof(Calendar))
+                            else if (cntrl is Calendar)
                             {
                                 // Dates are passed as short date strings in the server's culture
                                 // rather than as DateTime values.
                                 oParams[i++] = ((Calendar)cntrl).SelectedDate.ToShortDateString();
                             }
-                            else if (cntrl.GetType() == typeof(TDDateTimePicker))
+                            else if (cntrl is TDDateTimePicker)
                             {
                                 oParams[i++] = ((TDDateTimePicker)cntrl).SelectedDate.ToShortDateString();
                             }
@@ -358,31 +364,35 @@ namespace TierDeveloper.Web.UI.WebControls
                         {
                             MethodInfo oMI = ParentPageType.GetMethod(pd.Value);
 
-                            // A missing page method adds no parameter, so the ones after it shift
-                            // down.
+                            // A missing page method passes null in its position, so the ones
+                            // after it keep their places.
                             if (oMI != null)
                             {
                                 object oVal = oMI.Invoke(FormControl.Parent.Page, null);
                                 oParams[i++] = Common.ChangeType(oVal, Common.GetParamType(pd.DataType));
+                            }
+                            else
+                            {
+                                oParams[i++] = null;
                             }
                         }
                         else 
                         {
                             Control cntrl = FormControl.GetControl(pd.ControlName);
 
-                            if (cntrl.GetType() == typeof(TextBox))
+                            if (cntrl is TextBox)
                             {
                                 oParams[i++] = Common.ChangeType(((TextBox)cntrl).Text, Common.GetParamType(pd.DataType));
                             }
-                            else if (cntrl.GetType() == typeof(Label))
+                            else if (cntrl is Label)
                             {
                                 oParams[i++] = Common.ChangeType(((Label)cntrl).Text, Common.GetParamType(pd.DataType));
                             }
-                            else if (cntrl.GetType() == typeof(CheckBox))
+                            else if (cntrl is CheckBox)
                             {
                                 oParams[i++] = Common.ChangeType(((CheckBox)cntrl).Checked, Common.GetParamType(pd.DataType));
                             }
-                            else if (cntrl.GetType() == typeof(DropDownList))
+                            else if (cntrl is DropDownList)
                             {
                                 oParams[i++] = Common.ChangeType(((DropDownList)cntrl).SelectedValue, Common.GetParamType(pd.DataType));
                             }

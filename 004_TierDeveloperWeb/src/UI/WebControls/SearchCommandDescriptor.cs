@@ -71,15 +71,15 @@ namespace TierDeveloper.Web.UI.WebControls
                             if (pd.Type == ParameterType.eFromFunction)
                             {
                                 // Looks up a public method on the page by name. If no such method
-                                // exists, the descriptor is skipped without filling a slot.
+                                // exists, its slot stays null and later parameters keep their places.
                                 MethodInfo method = formType.GetMethod(pd.Value);
                                 if (method != null)
                                 {
                                     // The cast means the page method must return a string or null;
                                     // any other return type throws.
                                     prms[index] = (string)method.Invoke(FormControl.Parent.Page, null);
-                                    index++;
                                 }
+                                index++;
                              }
                             else if (pd.Type == ParameterType.eHardCoded)
                             {
@@ -91,36 +91,35 @@ namespace TierDeveloper.Web.UI.WebControls
                                 // If no control matches the name, the GetType call below throws
                                 // and the whole command fails.
                                 Control ctrl = FormControl.GetControl(pd.ControlName);
-                                // Exact type checks, so subclasses of these controls are not
-                                // matched and their descriptor is skipped.
-                                if (ctrl.GetType() == typeof(TextBox))
+                                // Subclasses of these controls are matched too.
+                                if (ctrl is TextBox)
                                 {
                                     prms[index] = Common.ChangeType(((TextBox)ctrl).Text, Common.GetParamType(pd.DataType));
                                     index++;
                                 }
-                                else if (ctrl.GetType() == typeof(Label))
+                                else if (ctrl is Label)
                                 {
                                     prms[index] = Common.ChangeType(((Label)ctrl).Text, Common.GetParamType(pd.DataType));
                                     index++;
                                 }
-                                else if (ctrl.GetType() == typeof(CheckBox))
+                                else if (ctrl is CheckBox)
                                 {
                                     prms[index] = Common.ChangeType(((CheckBox)ctrl).Checked, Common.GetParamType(pd.DataType));
                                     index++;
                                 }
-                                else if (ctrl.GetType() == typeof(DropDownList))
+                                else if (ctrl is DropDownList)
                                 {
                                     prms[index] = Common.ChangeType(((DropDownList)ctrl).SelectedValue, Common.GetParamType(pd.DataType));
                                     index++;
                                 }
-                                else if (ctrl.GetType() == typeof(Calendar))
+                                else if (ctrl is Calendar)
                                 {
                                     // Calendar and date picker values are passed as short date
                                     // strings and are not converted to pd.DataType.
                                     prms[index] = ((Calendar)ctrl).SelectedDate.ToShortDateString();
                                     index++;
                                 }
-                                else if (ctrl.GetType() == typeof(TDDateTimePicker))
+                                else if (ctrl is TDDateTimePicker)
                                 {
                                     prms[index] = ((TDDateTimePicker)ctrl).SelectedDate.ToShortDateString();
                                     index++;
@@ -216,8 +215,8 @@ namespace TierDeveloper.Web.UI.WebControls
                             if (method != null)
                             {
                                 prms [index]  = (string)method.Invoke(FormControl.Parent.Page, null);
-                                index++;
                              }
+                            index++;
                         }
                       
                         else if (pd.Type == ParameterType.eHardCoded)
@@ -229,22 +228,22 @@ namespace TierDeveloper.Web.UI.WebControls
                         else
                         {
                             Control c = FormControl.GetControl(pd.ControlName);
-                            if (c.GetType() == typeof(TextBox))
+                            if (c is TextBox)
                             {
                                 prms[index] = Common.ChangeType(((TextBox)c).Text, Common.GetParamType(pd.DataType));
                                 index++;
                             }
-                            else if (c.GetType() == typeof(Label))
+                            else if (c is Label)
                             {
                                 prms[index] = Common.ChangeType(((Label)c).Text, Common.GetParamType(pd.DataType));
                                 index++;
                             }
-                            else if (c.GetType() == typeof(CheckBox))
+                            else if (c is CheckBox)
                             {
                                 prms[index] = Common.ChangeType(((CheckBox)c).Checked, Common.GetParamType(pd.DataType));
                                 index++;
                             }
-                            else if (c.GetType() == typeof(DropDownList))
+                            else if (c is DropDownList)
                             {
                                 prms[index] = Common.ChangeType(((DropDownList)c).SelectedValue, Common.GetParamType(pd.DataType));
                                 index++;
@@ -285,8 +284,8 @@ namespace TierDeveloper.Web.UI.WebControls
                             {
                                
                                 prms[index] = (string)method.Invoke(FormControl.Parent.Page, null);
-                                index++;
                             }
+                            index++;
                         }
                        
                         else
@@ -295,22 +294,22 @@ namespace TierDeveloper.Web.UI.WebControls
                             // descriptor simply adds no value and the method runs with the rest.
                             try {
                                 Control c = FormControl.GetControl(pd.ControlName);
-                                if (c.GetType() == typeof(TextBox))
+                                if (c is TextBox)
                                 {
                                     prms[index] = Common.ChangeType(((TextBox)c).Text, Common.GetParamType(pd.DataType));
                                     index++;
                                 }
-                                else if (c.GetType() == typeof(Label))
+                                else if (c is Label)
                                 {
                                     prms[index] = Common.ChangeType(((Label)c).Text, Common.GetParamType(pd.DataType));
                                     index++;
                                 }
-                                else if (c.GetType() == typeof(CheckBox))
+                                else if (c is CheckBox)
                                 {
                                     prms[index] = Common.ChangeType(((CheckBox)c).Checked, Common.GetParamType(pd.DataType));
                                     index++;
                                 }
-                                else if (c.GetType() == typeof(DropDownList))
+                                else if (c is DropDownList)
                                 {
                                     prms[index] = Common.ChangeType(((DropDownList)c).SelectedValue, Common.GetParamType(pd.DataType));
                                     index++;

@@ -130,6 +130,11 @@ namespace TierDeveloper.Web.UI.WebControls
 
                 object oSource = _dataSource;
 
+                if (oSource == null)
+                {
+                    return;
+                }
+
                 IEnumerator customFieldEnum = FieldDescriptors.GetEnumerator();
 
                 Type oSourceType = DomainObjectType;
