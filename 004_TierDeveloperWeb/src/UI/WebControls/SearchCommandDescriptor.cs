@@ -159,11 +159,10 @@ namespace TierDeveloper.Web.UI.WebControls
                             {
                                 queryString += "&";
                             }
-                            // A null value adds only the separator with no name, because the type
-                            // check inside always throws on null.
+                            // A null value adds only the separator with no name.
                             if (prms[i] == null)
                             {
-                                if (prms[i].GetType() == typeof(int))
+                                if (prms[i] != null && prms[i].GetType() == typeof(int))
                                     queryString += "prm" + i + "=0";
                             }
                             else if (prms[i].GetType() == typeof(System.DateTime)) // check for date type and display short date
@@ -172,7 +171,7 @@ namespace TierDeveloper.Web.UI.WebControls
                             }
                             else
                             {
-                                queryString += "prm" + i + "=" + prms[i].ToString();
+                                queryString += "prm" + i + "=" + System.Web.HttpUtility.UrlEncode(prms[i].ToString());
                             }
                         }
                         try
