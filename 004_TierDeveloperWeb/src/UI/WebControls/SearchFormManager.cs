@@ -16,7 +16,7 @@ namespace TierDeveloper.Web.UI.WebControls
     /// them from a data source.
     /// </summary>
     [
-    ToolboxData("<{0}:SearchFormManager runat=server></{0}:SearchFormManager1>"),
+    ToolboxData("<{0}:SearchFormManager runat=server></{0}:SearchFormManager>"),
     DefaultProperty("FieldDescriptors"),
     PersistChildren(false),
     ParseChildren(true),
@@ -97,10 +97,9 @@ namespace TierDeveloper.Web.UI.WebControls
                 SearchCommandDescriptor cmndDesc = (SearchCommandDescriptor)CommandDescriptors[j];
                 if (cmndDesc.TargetType == eTargetType.ListControl)
                 {
-                    // Throws when the list form or its grid cannot be found, because the casts and
-                    // the frm access happen before the null check.
+                    // When the list form or its grid cannot be found, the list item is cleared.
                     ListFormManager frm = (ListFormManager)GetControl(cmndDesc.ListControlItem.FormListControlID);
-                    GridView dg = (GridView)frm.GetControl(frm.TargetGrid);
+                    GridView dg = frm == null ? null : (GridView)frm.GetControl(frm.TargetGrid);
 
                     if (dg == null)
                     {
