@@ -115,13 +115,17 @@ namespace TierDeveloper.Web.UI.WebControls
                     // Cache mode uses one GUID shared by every user, created on first use and
                     // stored under "idStr". Cached bitmaps are therefore per control and page
                     // type, not per user.
-                    if (Context.Cache["idStr"] == null)
+                    object sharedId = Context.Cache["idStr"];
+                    if (sharedId == null)
                     {
                         idStr = Guid.NewGuid().ToString();
-                        Context.Cache["idStr"] = idStr;
+                        sharedId = Context.Cache.Add("idStr", idStr, null,
+                                       System.Web.Caching.Cache.NoAbsoluteExpiration,
+                                       System.Web.Caching.Cache.NoSlidingExpiration,
+                                       System.Web.Caching.CacheItemPriority.NotRemovable, null) ?? idStr;
                     }
                 
-                    uniqueStr = "__" + Context.Cache["idStr"].ToString() + "_";
+                    uniqueStr = "__" + sharedId.ToString() + "_";
                 
             }
             uniqueStr += UniqueID;
@@ -144,16 +148,21 @@ namespace TierDeveloper.Web.UI.WebControls
            if (Request.Params["ImageControl_" + UniqueID] != null )
            {
                 Response.Clear();
-                if (ImageType == ImageType.Gif)
+                System.Drawing.Bitmap image = Bitmap;
+                if (image == null)
+                {
+                    Response.StatusCode = 404;
+                }
+                else if (ImageType == ImageType.Gif)
                 {
                     Response.ContentType = "Image/Gif";
-                    Bitmap.Save(Response.OutputStream,
+                    image.Save(Response.OutputStream,
                                  System.Drawing.Imaging.ImageFormat.Gif);
                 }
                 else
                 {
                     Response.ContentType = "Image/Jpeg";
-                    Bitmap.Save(Response.OutputStream,
+                    image.Save(Response.OutputStream,
                                  System.Drawing.Imaging.ImageFormat.Jpeg);
                 }
                 Response.End();
@@ -175,6 +184,7 @@ namespace TierDeveloper.Web.UI.WebControls
         /// </summary>
         protected override void OnInit(EventArgs e)
         {
+            base.OnInit(e);
             ImageControl_Init(e);
         }
         
