@@ -176,7 +176,7 @@ namespace TierDeveloper.Web.Utility
             {
                 ret = System.Web.HttpContext.Current.User.Identity.Name;
             }
-            else if (pDs.Type.GetType() == typeof(DateTime) && (ret.ToString().ToLower().StartsWith("today")))
+            else if (typeof(DateTime).Name.Equals(pDs.DataType) && (ret.ToString().ToLower().StartsWith("today")))
             {
                 ret = GetDateTimeFromString(ret.ToString());
             }
@@ -641,7 +641,7 @@ namespace TierDeveloper.Web.Utility
                     case "float":
                         return typeof(double);
                     case "char":
-                        return typeof(double);
+                        return typeof(char);
                     default:
                         return null;
                 }
@@ -744,11 +744,17 @@ namespace TierDeveloper.Web.Utility
             parameters = parameters.Trim(new char[] { '(', ')' });
             parameters = parameters.Replace("&", "");
 
-            // Whichever definition is parsed, the descriptors are rebuilt into
-            // ParameterDescriptors.
-            cmd.ParameterDescriptors.Clear();
+            // The descriptors of the parsed definition are rebuilt into its own list.
+            if (getPrimary)
+            {
+                cmd.ParameterDescriptors.Clear();
+            }
+            else
+            {
+                cmd.SecondaryMethodParameterDescriptors.Clear();
+            }
 
-            CreateParameters(cmd, parameters.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries), type, false);
+            CreateParameters(cmd, parameters.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries), type, !getPrimary);
         }
 
         internal static bool UsesPolicyInjection()
@@ -772,9 +778,8 @@ namespace TierDeveloper.Web.Utility
             {
                 if (method.IsPublic)
                 {
-                    // Overloads are matched against PrimaryTarget even when the secondary list is
-                    // being filled.
-                    if (method.Name == cmd.PrimaryTarget)
+                    // Overloads are matched against the target of the list being filled.
+                    if (method.Name == (bSecMethod ? ((EditCommandDescriptor)cmd).SecondaryTarget : cmd.PrimaryTarget))
                     {
                         if (method.GetParameters().Length == parameters.Length)
                         {
@@ -845,9 +850,12 @@ namespace TierDeveloper.Web.Utility
                                 {
                                     parameters.GetValue(counter).ToString();
                                     bSuccess = false;
-                                    // On a mismatch the primary list is cleared and the next
+                                    // On a mismatch the list being filled is cleared and the next
                                     // overload with the same name and count is tried.
-                                    cmd.ParameterDescriptors.Clear();
+                                    if (bSecMethod)
+                                        ((EditCommandDescriptor)cmd).SecondaryMethodParameterDescriptors.Clear();
+                                    else
+                                        cmd.ParameterDescriptors.Clear();
                                     break;
                                 }
                             }
@@ -940,7 +948,7 @@ namespace TierDeveloper.Web.Utility
 
                             // A parameter qualifies when it is searchType either by value or by
                             // ref.
-                            if (pi.ParameterType == searchType || pi.ParameterType == Type.GetType(searchType.FullName + "&"))
+                            if (pi.ParameterType == searchType || pi.ParameterType == searchType.MakeByRefType())
                                 hasSearch = true;
 
                             retvals += pi.ParameterType.Name;
@@ -1284,7 +1292,7 @@ namespace TierDeveloper.Web.Utility
             // until the ID is unused under pParent.
             while (Common.GetUniqueControlID(pParent, result))
             {
-                result = name + count.ToString();
+                result = name.Replace(" ", "") + count.ToString();
                 count++;
             }
             return result;
@@ -1665,6 +1673,7 @@ namespace TierDeveloper.Web.Utility
                     try
                     {
                         serial.Write(bytes, index, bytes.Length - index);
+                        serial.Position = 0;
                         ((TDPictureBox)control).Bitmap = (System.Drawing.Bitmap)System.Drawing.Image.FromStream(serial);
                     }
                     catch
@@ -1675,7 +1684,9 @@ namespace TierDeveloper.Web.Utility
                             // again starting at byte 78. If that also fails, the image is
                             // disposed.
                             index = 78;
+                            serial.SetLength(0);
                             serial.Write(bytes, index, bytes.Length - index);
+                            serial.Position = 0;
                             ((TDPictureBox)control).Bitmap = (System.Drawing.Bitmap)System.Drawing.Image.FromStream(serial);
                         }
                         catch
@@ -2016,14 +2027,14 @@ namespace TierDeveloper.Web.Utility
                     break;
                 case "CompareValidator":
                     {
-                        RangeValidator tmpVal = new RangeValidator();
+                        CompareValidator tmpVal = new CompareValidator();
                         tmpVal.ErrorMessage = "Compare Validator.";
                         CssStyleCollection cStyle = tmpVal.Style;
                         cStyle.Add(POSITION, ABSOLUTE);
                         cStyle.Add(ZINDEX, "100");
 
-                        ((RangeValidator)tmpVal).Type = ValidationDataType.String;
-                        ValidatorName = Common.NameOfControl(pFieldDS.Field, typeof(RangeValidator), pFormManager.NamingConvention, pFormManager.Parent);
+                        ((CompareValidator)tmpVal).Type = ValidationDataType.String;
+                        ValidatorName = Common.NameOfControl(pFieldDS.Field, typeof(CompareValidator), pFormManager.NamingConvention, pFormManager.Parent);
 
                         pFieldDS.ValidatorName = tmpVal.ID = ValidatorName;
                         pFieldDS.Validator = tmpVal;

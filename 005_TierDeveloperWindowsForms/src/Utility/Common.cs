@@ -1422,12 +1422,12 @@ namespace TierDeveloper.Windows.Forms.Utility {
         /// <summary>
         /// Builds a control name from the manager's NamingConvention, where {0} is the field and
         /// {1} is the control type name. A counter is appended until the container has no component
-        /// with that name, for example "CustomerTextBox", then "CustomerTextBox1". The uniqueness
-        /// check runs before spaces are removed.
+        /// with that name, for example "CustomerTextBox", then "CustomerTextBox1". Spaces are
+        /// removed before the uniqueness check.
         /// </summary>
         internal static string NameOfControl(string p, Type type, FormManager bindingManager)
         {
-            string ncStr = bindingManager.NamingConvention;
+            string ncStr = bindingManager.NamingConvention.Replace(" ", "");
             ncStr = ncStr.Replace("{0}", p);
             ncStr = ncStr.Replace("{1}", type.Name);
             int i = 1;
@@ -1435,7 +1435,7 @@ namespace TierDeveloper.Windows.Forms.Utility {
             IComponent comp = parent.Container.Components[ncStr];
             while (comp != null)
             {
-                ncStr = bindingManager.NamingConvention;
+                ncStr = bindingManager.NamingConvention.Replace(" ", "");
                 ncStr = ncStr.Replace("{0}", p);
                 ncStr = ncStr.Replace("{1}", type.Name);
                 ncStr += i.ToString();
