@@ -37,6 +37,8 @@ namespace TierDeveloper.Windows.Forms.Utility
                 throw new Exception("Fail to get DTE object:" + ex.Message);
             }
 
+            if (myDTE == null)
+                throw new Exception("Fail to get DTE object");
 
 
 
@@ -58,11 +60,16 @@ namespace TierDeveloper.Windows.Forms.Utility
 
 
 
-            // Items with child items are treated as folders and scanned recursively, and only leaf
-            // items ending in ".aspx" are listed.
+            if (project == null)
+            {
+                throw new Exception("DTE could not find the project that builds the current assembly");
+            }
+
+            // Items with child items, other than pages, are treated as folders and scanned
+            // recursively, and only items ending in ".aspx" are listed.
             foreach (EnvDTE.ProjectItem projectItem in project.ProjectItems)
             {
-                if (projectItem.ProjectItems != null)
+                if (projectItem.ProjectItems != null && !projectItem.Name.EndsWith(".aspx"))
                 {
                     ScanProjectDir(ref fileName, projectItem, "");
                 }
@@ -85,7 +92,7 @@ namespace TierDeveloper.Windows.Forms.Utility
 
 
             // send the list of all the forms back...
-            return fileName.Split(new char[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            return fileName.Split(new string[] { ", " }, StringSplitOptions.RemoveEmptyEntries);
 
         }
         static void ScanProjectDir(ref string strMethods, EnvDTE.ProjectItem pProjItem, string pPath)
@@ -104,7 +111,7 @@ namespace TierDeveloper.Windows.Forms.Utility
             foreach (EnvDTE.ProjectItem projectItem in pProjItem.ProjectItems)
             {
 
-                if (projectItem.ProjectItems != null)
+                if (projectItem.ProjectItems != null && !projectItem.Name.EndsWith(".aspx"))
                 {
                     ScanProjectDir(ref strMethods, projectItem, pPath);
                 }
