@@ -120,6 +120,10 @@ namespace TierDeveloper.Web.Utility
                     }
                     catch { }
                 }
+                else
+                {
+                    Targets.TargetList = Common.GetMethods(_persistenceObjectType);
+                }
                 return _persistenceObjectType;
             }
             set
@@ -271,21 +275,19 @@ namespace TierDeveloper.Web.Utility
         {
             // FormControl and its Parent must be set before this is called.
             System.Web.UI.ControlCollection oControls = FormControl.Parent.Controls;
-            // The array is sized to the sibling count, not the match count, so unused slots stay
-            // null. With 3 siblings of which 1 is a ListFormManager the result is CreateNew, that
-            // ID, null. With no siblings at all the first write goes past the end of the array.
-            string[] gettables = new string[oControls.Count];
-            int i = 0;
-            gettables[i++] = "CreateNew";
+            // The array holds CreateNew followed by the matching IDs only. With 3 siblings of
+            // which 1 is a ListFormManager the result is CreateNew, that ID.
+            System.Collections.Generic.List<string> gettables = new System.Collections.Generic.List<string>();
+            gettables.Add("CreateNew");
             foreach (System.Web.UI.Control oControl in oControls)
             {
                 // Exact type comparison, so subclasses of ListFormManager are not listed.
                 if (oControl.GetType() == typeof(TierDeveloper.Web.UI.WebControls.ListFormManager))
                 {
-                    gettables[i++] = oControl.ID;
+                    gettables.Add(oControl.ID);
                 }
             }
-            return gettables;
+            return gettables.ToArray();
         }
 
         public void ShowDomainObject(TierDeveloper.Web.UI.WebControls.PropertyAttributes attributes)
@@ -401,6 +403,10 @@ namespace TierDeveloper.Web.Utility
                         Targets.TargetList = Common.GetCustomMethods(_persistenceObjectType);
                     }
                     catch { }
+                }
+                else
+                {
+                    Targets.TargetList = Common.GetCustomMethods(_persistenceObjectType);
                 }
                 return _persistenceObjectType;
             }

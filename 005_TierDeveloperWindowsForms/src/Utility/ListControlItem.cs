@@ -59,7 +59,14 @@ namespace TierDeveloper.Windows.Forms.Utility
 		PropertyAttributesProvider("ShowPersistenceObject")]
         public System.Type PersistanceObject
 		{
-			get {return _persistanceObject;}
+			get
+			{
+				// The static Targets list is shared by all instances, so it is refilled for this
+				// item whenever its type is read.
+				if (_persistanceObject != null)
+					Targets.TargetList = Common.GetMethods(this._persistanceObject);
+				return _persistanceObject;
+			}
             set 
             { 
                 _persistanceObject = value; 
