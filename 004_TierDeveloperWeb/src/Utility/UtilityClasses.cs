@@ -54,7 +54,7 @@ namespace TierDeveloper.Web.Utility
 		/// <summary>
 		/// the data access operation for handling a view (read, insert, update, delete)
 		/// </summary>
-		[DefaultValue("Custom")]
+		[DefaultValue(typeof(WebControls.EOperation), "Custom")]
         [Browsable(true)]
         [Category("Behavior"), Description("Select a behavior of this command")]
         public TierDeveloper.Web.UI.WebControls.EOperation Operation
@@ -598,7 +598,7 @@ namespace TierDeveloper.Web.Utility
 		/// <summary>
 		/// indicates whether assoicated DataManged object properties should be populated once a record is loaded
 		/// </summary>
-		[Category("Behavior"), DefaultValue(true)]
+		[Category("Behavior"), DefaultValue(false)]
 		[Browsable(true)]
         [Description("Select a behavior of this command")]
 		public bool AutoPopulate

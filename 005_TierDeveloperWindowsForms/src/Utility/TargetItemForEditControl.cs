@@ -29,7 +29,7 @@ namespace TierDeveloper.Windows.Forms.Utility
 		#region TargetItemForEditControl Properties
 		[Browsable(true),
 			Category("Behavior"),
-			DefaultValue("Custom"),
+			DefaultValue(typeof(EOperation), "Custom"),
 			Description("Select a behavior of this command")]
 		public EOperation Operation
 		{

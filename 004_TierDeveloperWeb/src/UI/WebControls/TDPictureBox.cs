@@ -32,7 +32,7 @@ namespace TierDeveloper.Web.UI.WebControls
         [
         Browsable(true),
         Category("Data"),
-        DefaultValue("Gif"),
+        DefaultValue(typeof(ImageType), "Gif"),
         Description("Image Type")
         ]
         public ImageType ImageType
@@ -51,7 +51,7 @@ namespace TierDeveloper.Web.UI.WebControls
         [
         Browsable(true),
         Category("Data"),
-        DefaultValue("Cache"),
+        DefaultValue(typeof(Persistence), "Cache"),
         Description("Cache or Session Persistence")
         ]
         public Persistence PersistenceType
