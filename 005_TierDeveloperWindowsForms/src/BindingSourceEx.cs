@@ -126,9 +126,8 @@ namespace TierDeveloper.Windows.Forms
         {
             try
             {
-                // A null Method still passes this test; CompareMethod then throws on TrimStart and
-                // its catch leaves DataSource as the domain type.
-                if (this.Method != "")
+                // An unset Method skips the lookup, and DataSource stays the domain type.
+                if (!string.IsNullOrEmpty(this.Method))
                 {
                     CompareMethod();
                 } 
@@ -221,8 +220,9 @@ namespace TierDeveloper.Windows.Forms
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message, "Look Up Values");
             }
         }
         #endregion
