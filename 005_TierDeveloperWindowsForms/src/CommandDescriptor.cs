@@ -215,8 +215,8 @@ namespace TierDeveloper.Windows.Forms
         }
 
         /// <summary>
-        /// The type checks are exact, so a subclass of ToolStripMenuItem or ToolStripButton falls
-        /// to the Control cast. Any other Component that is not a Control fails that cast, and the
+        /// Any ToolStripItem, including subclasses, is wired through its own Click event. Any other
+        /// Component that is not a Control fails the Control cast, and the
         /// failure is reported in a message box rather than thrown. A null pControl also ends in
         /// the message box.
         /// </summary>
@@ -226,14 +226,14 @@ namespace TierDeveloper.Windows.Forms
             {
                 // ToolStripMenuItem and ToolStripButton do not derive from Control, so each needs
                 // its own cast to reach a Click event.
-                if (pControl.GetType() == typeof(ToolStripMenuItem))
+                if (pControl is ToolStripMenuItem)
                 {
                     ((ToolStripMenuItem)pControl).Click += new EventHandler(Command_Click);
                 }
                 
-                else if (pControl.GetType() == typeof(ToolStripButton))                   
+                else if (pControl is ToolStripItem)
                 {
-                    ((ToolStripButton)pControl).Click += new EventHandler(Command_Click);
+                    ((ToolStripItem)pControl).Click += new EventHandler(Command_Click);
                 }
                 else
                 {
