@@ -19,6 +19,8 @@ namespace TierDeveloper.Windows.Forms.Designer
 	{
 		public override bool CanConvertFrom(ITypeDescriptorContext pContext, Type pSourceType)
 		{
+			if (pSourceType == typeof(string))
+				return true;
 			return base.CanConvertFrom(pContext, pSourceType);
 		}
 		public override object ConvertFrom(ITypeDescriptorContext pContext, CultureInfo pCulture, object pValue)
@@ -100,11 +102,11 @@ namespace TierDeveloper.Windows.Forms.Designer
 		}
 		private string SimpleQualifiedName(Type pType)
 		{
-			// Cuts at the second comma, so "NS.T, Asm, Version=..., Culture=..." becomes "NS.T,
-			// Asm", which is the form ConvertFrom splits.
+			// Cuts at the comma after the assembly name, so "NS.T, Asm, Version=..., Culture=..."
+			// becomes "NS.T, Asm", which is the form ConvertFrom splits.
 			string asmQualName = pType.AssemblyQualifiedName;
-			// find second comma
-			int iPos = asmQualName.IndexOf(',', asmQualName.IndexOf(',') + 1);
+			// find the comma that follows the assembly name
+			int iPos = asmQualName.IndexOf(',', pType.FullName.Length + 1);
 			// return "classname, assemblyname", without specifics.
 			return asmQualName.Substring(0, iPos);
 		}
