@@ -63,7 +63,7 @@ namespace TierDeveloper.Windows.Forms.Designer
                     }
                 }
 
-                EditFormConfiguration dialog;
+                EditFormConfiguration dialog = null;
 
                 try
                 {
@@ -81,6 +81,8 @@ namespace TierDeveloper.Windows.Forms.Designer
                         services.OnComponentChanged(editCtrl, null, null, null);
                         services.OnComponentChanged(editCtrl.ParentControl, null, null, null);
                     }
+                    if (dialog != null)
+                        dialog.Dispose();
                 }
             }
             finally

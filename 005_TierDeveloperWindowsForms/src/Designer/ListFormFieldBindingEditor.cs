@@ -75,6 +75,7 @@ namespace TierDeveloper.Windows.Forms.Designer
                     {
                         changed = true;
                     }
+                    objConfig.Dispose();
                 }
                 finally
                 {

@@ -99,6 +99,7 @@ namespace TierDeveloper.Windows.Forms.Designer
                     {
                         bIsTopLevel = true;
                     }
+                    dlgDataFormPopup.Dispose();
                 }
                 finally
                 {
