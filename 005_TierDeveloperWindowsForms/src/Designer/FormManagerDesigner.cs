@@ -56,6 +56,13 @@ namespace TierDeveloper.Windows.Forms.Designer
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                FormManager dataManager = this.Component as FormManager;
+                if (dataManager != null && dataManager.ParentControl != null)
+                    dataManager.ParentControl.ControlAdded -= new ControlEventHandler(ParentControlChanged);
+            }
+            base.Dispose(disposing);
         }
 
         #endregion Methods
