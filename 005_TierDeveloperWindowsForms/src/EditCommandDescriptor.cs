@@ -246,7 +246,7 @@ namespace TierDeveloper.Windows.Forms
                     Assembly a = Assembly.GetEntryAssembly();
                     Form bindingForm = this.BindingMgr.GetParentForm();
                     // Parses the class name from Form.ToString. The string must contain a comma,
-                    // or an ArgumentException is thrown and then swallowed.
+                    // or an ArgumentException is thrown and then reported.
                     string FormName = bindingForm.ToString();
                     FormName = FormName.Substring(0, FormName.IndexOf(","));
                     Type BindingFormClass = a.GetType(FormName);
@@ -310,6 +310,7 @@ namespace TierDeveloper.Windows.Forms
                     {
                         ((Form)targetFormInstance).Bounds = bindingForm.Bounds;
                         ((Form)targetFormInstance).ShowDialog();
+                        ((Form)targetFormInstance).Dispose();
                     }
                 }
                 else
@@ -354,8 +355,7 @@ namespace TierDeveloper.Windows.Forms
                             FormName = FormName.Substring(0, FormName.IndexOf(","));
                             Type BindingFormClass = a.GetType(FormName);
                             MethodInfo prmMethod = BindingFormClass.GetMethod(pd.ParameterValue.ToString());
-                            // If the function is missing, the slot stays null and the GetType call
-                            // below throws a NullReferenceException.
+                            // If the function is missing, the slot stays null.
                             if (prmMethod != null)
                             {
                                 object parameterValue = Common.ChangeType(prmMethod.Invoke(bindingForm, null), pd.DataType);
@@ -366,9 +366,8 @@ namespace TierDeveloper.Windows.Forms
                         {
                             objDynamicParameters[i] = Common.ReadFromControl(pd.Control, pd.DataType);
                         }
-                        // Every parameter value must be non-null. A null value from a control or a
-                        // function throws a NullReferenceException here.
-                        types[i] = objDynamicParameters[i].GetType();
+                        // A null value from a control or a function leaves its type slot null.
+                        types[i] = objDynamicParameters[i] != null ? objDynamicParameters[i].GetType() : null;
                         i++;
                     }
                     object remotePersistObj = Common.CreateInstance(persistObj, BindingMgr.UseRemoting, BindingMgr.RemotingConfigFilePath);
@@ -392,14 +391,15 @@ namespace TierDeveloper.Windows.Forms
                         throw new Exception("Target method not found in persistence object");
 
                     // For a void method, the first argument is taken as the result. Adding it to a
-                    // BindingSource appends a row, and otherwise it becomes the data source. This
+                    // BindingSource appends a row unless it is already in the list, and otherwise
+                    // it becomes the data source. This
                     // needs at least one parameter, or the index throws.
                     if (mInfo.ReturnType.Name == "void" || mInfo.ReturnType.Name == "Void")
                     {
                         mInfo.Invoke(remotePersistObj, objDynamicParameters);
                         if (dataSourceType == typeof(BindingSource))
                         {
-                            if (objDynamicParameters[0] != null)
+                            if (objDynamicParameters[0] != null && !this.BindingMgr.BindingSource.Contains(objDynamicParameters[0]))
                                 this.BindingMgr.BindingSource.Add(objDynamicParameters[0]);
                         }
                         else
@@ -459,8 +459,9 @@ namespace TierDeveloper.Windows.Forms
                 BindingMgr.Status = eExecution.Success;
                 this.BindingMgr.InvalidateCommandControls();
             }
-            catch (ArgumentException)
+            catch (ArgumentException ex)
             {
+                this.BindingMgr.OnExceptionOccured(ex, e);
             }
             catch (Exception ex)
             {

@@ -205,9 +205,9 @@ namespace TierDeveloper.Windows.Forms.Utility {
                         foreach (ParameterInfo pi in mi.GetParameters())
                         {
                             // The match uses simple type names only, so types with the same name
-                            // in different namespaces count as equal. A null argument throws a
-                            // NullReferenceException here.
-                            if (pi.ParameterType.Name.Replace("&", string.Empty)
+                            // in different namespaces count as equal. A null argument matches any
+                            // parameter.
+                            if (args[ctr] == null || pi.ParameterType.Name.Replace("&", string.Empty)
                                     == args[ctr].GetType().Name.Replace("&", string.Empty))
                                 ctr++;
                             else
