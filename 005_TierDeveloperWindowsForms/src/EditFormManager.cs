@@ -201,6 +201,8 @@ namespace TierDeveloper.Windows.Forms
                     // the discarded source, and Control.DataBindings.Add throws ArgumentException
                     // when the same control property is bound twice.
                     ClearDataBindings();
+                    if (this._bindingSource.DataSource is BindingSource)
+                        this._bindingSource.Dispose();
                     
                 }
                 this._bindingSource = new BindingSource();
@@ -504,16 +506,16 @@ namespace TierDeveloper.Windows.Forms
                 {
                     if (fieldDescriptor.Control.GetType() == typeof(ComboBox))
                     {
-                        // The combo's SelectedValue goes through Convert.ToInt16 before being
+                        // The combo's SelectedValue goes through Convert.ToInt32 before being
                         // stored.
-                        objValue = Convert.ToInt16(((ComboBox)fieldDescriptor.Control).SelectedValue);
+                        objValue = Convert.ToInt32(((ComboBox)fieldDescriptor.Control).SelectedValue);
                     }
                     else
                     {
                         // An empty box leaves the property unchanged rather than failing
                         // conversion. So "" skips the field, while "42" is converted and stored.
                         if(((Control)fieldDescriptor.Control).Text == "") continue;
-                        objValue = Convert.ToInt16(((Control)fieldDescriptor.Control).Text);
+                        objValue = Convert.ToInt32(((Control)fieldDescriptor.Control).Text);
                     }
 
                 }
@@ -526,7 +528,8 @@ namespace TierDeveloper.Windows.Forms
                     // Byte arrays are taken only from a TDPictureBox. Any other control type skips
                     // the field.
                     if (fieldDescriptor.ControlType != typeof(TDPictureBox)) continue;
-                    objValue = Convert.ToByte(((TDPictureBox)fieldDescriptor.Control).DtPictureBox.Image);
+                    Image image = ((TDPictureBox)fieldDescriptor.Control).DtPictureBox.Image;
+                    objValue = image == null ? null : new ImageConverter().ConvertTo(image, typeof(byte[]));
                 }
                 else if (pInfo.PropertyType == typeof(System.Boolean))
                 {
@@ -564,10 +567,12 @@ namespace TierDeveloper.Windows.Forms
                         ParentForm = GetHostingForm();
                     string controlName = (string)Common.GetPropertyOfControl(commandDescriptor.Control, "Name");                    
                     // Designer-made control fields are private instance fields, so the lookup uses
-                    // the control's Name. If no such field exists, fi is null and the next line
-                    // throws.
-                    FieldInfo fi = ParentForm.GetType().GetField(controlName, BindingFlags.NonPublic | BindingFlags.Instance);
-                    object[] attribs = fi.GetCustomAttributes(false);
+                    // the control's Name, searching base form types as well. If no such field
+                    // exists, fi is null and there are no attributes to check.
+                    FieldInfo fi = null;
+                    for (Type formType = ParentForm.GetType(); fi == null && formType != null; formType = formType.BaseType)
+                        fi = formType.GetField(controlName, BindingFlags.NonPublic | BindingFlags.Instance);
+                    object[] attribs = fi != null ? fi.GetCustomAttributes(false) : new object[0];
                     foreach (object o in attribs)
                     {
                         // Attributes do not override ToString, so this compares the attribute's

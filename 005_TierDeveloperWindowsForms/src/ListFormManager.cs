@@ -337,6 +337,8 @@ namespace TierDeveloper.Windows.Forms
         /// </summary>
         public void CreateDataBindings(BindingSource bindingSource, string dataMember)
         {
+            if (_bindingSource != null && _bindingSource.DataSource is BindingSource)
+                _bindingSource.Dispose();
             _bindingSource = new BindingSource();
 
             // Set the Data source to the binding source

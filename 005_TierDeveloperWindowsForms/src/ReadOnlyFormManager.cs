@@ -272,6 +272,8 @@ namespace TierDeveloper.Windows.Forms
                 // throws ArgumentException.
                 if (_bindingSource != null)
                     ClearDataBindings();
+                if (_bindingSource != null && _bindingSource.DataSource is BindingSource)
+                    _bindingSource.Dispose();
                 _bindingSource = new BindingSource();
                 if (bindingSource != null)
                 {
