@@ -155,7 +155,7 @@ namespace TierDeveloper.Windows.Forms
         /// Key under which CommandExecuting handlers are stored in Events; OnCommandExecuting reads
         /// with the same key, so both must refer to the same object.
         /// </summary>
-        protected object _CommandExecuting;
+        protected object _CommandExecuting = new object();
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public event CommandExecutingDel CommandExecuting
@@ -164,7 +164,7 @@ namespace TierDeveloper.Windows.Forms
             remove { Events.RemoveHandler(_CommandExecuting, value); }
         }
 
-        protected object _CommandExecuted;
+        protected object _CommandExecuted = new object();
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public event CommandExecutedDel CommandExecuted
@@ -177,7 +177,7 @@ namespace TierDeveloper.Windows.Forms
         /// Key for ExceptionOccured handlers. When none are attached, OnExceptionOccured shows a
         /// message box instead.
         /// </summary>
-        protected object _exceptionOccured;
+        protected object _exceptionOccured = new object();
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public event ExceptionOccuredDel ExceptionOccured
@@ -217,8 +217,8 @@ namespace TierDeveloper.Windows.Forms
         }
 
         /// <summary>
-        /// Set explicitly. Initialize reads this property directly, while the load and validator
-        /// paths use GetParentForm, which falls back to GetHostingForm.
+        /// Set explicitly. Initialize and the load and validator paths use GetParentForm, which
+        /// falls back to GetHostingForm.
         /// </summary>
         public Form ParentForm
         {
@@ -278,7 +278,7 @@ namespace TierDeveloper.Windows.Forms
                     if (InitializationDescriptor.ParameterDescriptors.Count > 0)
                     {
                         Control ctrl = new Control();
-                        ctrl = ParentForm;
+                        ctrl = GetParentForm();
                         // Form.ToString returns the type's full name followed by ", Text: " and
                         // the caption, e.g. "App.CustomerForm, Text: Customers" becomes
                         // "App.CustomerForm". A caption-less string without a comma makes
@@ -360,9 +360,8 @@ namespace TierDeveloper.Windows.Forms
             }
             else
             {
-                // LinkLabel is clicked through its IButtonControl implementation; the
-                // unconditional click after the inner block runs whether or not the label was
-                // hidden.
+                // LinkLabel is clicked through its IButtonControl implementation; a hidden label
+                // is shown for the click and hidden again afterwards.
                 if (InitializationDescriptor.Command.GetType() == typeof(System.Windows.Forms.LinkLabel))
                 {
                     {
@@ -372,7 +371,8 @@ namespace TierDeveloper.Windows.Forms
                             ((System.Windows.Forms.IButtonControl)(InitializationDescriptor.Command)).PerformClick();
                             ((System.Windows.Forms.LinkLabel)(InitializationDescriptor.Command)).Visible = false;
                         }
-                        ((System.Windows.Forms.IButtonControl)(InitializationDescriptor.Command)).PerformClick();
+                        else
+                            ((System.Windows.Forms.IButtonControl)(InitializationDescriptor.Command)).PerformClick();
                     }
                 }
             }
@@ -694,12 +694,12 @@ namespace TierDeveloper.Windows.Forms
                 if (_FD.Validator != null && _FD.Validator.GetType() == typeof(ListValidator))
                 {
                     Type _listObject = ((ListValidator)_FD.Validator).DomainObject;
-                    // A missing type on one validator returns from the whole method, so later
-                    // descriptors are not populated either.
-                    if (_listObject == null) return;
+                    // A missing type on one validator skips only that descriptor; later
+                    // descriptors are still populated.
+                    if (_listObject == null) continue;
 
                     Type _persistence = ((ListValidator)_FD.Validator).PersistenceObject;
-                    if (_persistence == null) return;
+                    if (_persistence == null) continue;
 
                     object _persistenceObject = Common.CreateInstance(_persistence, _bUseRemoting, RemotingConfigFilePath);
                     // The method named by the validator is invoked with no arguments on a new

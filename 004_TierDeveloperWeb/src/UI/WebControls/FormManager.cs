@@ -428,6 +428,7 @@ namespace TierDeveloper.Web.UI.WebControls
 							{
 								Type dObjType = ((TierDeveloper.Web.UI.Validators.ListValidator)valCtrl).DomainObjectType;
 								Type pObjType = ((TierDeveloper.Web.UI.Validators.ListValidator)valCtrl).PersistenceObjectType;
+								if(pObjType == null) continue;
 								object persObj = Common.CreateInstance(pObjType);
 
 								object dObj = Activator.CreateInstance(pObjType);
