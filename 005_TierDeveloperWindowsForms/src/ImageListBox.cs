@@ -9,6 +9,7 @@ namespace TierDeveloper.Windows.Forms
 	using System;
 	using System.Drawing;
 	using System.Windows.Forms;
+	using System.Runtime.InteropServices;
 	// Custom ListBox that draws an image infront of the string
 	[global::System.ComponentModel.ToolboxItem(false)]
 	public sealed class ImageListBox : ListBox
@@ -20,6 +21,8 @@ namespace TierDeveloper.Windows.Forms
 		/// the constructor.
 		/// </summary>
 		Icon oIcon;
+		[DllImport("user32.dll")]
+		private static extern bool DestroyIcon(IntPtr hIcon);
 		// Called when Control is created - Override and initialize defaults
 		// to control
 		public ImageListBox() : base()
@@ -33,7 +36,11 @@ namespace TierDeveloper.Windows.Forms
 			Rectangle r = new Rectangle(0, 0, b.Width - 1, b.Height - 1);
 			g.DrawRectangle(new Pen(new SolidBrush(Color.Black)), r);
 			g.FillRectangle(new SolidBrush(Color.Transparent), r);
-			oIcon = Icon.FromHandle(b.GetHicon());
+			IntPtr hIcon = b.GetHicon();
+			using (Icon tmpIcon = Icon.FromHandle(hIcon))
+				oIcon = (Icon)tmpIcon.Clone();
+			try { DestroyIcon(hIcon); }
+			catch (TypeLoadException) { }
 			g.Dispose();
 			b.Dispose();
 			ListBoxIcon = oIcon;
@@ -104,7 +111,8 @@ namespace TierDeveloper.Windows.Forms
 				// On this path the text starts at X+19, which leaves 16 px for the icon and a 3 px
 				// gap.
 				e.Graphics.DrawIcon(oIcon, new Rectangle(e.Bounds.X + 2, e.Bounds.Y + 5, oIcon.Width, oIcon.Height));
-				e.Graphics.DrawString(Items[e.Index].ToString(), e.Font, new SolidBrush(e.ForeColor), e.Bounds.X + 16 + 3, e.Bounds.Y + 5);
+				using (SolidBrush textBrush = new SolidBrush(e.ForeColor))
+					e.Graphics.DrawString(Items[e.Index].ToString(), e.Font, textBrush, e.Bounds.X + 16 + 3, e.Bounds.Y + 5);
 				return;
 			}
 
@@ -112,12 +120,15 @@ namespace TierDeveloper.Windows.Forms
 			// added for image i.
 			if (e.Index < Items.Count - 1)
 				// Draw image:
-				e.Graphics.DrawImage(ImageList.Images[e.Index], new Rectangle(e.Bounds.X + 2, e.Bounds.Y + 5, ImageList.ImageSize.Width, ImageList.ImageSize.Height));
+				using (Image rowImage = ImageList.Images[e.Index])
+					e.Graphics.DrawImage(rowImage, new Rectangle(e.Bounds.X + 2, e.Bounds.Y + 5, ImageList.ImageSize.Width, ImageList.ImageSize.Height));
 			else
 				e.Graphics.DrawIcon(oIcon, new Rectangle(e.Bounds.X + 2, e.Bounds.Y + 5, oIcon.Width, oIcon.Height));
 
 			// Draw string:
-			e.Graphics.DrawString(Items[e.Index].ToString(), e.Font, new SolidBrush(e.ForeColor), e.Bounds.X + ImageList.Images[e.Index].Width + 3, e.Bounds.Y + 5);
+			using (SolidBrush textBrush = new SolidBrush(e.ForeColor))
+			using (Image textImage = ImageList.Images[e.Index])
+				e.Graphics.DrawString(Items[e.Index].ToString(), e.Font, textBrush, e.Bounds.X + textImage.Width + 3, e.Bounds.Y + 5);
 		}
 	} // class ImageListBox
 }
