@@ -237,33 +237,32 @@ namespace TierDeveloper.Windows.Forms
                     System.Windows.Forms.Form pForm = ControlForm.MdiParent;
                     System.Drawing.Rectangle Frm1Pos = ControlForm.Bounds;
 
-                    // Existing MDI children are cleared before the new form opens at the same
-                    // bounds as the current form.
-                    ClearMdiChildren(pForm);
-
                     ((System.Windows.Forms.Form)obj).Bounds = Frm1Pos;
-                    // Inside an MDI parent the new form is shown non-modally; otherwise it is
-                    // shown as a modal dialog.
+                    // Inside an MDI parent the existing MDI children are cleared and the new form
+                    // is shown non-modally; otherwise it is shown as a modal dialog.
                     if (pForm != null)
                     {
+                        ClearMdiChildren(pForm);
                         ((System.Windows.Forms.Form)obj).MdiParent = pForm;
                         ((System.Windows.Forms.Form)obj).Show();
                     }
                     else
                     {
                         ((System.Windows.Forms.Form)obj).ShowDialog();
+                        ((System.Windows.Forms.Form)obj).Dispose();
                     }
                 }
                 else
                 {
                     Type type = BindingMgr.PersistenceObject;
 
-                    // Array slots are filled only when a value is found, so skipped descriptors
-                    // leave trailing nulls and shift nothing.
+                    // Each descriptor keeps its own array slot; a descriptor that supplies no
+                    // value leaves its slot null and shifts nothing.
                     object[] objValue = new object[ParameterDescriptors.Count];
                     int i = 0;
                     foreach (ParameterDescriptor desc in this.ParameterDescriptors)
                     {
+                        int slot = i;
                         if (desc.ParameterType == ParameterType.eFromControl)
                         {
                             System.Windows.Forms.Control ctrlObj = (System.Windows.Forms.Control)desc.Control;
@@ -316,7 +315,7 @@ namespace TierDeveloper.Windows.Forms
                         {
                             objValue[i++] = Utility.Common.ReadFromControl(desc.Control, desc.DataType);
                         }
-
+                        i = slot + 1;
                     }
 
                     string methName = Utility.Common.GetMethodName(this.PrimaryMethodDefinition);
@@ -374,12 +373,6 @@ namespace TierDeveloper.Windows.Forms
 
             }
 
-            catch (System.ArgumentException)
-            {
-                // ArgumentException is swallowed without notice, so OnExceptionOccured is not
-                // raised for it.
-                return;
-            }
             catch (Exception ex)
             {
                 BindingMgr.OnExceptionOccured(ex, e);
