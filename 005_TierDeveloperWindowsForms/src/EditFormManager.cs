@@ -785,8 +785,11 @@ namespace TierDeveloper.Windows.Forms
                 }
                 if (this.CommandDescriptors.Count > 0)
                 {
-                    Control parent = (Control)this.CommandDescriptors[0].Control;
-                    return parent.FindForm();
+                    Control parent = this.CommandDescriptors[0].Control as Control;
+                    if (parent == null && this.CommandDescriptors[0].Control is ToolStripItem)
+                        parent = ((ToolStripItem)this.CommandDescriptors[0].Control).Owner;
+                    if (parent != null)
+                        return parent.FindForm();
                 }
                 else if (this.InitializationDescriptor != null && this.InitializationDescriptor.Command != null)
                 {

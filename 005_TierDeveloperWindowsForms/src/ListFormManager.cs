@@ -237,8 +237,15 @@ namespace TierDeveloper.Windows.Forms
                 }
                 if (this.CommandDescriptors.Count > 0)
                 {
-                    Control ctrl = (Control)this.CommandDescriptors[0].Control;
-                    return ctrl.FindForm();
+                    Control ctrl = this.CommandDescriptors[0].Control as Control;
+                    if (ctrl == null && this.CommandDescriptors[0].Control is ToolStripItem)
+                    {
+                        ctrl = ((ToolStripItem)this.CommandDescriptors[0].Control).Owner;
+                    }
+                    if (ctrl != null)
+                    {
+                        return ctrl.FindForm();
+                    }
                 }
                 if (this.InitializationDescriptor != null && this.InitializationDescriptor.Command != null)
                 {
@@ -392,10 +399,12 @@ namespace TierDeveloper.Windows.Forms
                         }
                         string ctrlName = (string)Common.GetPropertyOfControl(cd.Control, "Name");
                         // The command control must be a non-public instance field on the hosting
-                        // form whose name matches the control's Name, else controlFieldInfo is
-                        // null.
-                        FieldInfo controlFieldInfo = ParentForm.GetType().GetField(ctrlName, BindingFlags.NonPublic | BindingFlags.Instance);
-                        object[] ctrlCustomAttributes = controlFieldInfo.GetCustomAttributes(false);
+                        // form or one of its base forms whose name matches the control's Name,
+                        // else controlFieldInfo is null and there are no attributes to check.
+                        FieldInfo controlFieldInfo = null;
+                        for (Type formType = ParentForm == null ? null : ParentForm.GetType(); controlFieldInfo == null && formType != null; formType = formType.BaseType)
+                            controlFieldInfo = formType.GetField(ctrlName, BindingFlags.NonPublic | BindingFlags.Instance);
+                        object[] ctrlCustomAttributes = controlFieldInfo == null ? new object[0] : controlFieldInfo.GetCustomAttributes(false);
                         foreach (Object controlAttrib in ctrlCustomAttributes)
                         {
                             // The attribute is matched by its type name string rather than by

@@ -200,7 +200,13 @@ namespace TierDeveloper.Windows.Forms
                     return ctrl.FindForm();
                 }
                 else if (CommandDescriptors.Count > 0)
-                    return ((Control)CommandDescriptors[0].Control).FindForm();
+                {
+                    Control ctrl = CommandDescriptors[0].Control as Control;
+                    if (ctrl == null && CommandDescriptors[0].Control is ToolStripItem)
+                        ctrl = ((ToolStripItem)CommandDescriptors[0].Control).Owner;
+                    if (ctrl != null)
+                        return ctrl.FindForm();
+                }
                 else if (InitializationDescriptor != null)
                     return InitializationDescriptor.Command.FindForm(); ;
             }

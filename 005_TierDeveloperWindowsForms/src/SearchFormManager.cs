@@ -174,8 +174,11 @@ namespace TierDeveloper.Windows.Forms
                 }
                 else if (CommandDescriptors.Count > 0)
                 {
-                    Control ctrl = (Control)CommandDescriptors[0].Control;
-                    return ctrl.FindForm();
+                    Control ctrl = CommandDescriptors[0].Control as Control;
+                    if (ctrl == null && CommandDescriptors[0].Control is ToolStripItem)
+                        ctrl = ((ToolStripItem)CommandDescriptors[0].Control).Owner;
+                    if (ctrl != null)
+                        return ctrl.FindForm();
                 }
                 else if (this.InitializationDescriptor != null && this.InitializationDescriptor.Command != null)
                 {
