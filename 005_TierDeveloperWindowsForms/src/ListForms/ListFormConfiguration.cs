@@ -156,23 +156,20 @@ namespace TierDeveloper.Windows.Forms.ListForms
 
 			List<Component> lstComponents = Common.GetFormControls(BindingManager.ParentControl);
 			IEnumerator ie = lstComponents.GetEnumerator();
-			// Starts at 1 because index 0 of the combo is the "Create New" entry added in
-			// InitializeComponent.
-			int i = 1;
 			bool bEnable = true;
 			while (ie.MoveNext())
 			{
 				Control c = (Control)ie.Current;
 				if (c is DataGridView)
 				{
-					cmbTargetGrid.Items.Add(c.Name);
+					if (!cmbTargetGrid.Items.Contains(c.Name))
+						cmbTargetGrid.Items.Add(c.Name);
 					if (BindingManager.TargetGrid.Name == c.Name)
 					{
 						grdName = c.Name;
-						cmbTargetGrid.SelectedIndex = i;
+						cmbTargetGrid.SelectedIndex = cmbTargetGrid.Items.IndexOf(c.Name);
 						bEnable = false;
 					}
-					i++;
 				}
 			}
 			// When the manager's current grid is found, the combo is locked on it so the target
@@ -308,13 +305,12 @@ namespace TierDeveloper.Windows.Forms.ListForms
 				try
 				{
 					// On a name clash, increments the last character as a digit. For example,
-					// "grid3" is retried as "gri4", because Length - 2 also drops the character
-					// before the digit. A non-digit ending appends "1" instead. The method
-					// recurses until CreateComponent accepts a name.
+					// "grid3" is retried as "grid4". A non-digit ending appends "1" instead. The
+					// method recurses until CreateComponent accepts a name.
 					string str = gridName.Substring(gridName.Length - 1, 1);
 					int number = Convert.ToInt32(str);
 					number++;
-					gridName = gridName.Substring(0, gridName.Length - 2) + number.ToString();
+					gridName = gridName.Substring(0, gridName.Length - 1) + number.ToString();
 				}
 				catch (FormatException)
 				{
@@ -402,8 +398,8 @@ namespace TierDeveloper.Windows.Forms.ListForms
 				MessageBox.Show(e.Message);
 			}
 
-			// Stores the resolved grid and refreshes the combo. PopulateTargetGridBox appends to
-			// the items, so repeated applies can list a grid more than once.
+			// Stores the resolved grid and refreshes the combo. PopulateTargetGridBox adds only
+			// grids that are not listed yet.
 			BindingManager.TargetGrid = _grdvControl;
 			PopulateTargetGridBox();
 			return _grdvControl;
@@ -636,6 +632,11 @@ namespace TierDeveloper.Windows.Forms.ListForms
 		/// <param name="szName"></param>
 		private void AddField(string szName)
 		{
+			PropertyDescriptor pdsLc = GetPropertyDescriptor(szName);
+			// If the domain type has no such property, nothing is added.
+			if (pdsLc == null)
+				return;
+
 			// A field already present but marked deleted is revived instead of duplicated. A live
 			// duplicate is refused with a message.
 			FieldDescriptor fdsLc = Common.GetFieldDescriptorByFieldName(BindingManager.FieldDescriptors, szName);
@@ -655,12 +656,6 @@ namespace TierDeveloper.Windows.Forms.ListForms
 				fdsLc.MarkAdded = true;
 				BindingManager.FieldDescriptors.Add(fdsLc);
 			}
-
-			PropertyDescriptor pdsLc = GetPropertyDescriptor(szName);
-			// If the domain type has no such property, the descriptor stays in the collection but
-			// gets no row and no settings.
-			if (pdsLc == null)
-				return;
 
 			// The values fill, in order, Property, Data Type, Column Type, Header Text and Data
 			// Source.
@@ -1251,7 +1246,8 @@ namespace TierDeveloper.Windows.Forms.ListForms
 			{
                 
 				// Walks backwards because columns are removed inside the loop. Any column not
-				// backed by a descriptor is stripped from the grid.
+				// backed by a descriptor is stripped from the grid and destroyed in the designer.
+				IDesignerHost host = (IDesignerHost)FieldDesigner.GetService(typeof(IDesignerHost));
 				for (int i = BindingManager.TargetGrid.Columns.Count - 1; i >= 0; i--)
 				{
 					DataGridViewColumn dataGridViewColumn = BindingManager.TargetGrid.Columns[i];
@@ -1259,6 +1255,8 @@ namespace TierDeveloper.Windows.Forms.ListForms
 					if (!this.IsListControl(dataGridViewColumn))
 					{
 						BindingManager.TargetGrid.Columns.RemoveAt(i);
+						if (dataGridViewColumn.Site != null)
+							host.DestroyComponent(dataGridViewColumn);
 						_controlChanged = true;
 						btnApply.Enabled = true;
 					}
@@ -1275,7 +1273,7 @@ namespace TierDeveloper.Windows.Forms.ListForms
 		{
 			foreach (FieldDescriptor fDsc in BindingManager.FieldDescriptors)
 			{
-				if (fDsc.GridCellControl.Name == ctrl.Name)
+				if (fDsc.GridCellControl != null && fDsc.GridCellControl.Name == ctrl.Name)
 				{
 					// Rebinds the descriptor to the live column instance found on the grid.
 					fDsc.GridCellControl = ctrl;
