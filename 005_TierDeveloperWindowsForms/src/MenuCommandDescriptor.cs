@@ -221,12 +221,12 @@ namespace TierDeveloper.Windows.Forms
                     ((Form)targetFormInstance).Bounds = rc;
                     ((Form)targetFormInstance).MdiParent = bindingForm;
                     this.BindingMgr.EnableAllLinks();
-                    // A LinkLabel is disabled only when PrimaryTarget equals the new form's Name.
-                    // PrimaryTarget is a type name used with GetType, so the two may not match.
+                    // A LinkLabel is disabled when PrimaryTarget, the full type name used with
+                    // GetType, names the new form's type.
                     // The exact type check also excludes LinkLabel subclasses.
                     if (this.Control.GetType() == typeof(LinkLabel))
                     {
-                        if (this.PrimaryTarget == ((Form)targetFormInstance).Name)
+                        if (this.PrimaryTarget == ((Form)targetFormInstance).GetType().FullName)
                             ((LinkLabel)Control).Enabled=false;
                     }
                     
