@@ -283,22 +283,21 @@ namespace TierDeveloper.Windows.Forms
                     Form CurrentMdi = parentForm.MdiParent;
                     Rectangle FormSize = parentForm.Bounds;
 
-                    // Existing MDI children are cleared before the new form is shown, and the new
-                    // form takes the parent's bounds.
-                    ClearMdiChildren(CurrentMdi);
-
+                    // The new form takes the parent's bounds.
                     ((Form)o).Bounds = FormSize;
 
-                    // Inside an MDI parent the form is shown modelessly; without one, ShowDialog
-                    // blocks until it closes.
+                    // Inside an MDI parent the existing MDI children are cleared and the form is
+                    // shown modelessly; without one, ShowDialog blocks until it closes.
                     if (CurrentMdi != null)
                     {
+                        ClearMdiChildren(CurrentMdi);
                         ((Form)o).MdiParent = CurrentMdi;
                         ((Form)o).Show();
                     }
                     else
                     {
                         ((Form)o).ShowDialog();
+                        ((Form)o).Dispose();
                     }
                 }
                 else
@@ -374,28 +373,17 @@ namespace TierDeveloper.Windows.Forms
                     // changes the persistence method made to it.
                     BindingMgr.DataSource = parameters[0];
                     BindingMgr.SetAccessability(true);
-
-                    if (this.DependentCommandDescriptors != null)
-                    {
-                        foreach (CommandDescriptor command in this.DependentCommandDescriptors)
-                        {
-                            // Dependents are assumed to be ReadOnlyCommandDescriptors backed by
-                            // Buttons; a dependent of any other type throws InvalidCastException.
-                            ReadOnlyCommandDescriptor dependentCommand = (ReadOnlyCommandDescriptor)command;
-                            ((Button)dependentCommand.Control).PerformClick();
-                        }
-                    }
                 }
 
                 BindingMgr.OnCommandExecuted(sender, e);
 
-                // Dependents are clicked again here, after the executed event; this time each must
-                // be an EditCommandDescriptor backed by a Button.
+                // Dependents are clicked here, once, after the executed event; each must be a
+                // ReadOnlyCommandDescriptor backed by a Button.
                 if (this.DependentCommandDescriptors != null)
                 {
                     foreach (CommandDescriptor command in this.DependentCommandDescriptors)
                     {
-                        EditCommandDescriptor dependentCommand = (EditCommandDescriptor)command;
+                        ReadOnlyCommandDescriptor dependentCommand = (ReadOnlyCommandDescriptor)command;
 
                         // PerformClick does nothing on a hidden button, so the button is shown
                         // briefly, clicked, then hidden again.
