@@ -175,7 +175,7 @@ namespace TierDeveloper.Windows.Forms
                         continue;
                     }
                     else if (p.PropertyType == typeof(Boolean))
-                        obj = Convert.ToBoolean(((Control)fDesc.Control).Text);
+                        obj = fDesc.Control is CheckBox ? ((CheckBox)fDesc.Control).Checked : Convert.ToBoolean(((Control)fDesc.Control).Text);
                     else
                         obj = ((Control)fDesc.Control).Text;
                     p.SetValue(objInfo, obj, null);
