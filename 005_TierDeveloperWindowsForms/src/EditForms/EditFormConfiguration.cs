@@ -925,8 +925,10 @@ namespace TierDeveloper.Windows.Forms.EditForms
                 szOperType = "Form";
             else if (pCDs.TargetType == eTargetType.ClearForm)
                 szOperType = "Clear Form Command";
-            else
+            else if (BindingManager.PersistenceObject != null)
                 szOperType = BindingManager.PersistenceObject.Name;
+            else
+                szOperType = null;
 
             // The label and control type are taken from the existing control, so the descriptor
             // matches the form.

@@ -737,13 +737,15 @@ namespace TierDeveloper.Windows.Forms.ListForms
 			string szTarget;
 
 			// Anything that is neither Form nor ClearForm is shown as the persistence object's
-			// name. This requires PersistenceObject to be set.
+			// name, or with no target when PersistenceObject is not set.
 			if (pCDs.TargetType == eTargetType.Form)
 				szTarget = "Form";
 			else if (pCDs.TargetType == eTargetType.ClearForm)
 				szTarget = "Clear Form Command";
-			else
+			else if (BindingManager.PersistenceObject != null)
 				szTarget = BindingManager.PersistenceObject.Name;
+			else
+				szTarget = null;
 
 			// Label and control type are refreshed from the live control on the form, which is the
 			// source of truth for existing commands.

@@ -698,8 +698,8 @@ namespace TierDeveloper.Windows.Forms.ReadOnlyForms
         }
 
         /// <summary>
-        /// Adds a grid row for a command loaded from the manager. Any target other than Form is
-        /// shown as the persistence object's name.
+        /// Adds a grid row for a command loaded from the manager. Form and Clear Form targets are
+        /// shown by their names, and other targets as the persistence object's name when one is set.
         /// </summary>
         private void AddCommand(ReadOnlyCommandDescriptor pCDs, int szNoOfParam)
         {
@@ -708,9 +708,17 @@ namespace TierDeveloper.Windows.Forms.ReadOnlyForms
             {
                 szTarget = "Form";
             }
-            else
+            else if (pCDs.TargetType == eTargetType.ClearForm)
+            {
+                szTarget = "Clear Form Command";
+            }
+            else if (BindingManager.PersistenceObject != null)
             {
                 szTarget = BindingManager.PersistenceObject.Name;
+            }
+            else
+            {
+                szTarget = null;
             }
             // object with command information
             pCDs.DisplayName = ((Control)(pCDs.Control)).Text;
@@ -964,7 +972,8 @@ namespace TierDeveloper.Windows.Forms.ReadOnlyForms
             string szValue = dgFields.SelectedRows[0].Cells[4].Value.ToString();
             if(fDs.Validator != null)
                 host.DestroyComponent(fDs.Validator);
-            // An unknown name leaves Validator as it was after the old one was destroyed.
+            fDs.Validator = null;
+            // An unknown name leaves the field with no validator.
             switch (szValue)
             {
                 case "DateRangeValidator":
@@ -1026,7 +1035,7 @@ namespace TierDeveloper.Windows.Forms.ReadOnlyForms
                     break;
                 }
             }
-            if (fDs.Control != null)
+            if (fDs.Control != null && fDs.Validator != null)
             {
                 fDs.Validator.ControlToValidate = fDs.Control;
             }
