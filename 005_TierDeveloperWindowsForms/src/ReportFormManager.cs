@@ -47,11 +47,19 @@ namespace TierDeveloper.Windows.Forms
         {
             set 
             {
-                MethodInfo convert = value.GetType().GetMethod("ToDataSet");
+                MethodInfo convert = value == null ? null : value.GetType().GetMethod("ToDataSet");
                 if (convert != null)
                     value = convert.Invoke(value, new object[] { false });
 
-                ((CrystalDecisions.CrystalReports.Engine.ReportDocument) (this.ReportSource)).SetDataSource(value);
+                if (this.ReportSource is string)
+                {
+                    CrystalDecisions.CrystalReports.Engine.ReportDocument rpt = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
+                    rpt.Load((string)this.ReportSource, OpenReportMethod.OpenReportByTempCopy);
+                    ReportSource = rpt;
+                    rpt.SetDataSource(value);
+                }
+                else
+                    ((CrystalDecisions.CrystalReports.Engine.ReportDocument) (this.ReportSource)).SetDataSource(value);
             }
         }
 
@@ -225,8 +233,9 @@ namespace TierDeveloper.Windows.Forms
                         pType = Nullable.GetUnderlyingType(parInfo.ParameterType);
                     }
 #endif
-                    objArguments[j++] = Common.ChangeType(objArgument, pType);
+                    objArguments[j] = Common.ChangeType(objArgument, pType);
                 }                
+                j++;
             }
             return objArguments;
         }

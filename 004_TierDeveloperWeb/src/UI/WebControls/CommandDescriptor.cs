@@ -216,7 +216,7 @@ namespace TierDeveloper.Web.UI.WebControls
         {
             set
             {
-                System.Reflection.MethodInfo MI = value.GetType().GetMethod("ToDataSet");
+                System.Reflection.MethodInfo MI = value == null ? null : value.GetType().GetMethod("ToDataSet");
                 if (MI != null)
                 {
                     value = MI.Invoke(value, new object[] { false });
