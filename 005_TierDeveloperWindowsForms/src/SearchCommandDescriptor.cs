@@ -275,6 +275,7 @@ namespace TierDeveloper.Windows.Forms
                     else
                     {
                         ((Form)objTargetForm).ShowDialog();
+                        ((Form)objTargetForm).Dispose();
                     }
                 }
                 else if (TargetType == eTargetType.ListControl)
@@ -343,6 +344,10 @@ namespace TierDeveloper.Windows.Forms
 
                                 object obj = TierDeveloper.Windows.Forms.Utility.Common.ChangeType(objOutput, prmDescr.DataType);
                                 args[nParmCounter++] = obj;
+                            }
+                            else
+                            {
+                                nParmCounter++;
                             }
                         }
                         else
