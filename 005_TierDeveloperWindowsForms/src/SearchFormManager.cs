@@ -62,7 +62,7 @@ namespace TierDeveloper.Windows.Forms
 
         /// <summary>
         /// Matching is by exact control type, so subclasses of ComboBox or CheckBox fall into the
-        /// Text branch; a null property value fails in that branch on ToString, and a descriptor
+        /// Text branch; a null property value yields empty text in that branch, and a descriptor
         /// field missing from DomainObject fails on GetValue.
         /// </summary>
         internal void PopulateForm(object objInfo)
@@ -79,7 +79,7 @@ namespace TierDeveloper.Windows.Forms
                 else if (descriptor.Control.GetType() == typeof(CheckBox))
                     ((CheckBox)descriptor.Control).Checked = (bool)info.GetValue(objInfo, null);
                 else
-                    ((Control)descriptor.Control).Text = info.GetValue(objInfo,null).ToString();
+                    ((Control)descriptor.Control).Text = Convert.ToString(info.GetValue(objInfo,null));
             }
 
         }
@@ -111,7 +111,12 @@ namespace TierDeveloper.Windows.Forms
                     else if (info.PropertyType == typeof(DateTime) || info.PropertyType == typeof(byte[]))
                         continue;
                     else if (info.PropertyType == typeof(bool))
-                        objValue = Convert.ToBoolean(((Control)descriptor.Control).Text);
+                    {
+                        if (descriptor.Control.GetType() == typeof(CheckBox))
+                            objValue = ((CheckBox)descriptor.Control).Checked;
+                        else
+                            objValue = Convert.ToBoolean(((Control)descriptor.Control).Text);
+                    }
                     else
                         objValue = ((Control)descriptor.Control).Text;
 

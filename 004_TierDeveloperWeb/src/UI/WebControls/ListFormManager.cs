@@ -410,9 +410,9 @@ namespace TierDeveloper.Web.UI.WebControls
                         if (cTarget.GetType() == typeof(System.Web.UI.WebControls.Image)) { continue; }
                     else
                         if (cTarget.GetType() == typeof(Label))
-                        ((Label)cTarget).Text = propInfo.GetValue(objInfo, null).ToString();
+                        ((Label)cTarget).Text = Convert.ToString(propInfo.GetValue(objInfo, null));
                         else
-                         ((TextBox)cTarget).Text = propInfo.GetValue(objInfo, null).ToString();
+                         ((TextBox)cTarget).Text = Convert.ToString(propInfo.GetValue(objInfo, null));
 
                 }
 
