@@ -727,6 +727,7 @@ namespace TierDeveloper.Windows.Forms
             this.treeCombo.TreeView.Refresh();
             this.lastSelectedNode = childNode;
             this.treeCombo.TreeView.SelectedNode = childNode;
+            this.treeCombo.Items.Remove(this.selectedIndexItem);
             this.selectedIndexItem = new ImageComboBoxItem(8, this.treeCombo.TreeView.SelectedNode.Text, 0);
             this.treeCombo.Items.Add(this.selectedIndexItem);
             this.treeCombo.SelectedItem = selectedIndexItem;
@@ -876,8 +877,9 @@ namespace TierDeveloper.Windows.Forms
             }
             while (rootNode.Parent != null)
             {
-                foreach (TreeNode node in rootNode.Parent.Nodes)
+                for (int n = rootNode.Parent.Nodes.Count - 1; n >= 0; n--)
                 {
+                    TreeNode node = rootNode.Parent.Nodes[n];
                     if (node != rootNode)
                     {
                         node.Nodes.Clear();
@@ -916,6 +918,7 @@ namespace TierDeveloper.Windows.Forms
                 this.lastSelectedNode = parentNode;
 
                 this.treeCombo.TreeView.SelectedNode = parentNode;
+                this.treeCombo.Items.Remove(this.selectedIndexItem);
                 if (parentNode.Text == "Desktop")
                     this.selectedIndexItem = new ImageComboBoxItem(0, this.treeCombo.TreeView.SelectedNode.Text, 0);
                 else
@@ -927,6 +930,7 @@ namespace TierDeveloper.Windows.Forms
                 EnumerateDirectory(drive.Name);
                 this.lastSelectedNode = parentNode;
                 this.treeCombo.TreeView.SelectedNode = parentNode;
+                this.treeCombo.Items.Remove(this.selectedIndexItem);
                 this.selectedIndexItem = new ImageComboBoxItem(3, this.treeCombo.TreeView.SelectedNode.Text, 0);
             }
 
@@ -1184,7 +1188,7 @@ namespace TierDeveloper.Windows.Forms
                 }
 
                 // The array is sized by the name count, but only names that exist as files in the
-                // current folder are stored, so missing ones leave null entries at the end. True
+                // current folder are stored, and the array is then trimmed to those. True
                 // is returned either way.
                 string[] items = sb.ToString().Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                 this.itemsToADD = new string[items.Length];
@@ -1196,6 +1200,7 @@ namespace TierDeveloper.Windows.Forms
                     }
 
                 }
+                Array.Resize(ref this.itemsToADD, i);
                 return true;
 
             }
@@ -1218,16 +1223,19 @@ namespace TierDeveloper.Windows.Forms
                 if (dInfo != null)
                 {
                     // The folder's drive root, such as "C:\", must match a top-level node's Name.
-                    // When none does, the method falls through to return true with itemsToADD
-                    // unchanged.
+                    // When none does, false is returned and the dialog stays open.
                     TreeNode rootNode = GetRootNode(dInfo.Root.Name);
                     if (rootNode != null)
                     {
                         this.stkPaths.Push(this.treeCombo.TreeView.SelectedNode);
+                        int cnt = this.stkPaths.Count;
                         TraverseTreeNodes(dInfo.FullName);
+                        if (this.stkPaths.Count > cnt)
+                            this.stkPaths.Pop();
                         this.BrowseFolder(dInfo, false);
                         return false;
                     }
+                    return false;
                 }
                 else
                 {
