@@ -334,12 +334,12 @@ namespace TierDeveloper.Windows.Forms
                         // The collection indexer looks up a child by its Name key, so setting Name
                         // on a new namespace node lets later types in the same namespace land
                         // under that same node.
-                        TreeNode namespaceNode = parentAssemblyNode.Nodes[t.Namespace];
+                        TreeNode namespaceNode = parentAssemblyNode.Nodes[t.Namespace ?? "<global>"];
 
                         if (namespaceNode == null)
                         {
                             namespaceNode = new TreeNode();
-                            namespaceNode.Name = t.Namespace;
+                            namespaceNode.Name = t.Namespace ?? "<global>";
                             namespaceNode.Text = t.Namespace;
                             // Namespace nodes carry a string tag rather than a Type, which is how
                             // AfterSelect tells them apart from class nodes.
@@ -364,11 +364,11 @@ namespace TierDeveloper.Windows.Forms
                         if (_selectedObjectType != null &&
                             _selectedObjectType == t)
                         {
-                            // Marks the namespace node that holds the preselected type as the
+                            // Marks the class node of the preselected type as the
                             // tree's selection, and EnsureVisible expands its parents and scrolls
                             // it into view.
-                            this.tvAssemblies.SelectedNode = namespaceNode;
-                            namespaceNode.EnsureVisible();
+                            this.tvAssemblies.SelectedNode = objectNode;
+                            objectNode.EnsureVisible();
                         }
                     }
                 }
@@ -414,7 +414,7 @@ namespace TierDeveloper.Windows.Forms
                             // Get a leaf node with the Namespace for
                             // the property "Name"
                             TreeNode namespaceNode =
-                                parentAssemblyNode.Nodes[t.Namespace];
+                                parentAssemblyNode.Nodes[t.Namespace ?? "<global>"];
 
                             // If the leaf node does not exist
                             if (namespaceNode == null)
@@ -422,7 +422,7 @@ namespace TierDeveloper.Windows.Forms
                                 // Create a new leaf node
                                 namespaceNode = new TreeNode();
                                 // Set the name property to the namespace
-                                namespaceNode.Name = t.Namespace;
+                                namespaceNode.Name = t.Namespace ?? "<global>";
                                 // Set the text property to the namespace
                                 namespaceNode.Text = t.Namespace;
                                 // Set the tag property to the namespace
@@ -464,8 +464,8 @@ namespace TierDeveloper.Windows.Forms
                             {
                                 // The same preselection step as in the unfiltered builder, taken
                                 // only when the preselected type lives in a visible assembly.
-                                this.tvAssemblies.SelectedNode = namespaceNode;
-                                namespaceNode.EnsureVisible();
+                                this.tvAssemblies.SelectedNode = objectNode;
+                                objectNode.EnsureVisible();
                             }
                         }
                     }
