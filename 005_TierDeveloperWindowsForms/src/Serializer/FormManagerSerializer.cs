@@ -17,7 +17,7 @@ namespace TierDeveloper.Windows.Forms.Serializer
 	{
 		public override object Serialize(IDesignerSerializationManager manager, object value)
 		{
-			CodeDomSerializer baseClassSerializer = (CodeDomSerializer)manager.GetSerializer(typeof(FormManagerSerializer).BaseType, typeof(CodeDomSerializer));
+			CodeDomSerializer baseClassSerializer = (CodeDomSerializer)manager.GetSerializer(typeof(FormManager).BaseType, typeof(CodeDomSerializer));
 			object codeObject = baseClassSerializer.Serialize(manager, value);
 			CodeTypeDeclaration cl = (CodeTypeDeclaration)manager.Context[typeof(CodeTypeDeclaration)];
 			CodeNamespace ns = (CodeNamespace)manager.Context[typeof(CodeNamespace)];
