@@ -148,6 +148,7 @@ namespace TierDeveloper.Windows.Forms.Utility
                         // saved width each column gets.
                         foreach (ColumnHeader h in listView.Columns)
                             columns.SetValue(listView.Columns.IndexOf(h).ToString(), h.Width);
+                        columns.Close();
                     }
 
                     //To save the poaition of the DataGridView columns(in .Net 2.0 and later).
@@ -160,7 +161,10 @@ namespace TierDeveloper.Windows.Forms.Utility
 
                         foreach (DataGridViewColumn h in dataGridView.Columns)
                             columns.SetValue(dataGridView.Columns.IndexOf(h).ToString(), h.Width);
+                        columns.Close();
                     }
+
+                    key.Close();
 
 				}
 
@@ -286,7 +290,10 @@ namespace TierDeveloper.Windows.Forms.Utility
 						RegistryKey key = Registry.CurrentUser.OpenSubKey(regPath);
 						
 						if(key != null)
+						{
 							LoadControlLocationAndState(key, p);
+							key.Close();
+						}
 					}
 
                     //Loads the value of SpliterContainer
@@ -295,7 +302,10 @@ namespace TierDeveloper.Windows.Forms.Utility
                         RegistryKey key = Registry.CurrentUser.OpenSubKey(regPath);
 
                         if (key != null)
+                        {
                             LoadSplitterPosition(key, p);
+                            key.Close();
+                        }
                     }
 
                     //Loads the value of Checkbox
@@ -304,7 +314,10 @@ namespace TierDeveloper.Windows.Forms.Utility
                         RegistryKey key = Registry.CurrentUser.OpenSubKey(regPath);
 
                         if (key != null)
+                        {
                             LoadCheckBoxState(key, p);
+                            key.Close();
+                        }
                     }
 
                     if (p.RestoreColumnsWidth)
@@ -317,6 +330,9 @@ namespace TierDeveloper.Windows.Forms.Utility
 
                         //Loads the position of the DataGridView columns(for .NET 2.0 and later)
                         LoadDataGridViewColumns(key, p);
+
+                        if (key != null)
+                            key.Close();
 
                     }
 				}
@@ -475,16 +491,18 @@ namespace TierDeveloper.Windows.Forms.Utility
             // installed" message below.
             if (key != null && key.GetValue("HelpDir", "").ToString().Length != 0)
                 HelpDir = key.GetValue("HelpDir", "").ToString();
+            if (key != null)
+                key.Close();
 
             if (HelpDir.Length != 0)
             {
                 // Cuts the path at the last "TierDeveloper" and appends the designer's html
                 // folder. For example, C:\Tools\TierDeveloper\Help becomes
                 // C:\Tools\IxteVikFormDesigner\html.
-                int index = HelpDir.LastIndexOf("TierDeveloper");
-                HelpDir = HelpDir.Substring(0, index) + "IxteVikFormDesigner\\html";
                 try
                 {
+                    int index = HelpDir.LastIndexOf("TierDeveloper");
+                    HelpDir = HelpDir.Substring(0, index) + "IxteVikFormDesigner\\html";
                     // Each known topic name maps to one page. Any other name, null included, opens
                     // index.html. Process.Start on an .htm path opens it with the program
                     // associated with that file type.
