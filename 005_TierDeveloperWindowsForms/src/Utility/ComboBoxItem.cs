@@ -6,8 +6,8 @@ namespace  TierDeveloper.Windows.Forms.Utility
 	public class ComboBoxItem
 	{
 		/// <summary>
-		/// Value and display text are kept in public fields with no ToString override, so a bound
-		/// list shows the type name unless DisplayMember is set.
+		/// Value and display text are kept in public fields; ToString returns the display text, so a bound
+		/// list shows it without DisplayMember being set.
 		/// </summary>
 		public  object _value;
 		public  string _displayText;
@@ -21,6 +21,11 @@ namespace  TierDeveloper.Windows.Forms.Utility
 		public ComboBoxItem()
 		{
 
+		}
+
+		public override string ToString()
+		{
+			return this._displayText;
 		}
 	}
 }
