@@ -1324,7 +1324,7 @@ namespace TierDeveloper.Windows.Forms.EditForms
                                 {
                                     pCDs.PrimaryMethodDefinition = target.TargetMethod;
 
-                                    Common.SplitMethodDefinition(target.PersistenceObjectType, pCDs, false);
+                                    Common.SplitMethodDefinition(target.PersistenceObjectType, pCDs, true);
                                     pCDs.TargetMethod = pCDs.PrimaryTarget;
                                 }
                                 pCDs.PrimaryTarget = target.TargetName;

@@ -345,10 +345,7 @@ namespace TierDeveloper.Windows.Forms.Utility {
             cPoint = GetMaxCommandPosition(pParent);
         }
         /// <summary>
-        /// Returns the bottom edge of the control at the greatest Y found while scanning, or 30 if
-        /// none is lower. A control is only considered when its top is below the running value,
-        /// which already includes the previous control's height. So the result depends on the order
-        /// of the controls, and a control starting above an earlier bottom edge is ignored.
+        /// Returns the lowest bottom edge among the controls, or 30 if none is lower.
         /// </summary>
         private static int GetMaxVerticalPosition(Control pParent)
         {
@@ -357,7 +354,7 @@ namespace TierDeveloper.Windows.Forms.Utility {
             foreach (Component c in listAll)
             {
                 Point p = ((Control)c).Location;
-                if (p.Y > tempPos)
+                if (p.Y + ((Control)c).Height > tempPos)
                     tempPos = ((Control)c).Location.Y + ((Control)c).Height;
             }
             return tempPos;
@@ -720,9 +717,8 @@ namespace TierDeveloper.Windows.Forms.Utility {
         }
 
         /// <summary>
-        /// Overload for edit commands. Whichever side is parsed, CreateParameters always matches
-        /// against PrimaryTarget and writes to ParameterDescriptors, so secondary parsing only
-        /// updates SecondaryTarget.
+        /// Overload for edit commands. Parsing the secondary side rebuilds the secondary parameter
+        /// descriptors against SecondaryTarget, and leaves the primary ones untouched.
         /// </summary>
         public static void SplitMethodDefinition(Type type, EditCommandDescriptor cmd, bool getPrimary)
         {
@@ -735,7 +731,10 @@ namespace TierDeveloper.Windows.Forms.Utility {
             target = target.Trim();
             if (target == "")
             {
-                cmd.ParameterDescriptors.Clear();
+                if (getPrimary)
+                    cmd.ParameterDescriptors.Clear();
+                else
+                    cmd.SecondaryMethodParameterDescriptors.Clear();
                 return;
             }
             string[] targetArray;
@@ -753,16 +752,20 @@ namespace TierDeveloper.Windows.Forms.Utility {
             string Parameter = temp.Substring(temp.IndexOf("("));
             Parameter = Parameter.Trim(new char[] { '(', ')' });
             Parameter = Parameter.Replace("&", "");
-            cmd.ParameterDescriptors.Clear();
+            if (getPrimary)
+                cmd.ParameterDescriptors.Clear();
+            else
+                cmd.SecondaryMethodParameterDescriptors.Clear();
             CreateParameters(cmd, Parameter.Split(new char[] { ',' },
-                StringSplitOptions.RemoveEmptyEntries), type, false);
+                StringSplitOptions.RemoveEmptyEntries), type, !getPrimary);
         }
 
         /// <summary>
-        /// Finds the public method named PrimaryTarget whose parameter type names match the list in
-        /// order, and adds one descriptor per parameter. The secondary flag only changes which
-        /// collection receives them. On a partial match the primary list is cleared and the next
-        /// overload is tried. If none matches, the parameters built so far stay in place.
+        /// Finds the public method named PrimaryTarget, or SecondaryTarget for the secondary side,
+        /// whose parameter type names match the list in order, and adds one descriptor per
+        /// parameter. The secondary flag also chooses which collection receives them. On a partial
+        /// match that collection is cleared and the next overload is tried. If none matches, the
+        /// parameters built so far stay in place.
         /// </summary>
         public static void CreateParameters
             (CommandDescriptor cmd, string[] parameters, Type typ, bool bSecMethod)
@@ -772,7 +775,7 @@ namespace TierDeveloper.Windows.Forms.Utility {
             {
                 if (method.IsPublic)
                 {
-                    if (method.Name != cmd.PrimaryTarget)
+                    if (method.Name != (bSecMethod ? ((EditCommandDescriptor)cmd).SecondaryTarget : cmd.PrimaryTarget))
                         continue;
                     if (method.GetParameters().Length != parameters.Length)
                         continue;
@@ -794,7 +797,10 @@ namespace TierDeveloper.Windows.Forms.Utility {
                         {
                             parameters.GetValue(paraInfoCtr).ToString();
                             bFound = false;
-                            cmd.ParameterDescriptors.Clear();
+                            if (bSecMethod)
+                                ((EditCommandDescriptor)cmd).SecondaryMethodParameterDescriptors.Clear();
+                            else
+                                cmd.ParameterDescriptors.Clear();
                             break;
                         }
                         ParameterDescriptor pDs = new ParameterDescriptor();
@@ -1608,10 +1614,9 @@ namespace TierDeveloper.Windows.Forms.Utility {
         }
 
         /// <summary>
-        /// Converts with Convert.ChangeType and falls back to parsing a Guid. Other failed
-        /// conversions give 0 for Int16, Int32 and Int64, 0m for Decimal, and otherwise null. Only
-        /// InvalidCastException is caught, so bad text such as "abc" to Int32 raises a
-        /// FormatException to the caller.
+        /// Converts with Convert.ChangeType and falls back to parsing a Guid; any other failed
+        /// cast, such as null to a value type, gives null. Only InvalidCastException is caught, so
+        /// bad text such as "abc" to Int32 raises a FormatException to the caller.
         /// </summary>
         internal static object ChangeType(object oValue, Type targetType)
         {
