@@ -31,8 +31,8 @@ namespace TierDeveloper.Windows.Forms.Utility
 
 		public ListControlItem(Component listControl, Type domainObject, Type persistenceObject, string method)
 		{
-			// Setting MethodDefinition here reaches CommandDescriptor, which is still null in this
-			// constructor, so a non-null method throws.
+			// CommandDescriptor is still null in this constructor, so MethodDefinition only stores
+			// the method here.
 			this.Control = listControl;
 			this.DomainObject = domainObject;
 			this.PersistanceObject = persistenceObject;
@@ -102,10 +102,10 @@ namespace TierDeveloper.Windows.Forms.Utility
 			get {return _methodDefinition;}
 			set {
 				_methodDefinition = value;
-				if (_methodDefinition != null)
+				if (_methodDefinition != null && this.CommandDescriptor != null)
 				{
 					// Only a changed, non-null definition is pushed and split against
-					// PersistanceObject; needs CommandDescriptor set first.
+					// PersistanceObject; skipped while CommandDescriptor is not set.
 					if (_methodDefinition != this.CommandDescriptor.PrimaryMethodDefinition)
 					{
 						this.CommandDescriptor.PrimaryMethodDefinition = _methodDefinition;
