@@ -154,7 +154,7 @@ namespace  TierDeveloper.Windows.Forms.Utility
 		}
 
 		[Browsable(true),
-		DefaultValue(true),
+		DefaultValue(false),
 		Description("Select a behavior of this command"),
 		Category("Behavior")]
 		public bool AutoPopulate
