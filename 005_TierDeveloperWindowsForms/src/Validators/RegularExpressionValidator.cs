@@ -42,6 +42,9 @@ namespace TierDeveloper.Windows.Forms.Validators {
             if (((Control)this.ControlToValidate).Text.Trim() == "") {
                 return true;
             }
+            if (this.validationExpression == null) {
+                return true;
+            }
             Regex r = new Regex(this.validationExpression);
             // IsMatch succeeds on a match anywhere in the untrimmed text, so an unanchored pattern
             // such as \d+ accepts "ab1"; use ^ and $ to require the whole value.
