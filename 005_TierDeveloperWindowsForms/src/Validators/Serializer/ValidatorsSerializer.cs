@@ -16,7 +16,7 @@ namespace TierDeveloper.Windows.Forms.Validators.Serializer
 	{
 		public override object Serialize(IDesignerSerializationManager manager, object value)
 		{
-			CodeDomSerializer baseClassSerializer = (CodeDomSerializer)manager.GetSerializer(typeof(ValidatorsSerializer), typeof(CodeDomSerializer));
+			CodeDomSerializer baseClassSerializer = (CodeDomSerializer)manager.GetSerializer(typeof(System.ComponentModel.Component), typeof(CodeDomSerializer));
 			object codeObject = baseClassSerializer.Serialize(manager, value);
 
 			// Only statement collections receive the header comments.
