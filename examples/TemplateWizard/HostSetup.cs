@@ -20,7 +20,7 @@ namespace TemplateWizard
             {
                 // build/bin/<project>/ is three folders below the root of the tree.
                 string bin = Path.GetDirectoryName(typeof(HostSetup).Assembly.Location);
-                return Path.GetFullPath(Path.Combine(bin, "..", "..", "..", "003_TierDeveloperTemplateManager", "Templates"));
+                return Path.GetFullPath(Path.Combine(bin, "..", "..", "..", "TierDeveloper.TemplateManager", "Templates"));
             }
         }
 
