@@ -159,11 +159,9 @@ namespace TierDeveloper.Web.UI.WebControls
                             {
                                 queryString += "&";
                             }
-                            // A null value adds only the separator with no name.
                             if (prms[i] == null)
                             {
-                                if (prms[i] != null && prms[i].GetType() == typeof(int))
-                                    queryString += "prm" + i + "=0";
+                                // A null value adds only the separator with no name.
                             }
                             else if (prms[i].GetType() == typeof(System.DateTime)) // check for date type and display short date
                             {
