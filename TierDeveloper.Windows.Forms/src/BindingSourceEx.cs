@@ -205,7 +205,6 @@ namespace TierDeveloper.Windows.Forms
                         if (ParamOK)
                         {
                             // Create the object and Invoke the method.
-                            new object();
                             object[] pListParams;
                             pListParams = new object[0];
                             object o = Common.CreateInstance(PersistenceObject,false, "");
