@@ -579,14 +579,14 @@ namespace TierDeveloper.Windows.Forms
                         // full type name.
                         if (o.ToString() == "TierDeveloper.Windows.Forms.Security.AuthorizationAttribute")
                         {
-                            Microsoft.Practices.EnterpriseLibrary.Security.IAuthorizationProvider even_sempler =
+                            Microsoft.Practices.EnterpriseLibrary.Security.IAuthorizationProvider authorizationProvider =
                            Microsoft.Practices.EnterpriseLibrary.Security.AuthorizationFactory.GetAuthorizationProvider();
-                            System.Security.Principal.IPrincipal punci =
+                            System.Security.Principal.IPrincipal principal =
                                 System.Threading.Thread.CurrentPrincipal;
-                            // The Enterprise Library provider decides whether principal punci may
+                            // The Enterprise Library provider decides whether the principal may
                             // perform the operation named on the attribute.
-                            bool isAuthorized = even_sempler.Authorize(
-                                punci, (string)Common.GetPropertyOfControl(o, "OperationName"));
+                            bool isAuthorized = authorizationProvider.Authorize(
+                                principal, (string)Common.GetPropertyOfControl(o, "OperationName"));
 
                             if (!isAuthorized)
                             {

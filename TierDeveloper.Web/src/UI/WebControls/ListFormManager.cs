@@ -269,8 +269,8 @@ namespace TierDeveloper.Web.UI.WebControls
             {
                 // The space search starts at index 2 and the text from that space on is used as
                 // the Method value, after a leading space is trimmed.
-                int flag = cd.PrimaryMethodDefinition.IndexOf(" ", 2);
-                string strClassMeth = cd.PrimaryMethodDefinition.Substring(flag, cd.PrimaryMethodDefinition.Length - flag).TrimStart(new char[] { });
+                int spaceIndex = cd.PrimaryMethodDefinition.IndexOf(" ", 2);
+                string strClassMeth = cd.PrimaryMethodDefinition.Substring(spaceIndex, cd.PrimaryMethodDefinition.Length - spaceIndex).TrimStart(new char[] { });
                 navTarget = navTarget + "?Method=" + strClassMeth;
                 navTarget = Common.FormatQueryString(navTarget);
                 bMethSig = true;

@@ -40,28 +40,28 @@ namespace TierDeveloper.Web.UI.WebControls.Designer
 
             // A component without a site gets no transaction and no change service, and the dialog
             // still opens.
-            IServiceProvider style = c.Site;
+            IServiceProvider site = c.Site;
 
-            IComponentChangeService service1 = null;
+            IComponentChangeService changeService = null;
             DesignerTransaction transaction1 = null;
 
             bool flag1 = false;
 
             try
             {
-                if (style != null)
+                if (site != null)
                 {
-                    IDesignerHost service2 = (IDesignerHost)style.GetService(typeof(IDesignerHost));
-                    transaction1 = service2.CreateTransaction();
-                    service1 = (IComponentChangeService)style.GetService(typeof(IComponentChangeService));
-                    if (service1 != null)
+                    IDesignerHost designerHost = (IDesignerHost)site.GetService(typeof(IDesignerHost));
+                    transaction1 = designerHost.CreateTransaction();
+                    changeService = (IComponentChangeService)site.GetService(typeof(IComponentChangeService));
+                    if (changeService != null)
                     {
                         try
                         {
                             // Change notification can veto the edit through a checkout exception.
                             // A cancelled checkout returns false before the dialog shows, and the
                             // outer finally then cancels the transaction that was already created.
-                            service1.OnComponentChanging(c, null);
+                            changeService.OnComponentChanging(c, null);
                         }
                         catch (CheckoutException exception1)
                         {
@@ -77,10 +77,10 @@ namespace TierDeveloper.Web.UI.WebControls.Designer
 
                 try
                 {
-                    TierDeveloper.Web.UI.Dialogs.Initialization searchControl1 = new TierDeveloper.Web.UI.Dialogs.Initialization(c);
+                    TierDeveloper.Web.UI.Dialogs.Initialization dialog = new TierDeveloper.Web.UI.Dialogs.Initialization(c);
                     // flag1 controls both finally blocks and becomes true only when the user
                     // confirms with OK.
-                    if (searchControl1.ShowDialog(owner) == DialogResult.OK)
+                    if (dialog.ShowDialog(owner) == DialogResult.OK)
                     {
                         flag1 = true;
                     }
@@ -91,9 +91,9 @@ namespace TierDeveloper.Web.UI.WebControls.Designer
                 {
                     // The change is announced only for an accepted dialog, and before the outer
                     // finally commits, so the notification falls inside the transaction.
-                    if ((flag1 && (service1 != null)))
+                    if ((flag1 && (changeService != null)))
                     {
-                        service1.OnComponentChanged(c, null, null, null);
+                        changeService.OnComponentChanged(c, null, null, null);
                     }
                 }
             }
