@@ -515,8 +515,7 @@ namespace TierDeveloper.Windows.Forms
 
                 if (this.itemsToADD.Length == 1)
                 {
-                    string aaa = itemsToShow[0];
-                    this.cmbFileNames.Text = aaa;
+                    this.cmbFileNames.Text = itemsToShow[0];
                 }
                 else
                 {
@@ -623,8 +622,7 @@ namespace TierDeveloper.Windows.Forms
 
             if (itemsToADD.Length == 1)
             {
-                string aaa = itemsToShow[0];
-                cmbFileNames.Text = aaa;
+                cmbFileNames.Text = itemsToShow[0];
             }
             else
             {
