@@ -236,7 +236,7 @@ namespace TierDeveloper.TemplateManager
         /// </summary>
         wizardResult ProcessDocument(TextDocument td)
         {
-            EditPoint ep = (EditPoint)td.StartPoint.CreateEditPoint();
+            EditPoint ep = td.StartPoint.CreateEditPoint();
             EditPoint ep1 = null;
             EditPoint ep2 = null;
             EditPoint ep3 = null;
@@ -249,7 +249,7 @@ namespace TierDeveloper.TemplateManager
                 // therefore lies between ep1 and the start of the next "%>".
                 while (ep.FindPattern(@"<%=", 0, ref ep1, ref tr))
                 {
-                    ep3 = (EditPoint)ep1.CreateEditPoint();
+                    ep3 = ep1.CreateEditPoint();
 
                     // ep3 moves to the start of "%>" and ep2 is set just past it, so the range
                     // from ep to ep2 covers the whole directive.

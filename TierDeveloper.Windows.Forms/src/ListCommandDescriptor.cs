@@ -357,15 +357,15 @@ namespace TierDeveloper.Windows.Forms
                         ListCommandDescriptor exeCommandDesc = (ListCommandDescriptor)objDescInTSC;
                         // A hidden dependent button is made visible for the click and hidden again
                         // afterwards, because PerformClick does nothing on an invisible button.
-                        if (!((System.Windows.Forms.Button)((ListCommandDescriptor)exeCommandDesc).Control).Visible)
+                        if (!((System.Windows.Forms.Button)exeCommandDesc.Control).Visible)
                         {
-                            ((System.Windows.Forms.Button)((ListCommandDescriptor)exeCommandDesc).Control).Visible = true;
-                            ((System.Windows.Forms.Button)((ListCommandDescriptor)exeCommandDesc).Control).PerformClick();
-                            ((System.Windows.Forms.Button)((ListCommandDescriptor)exeCommandDesc).Control).Visible = false;
+                            ((System.Windows.Forms.Button)exeCommandDesc.Control).Visible = true;
+                            ((System.Windows.Forms.Button)exeCommandDesc.Control).PerformClick();
+                            ((System.Windows.Forms.Button)exeCommandDesc.Control).Visible = false;
                         }
                         else
                         {
-                            ((System.Windows.Forms.Button)((ListCommandDescriptor)exeCommandDesc).Control).PerformClick();
+                            ((System.Windows.Forms.Button)exeCommandDesc.Control).PerformClick();
                         }
 
                     }

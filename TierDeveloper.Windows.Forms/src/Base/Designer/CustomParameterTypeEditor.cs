@@ -19,8 +19,8 @@ namespace TierDeveloper.Windows.Forms.Base.Designer
         {
 
             TargetItemForListControl tprmDescrs = (TargetItemForListControl)context.Instance;
-            FormManager bindingMgr = (FormManager)tprmDescrs.FormControl;
-            CommandDescriptor cmdDesr = (CommandDescriptor)tprmDescrs.CommandDescriptor;
+            FormManager bindingMgr = tprmDescrs.FormControl;
+            CommandDescriptor cmdDesr = tprmDescrs.CommandDescriptor;
             
             using (ParameterConfiguration cdFrm = new ParameterConfiguration(bindingMgr.ParentControl))
             {
@@ -32,7 +32,7 @@ namespace TierDeveloper.Windows.Forms.Base.Designer
                 cmdDesr.PrimaryMethodDefinition = cmdDesr.PrimaryMethodDefinition.TrimStart();
                 if (cmdDesr.TargetType == eTargetType.PersistenceMethod)
                 {
-                    cdFrm.MethodDefinition =  (string)tprmDescrs.PrimaryMethod;
+                    cdFrm.MethodDefinition =  tprmDescrs.PrimaryMethod;
                 }
                 else
                 {

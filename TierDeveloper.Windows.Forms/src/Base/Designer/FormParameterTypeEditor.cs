@@ -23,7 +23,7 @@ namespace TierDeveloper.Windows.Forms.Base.Designer
             // descriptor's parameters directly.
             TierDeveloper.Windows.Forms.Utility.FormTargetItem ttcm = (TierDeveloper.Windows.Forms.Utility.FormTargetItem)context.Instance;
 
-            FormManager BindingMgr = (FormManager)ttcm.FormControl;
+            FormManager BindingMgr = ttcm.FormControl;
             CommandDescriptor objCommandDescriptor= ttcm.CommandDescriptor;
             using (ParameterConfiguration pc = new TierDeveloper.Windows.Forms.Dialogs.ParameterConfiguration(BindingMgr.ParentControl))
             {
