@@ -785,9 +785,7 @@ namespace TierDeveloper.Windows.Forms
                 }
                 if (this.CommandDescriptors.Count > 0)
                 {
-                    Control parent = this.CommandDescriptors[0].Control as Control;
-                    if (parent == null && this.CommandDescriptors[0].Control is ToolStripItem)
-                        parent = ((ToolStripItem)this.CommandDescriptors[0].Control).Owner;
+                    Control parent = GetCommandHost(this.CommandDescriptors[0].Control);
                     if (parent != null)
                         return parent.FindForm();
                 }

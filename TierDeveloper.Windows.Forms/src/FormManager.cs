@@ -259,6 +259,18 @@ namespace TierDeveloper.Windows.Forms
         protected abstract Form GetHostingForm();
 
         /// <summary>
+        /// The control a command is bound to, or the tool strip that holds it when the command is a
+        /// tool strip item, so the hosting form can be found from either; null for any other
+        /// component.
+        /// </summary>
+        protected static Control GetCommandHost(Component command)
+        {
+            if (command is ToolStripItem)
+                return ((ToolStripItem)command).Owner;
+            return command as Control;
+        }
+
+        /// <summary>
         /// Implementation of Form Manager initialization
         /// </summary>
         public void Initialize()

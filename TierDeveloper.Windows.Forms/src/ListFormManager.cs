@@ -237,11 +237,7 @@ namespace TierDeveloper.Windows.Forms
                 }
                 if (this.CommandDescriptors.Count > 0)
                 {
-                    Control ctrl = this.CommandDescriptors[0].Control as Control;
-                    if (ctrl == null && this.CommandDescriptors[0].Control is ToolStripItem)
-                    {
-                        ctrl = ((ToolStripItem)this.CommandDescriptors[0].Control).Owner;
-                    }
+                    Control ctrl = GetCommandHost(this.CommandDescriptors[0].Control);
                     if (ctrl != null)
                     {
                         return ctrl.FindForm();

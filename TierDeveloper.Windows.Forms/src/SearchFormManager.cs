@@ -179,9 +179,7 @@ namespace TierDeveloper.Windows.Forms
                 }
                 else if (CommandDescriptors.Count > 0)
                 {
-                    Control ctrl = CommandDescriptors[0].Control as Control;
-                    if (ctrl == null && CommandDescriptors[0].Control is ToolStripItem)
-                        ctrl = ((ToolStripItem)CommandDescriptors[0].Control).Owner;
+                    Control ctrl = GetCommandHost(CommandDescriptors[0].Control);
                     if (ctrl != null)
                         return ctrl.FindForm();
                 }
