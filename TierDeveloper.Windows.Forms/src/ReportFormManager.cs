@@ -51,16 +51,25 @@ namespace TierDeveloper.Windows.Forms
                 if (convert != null)
                     value = convert.Invoke(value, new object[] { false });
 
-                if (this.ReportSource is string)
-                {
-                    CrystalDecisions.CrystalReports.Engine.ReportDocument rpt = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
-                    rpt.Load((string)this.ReportSource, OpenReportMethod.OpenReportByTempCopy);
-                    ReportSource = rpt;
-                    rpt.SetDataSource(value);
-                }
-                else
-                    ((CrystalDecisions.CrystalReports.Engine.ReportDocument) (this.ReportSource)).SetDataSource(value);
+                SetReportData(value);
             }
+        }
+
+        /// <summary>
+        /// Gives the data to the report. While ReportSource still names a report file, the file is
+        /// loaded first and the loaded document becomes the ReportSource.
+        /// </summary>
+        private void SetReportData(object value)
+        {
+            if (this.ReportSource.GetType() == typeof(String))
+            {
+                CrystalDecisions.CrystalReports.Engine.ReportDocument rpt = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
+                rpt.Load((string)this.ReportSource, OpenReportMethod.OpenReportByTempCopy);
+                ReportSource = rpt;
+                rpt.SetDataSource(value);
+            }
+            else
+                ((CrystalDecisions.CrystalReports.Engine.ReportDocument)(this.ReportSource)).SetDataSource(value);
         }
 
         /// <summary>
@@ -187,16 +196,7 @@ namespace TierDeveloper.Windows.Forms
                                     if (convert != null)
                                         param = convert.Invoke(param, new object[] { false });
 
-                                    if (this.ReportSource.GetType() == typeof(String))
-                                    {
-                                        CrystalDecisions.CrystalReports.Engine.ReportDocument rpt = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
-                                        rpt.Load((string)this.ReportSource, OpenReportMethod.OpenReportByTempCopy);
-                                        ReportSource = rpt;
-                                        rpt.SetDataSource(param);
-                                    
-                                    }
-                                    else
-                                        ((CrystalDecisions.CrystalReports.Engine.ReportDocument)(this.ReportSource)).SetDataSource(param);
+                                    SetReportData(param);
                                     break;
                                 }
                             }
