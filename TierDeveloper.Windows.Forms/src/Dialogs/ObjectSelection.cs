@@ -303,13 +303,13 @@ namespace TierDeveloper.Windows.Forms.Dialogs
 						// Namespace nodes are looked up by key, which is their Name, so all
 						// classes of one namespace share a single node; for example, two types in
 						// N.Data produce one N.Data node with two children.
-						TreeNode tnSpace = FindNamespaceNode(tn, t.Namespace);
+						TreeNode tnSpace = tn.Nodes[t.Namespace ?? "<global>"];
 
 						// no namespace node found, create one
 						if (tnSpace == null)
 						{
 							tnSpace = new TreeNode();
-							tnSpace.Name = t.Namespace;
+							tnSpace.Name = t.Namespace ?? "<global>";
 							tnSpace.Text = t.Namespace;
 							tnSpace.Tag = t.Namespace;
 							tnSpace.ImageIndex = 1;
@@ -361,13 +361,13 @@ namespace TierDeveloper.Windows.Forms.Dialogs
 					{
 						if (t.IsPublic && t.IsClass)
 						{
-							TreeNode tnSpace = FindNamespaceNode(tn, t.Namespace);
+							TreeNode tnSpace = tn.Nodes[t.Namespace ?? "<global>"];
 
 							// no namespace node found, create one
 							if (tnSpace == null)
 							{
 								tnSpace = new TreeNode();
-								tnSpace.Name = t.Namespace;
+								tnSpace.Name = t.Namespace ?? "<global>";
 								tnSpace.Text = t.Namespace;
 								tnSpace.Tag = t.Namespace;
 								tnSpace.ImageIndex = 1;
@@ -421,19 +421,6 @@ namespace TierDeveloper.Windows.Forms.Dialogs
 				}
 				return loaded.ToArray();
 			}
-		}
-
-		private static TreeNode FindNamespaceNode(TreeNode tn, string ns)
-		{
-			string key = ns ?? string.Empty;
-			foreach (TreeNode node in tn.Nodes)
-			{
-				if (node.Name == key)
-				{
-					return node;
-				}
-			}
-			return null;
 		}
 
 		private void PopulateAssemblies()
