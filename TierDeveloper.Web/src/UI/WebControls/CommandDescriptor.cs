@@ -235,6 +235,10 @@ namespace TierDeveloper.Web.UI.WebControls
                 if (this.Page.Request.QueryString["Method"] != null)
                 {
                     PersistenceObject = System.Web.Compilation.BuildManager.GetType(this.Page.Request.QueryString["PersistenceObject"], false);
+                    // Only a persistence class, marked [DataObject], is created and called; any
+                    // other type is treated as one that was not found.
+                    if (PersistenceObject != null && !PersistenceObject.IsDefined(typeof(DataObjectAttribute), false))
+                        PersistenceObject = null;
                     CompareMethod();
                 }
             }
