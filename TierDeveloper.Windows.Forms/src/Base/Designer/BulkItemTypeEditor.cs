@@ -31,7 +31,7 @@ namespace TierDeveloper.Windows.Forms.Base.Designer
 			{
 				dialog.BindingManager = dsManager;
 
-				dialog.SelectedCommand = cmdDescriptor.PrimaryTarget;
+				dialog.SelectedCommand = cmdDescriptor.ControlName;
 				dialog.SelectedTarget = cmdDescriptor.PrimaryTarget;
 				cmdDescriptor.PrimaryMethodDefinition = cmdDescriptor.PrimaryMethodDefinition;
 				// Persistence-method commands take their method definition from the item itself;

@@ -43,7 +43,7 @@ namespace TierDeveloper.Windows.Forms.Base.Designer
 			{
 				configuration.BindingManager = fm;
 				configuration.SelectedObject = item.DomainObject;
-				configuration.SelectedCommand = cd.PrimaryTarget;
+				configuration.SelectedCommand = cd.ControlName;
 				configuration.SelectedTarget = cd.PrimaryTarget;
 				cd.PrimaryMethodDefinition = cd.PrimaryMethodDefinition;
 				// Persistence-method commands take their method definition from the item; every
