@@ -370,12 +370,12 @@ namespace JalmeLia
         }
 
         /// <summary>
-        /// Looks up the key in the executing assembly's resources, using the assembly's full name
+        /// Looks up the key in the executing assembly's resources, using the assembly's simple name
         /// as the base name; ResourceManager returns null when the key is absent.
         /// </summary>
         protected string GetResString(string resKey)
         {
-            ResourceManager rm = new ResourceManager(Assembly.GetExecutingAssembly().FullName, Assembly.GetExecutingAssembly());
+            ResourceManager rm = new ResourceManager(Assembly.GetExecutingAssembly().GetName().Name, Assembly.GetExecutingAssembly());
             string retVal = rm.GetString(resKey);
             return retVal;
         }
