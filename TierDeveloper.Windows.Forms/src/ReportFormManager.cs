@@ -205,8 +205,11 @@ namespace TierDeveloper.Windows.Forms
                     }
                 }
             }
-            catch
-            { }
+            catch (Exception ex)
+            {
+                // As FormManager does, the invoked method's own error is shown when there is one.
+                MessageBox.Show((ex.InnerException ?? ex).Message);
+            }
         }
 
         private object [] GetArgumentsOfMethod(Hashtable hashTable, ParameterInfo[] parametersInfo)

@@ -51,6 +51,13 @@ namespace TierDeveloper.Tests.WindowsForms
         }
 
         [Fact]
+        public void AReportWhoseMethodCannotRunSaysWhy()
+        {
+            _app.Run(FormScenarios.ReportOfACategoryGivenByName);
+            Assert.Contains("format", _app.Messages);
+        }
+
+        [Fact]
         public void DetailsCommandIsEnabledOnlyForTheRoleItsRuleNames()
         {
             _app.AddCustomer("Lovelace");
@@ -101,6 +108,20 @@ namespace TierDeveloper.Tests.WindowsForms
             Driver.Field<ToolStripMenuItem>(main, "mnuReport").PerformClick();
             DataGridView report = (DataGridView)Driver.Property(Driver.Field<object>(Driver.Child(main, "CustomerReportForm"), "reportFormManager1"), "ReportGrid");
             return categories + "|" + report.Rows.Count;
+        }
+
+        /// <summary>The report opened as the menu opens it, for a category named where its number is taken.</summary>
+        public static string ReportOfACategoryGivenByName(Form main)
+        {
+            Form report = (Form)System.Activator.CreateInstance(System.Type.GetType("WindowsFormsExample.CustomerReportForm, WindowsFormsExample"));
+            System.Collections.Hashtable table = new System.Collections.Hashtable();
+            table["Method"] = "GetByCategory(Nullable<Int32>)";
+            table["prm0"] = "Retail";
+            table["PersistenceObject"] = System.Type.GetType("Sample.Business.CustomerPersistence, Sample.Business");
+            report.GetType().GetProperty("HashTable").SetValue(report, table, null);
+            report.MdiParent = main;
+            report.Show();
+            return "";
         }
 
         public static string DetailsEnabled(Form main)
