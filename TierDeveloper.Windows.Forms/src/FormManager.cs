@@ -628,12 +628,13 @@ namespace TierDeveloper.Windows.Forms
                 Hashtable _HashTable = new Hashtable();
                 PropertyInfo pInfo;
                 pInfo = mytype.GetProperty("HashTable");
-                _HashTable = (Hashtable)pInfo.GetValue(ctrl, null);
+                if (pInfo != null)
+                    _HashTable = (Hashtable)pInfo.GetValue(ctrl, null);
 
                 string methodToCall = null;
 
-                // A null or empty hashtable means no parameters were passed, so the form's own
-                // initialization command is used instead.
+                // A null or empty hashtable, or a form without the property, means no parameters
+                // were passed, so the form's own initialization command is used instead.
                 if (_HashTable != null && _HashTable.Count > 0)
                 {
                     try
@@ -661,19 +662,19 @@ namespace TierDeveloper.Windows.Forms
                     if (InitializationDescriptor.Command != null && InitializationDescriptor.ParameterDescriptors.Count == 0)
                 {
                     // Clicked only when a command is set and it needs no parameter controls. A
-                    // null InitializationDescriptor makes the check throw, and the empty catch
-                    // below swallows it.
+                    // null InitializationDescriptor makes the check throw, and the catch below
+                    // reports it.
                     ExecuteInitializationCommand();
                 }
 
             }
-            catch
+            catch (Exception ex)
             {
-
+                OnExceptionOccured(ex, EventArgs.Empty);
             }
             finally
             {
-                // Always runs, whether loading succeeded, failed silently or found nothing to do.
+                // Always runs, whether loading succeeded, failed or found nothing to do.
                 LoadDefaults();
             }
         }
