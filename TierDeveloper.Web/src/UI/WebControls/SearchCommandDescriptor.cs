@@ -228,29 +228,26 @@ namespace TierDeveloper.Web.UI.WebControls
                             if (c is TextBox)
                             {
                                 prms[index] = Common.ChangeType(((TextBox)c).Text, Common.GetParamType(pd.DataType));
-                                index++;
                             }
                             else if (c is Label)
                             {
                                 prms[index] = Common.ChangeType(((Label)c).Text, Common.GetParamType(pd.DataType));
-                                index++;
                             }
                             else if (c is CheckBox)
                             {
                                 prms[index] = Common.ChangeType(((CheckBox)c).Checked, Common.GetParamType(pd.DataType));
-                                index++;
                             }
                             else if (c is DropDownList)
                             {
                                 prms[index] = Common.ChangeType(((DropDownList)c).SelectedValue, Common.GetParamType(pd.DataType));
-                                index++;
                             }
+                            index++;
                         }
                     }
                    object wrapperInstance2 = Common.CreateInstance(persistenceClass);
                    string method2 = Common.GetMethodName(this.PrimaryMethodDefinition);
-                   // The method is picked by name and the collected values. Trailing array slots
-                   // left null by skipped descriptors are still passed.
+                   // The method is picked by name and the collected values. The slot of a
+                   // descriptor whose control is missing is passed as null.
                    MethodInfo m = Common.GetMethod(persistenceClass, method2, prms); 
                     object result = m.Invoke(wrapperInstance2, prms);
                     ((ListFormManager)SearchControl.GetControl(this.ListControlItem.FormListControlID)).DataSource = result;      
@@ -288,33 +285,31 @@ namespace TierDeveloper.Web.UI.WebControls
                         else
                         {
                             // Failures while reading a control are swallowed here, so that
-                            // descriptor simply adds no value and the method runs with the rest.
+                            // descriptor simply adds no value, keeps its place, and the method
+                            // runs with the rest.
                             try {
                                 Control c = FormControl.GetControl(pd.ControlName);
                                 if (c is TextBox)
                                 {
                                     prms[index] = Common.ChangeType(((TextBox)c).Text, Common.GetParamType(pd.DataType));
-                                    index++;
                                 }
                                 else if (c is Label)
                                 {
                                     prms[index] = Common.ChangeType(((Label)c).Text, Common.GetParamType(pd.DataType));
-                                    index++;
                                 }
                                 else if (c is CheckBox)
                                 {
                                     prms[index] = Common.ChangeType(((CheckBox)c).Checked, Common.GetParamType(pd.DataType));
-                                    index++;
                                 }
                                 else if (c is DropDownList)
                                 {
                                     prms[index] = Common.ChangeType(((DropDownList)c).SelectedValue, Common.GetParamType(pd.DataType));
-                                    index++;
                                 }
                             }
                             catch
                             {
                             }
+                            index++;
                         }
                     }               
                     object wrapperInstance = Common.CreateInstance(persistenceClass);
