@@ -1767,8 +1767,8 @@ namespace TierDeveloper.Web.Utility
             bool added = false;
             string index = "1";
             // AddControl may still reject the ID. Each retry appends another "1" to the field
-            // part, so the inputs become field+"1", field+"11", and so on. The loop only ends once
-            // the designer accepts the control.
+            // part, so the inputs become field+"1", field+"11", and so on. Only a rejection of an
+            // ID already in the designer's container is retried; any other error is thrown on.
             while (added == false)
             {
                 try
@@ -1778,6 +1778,9 @@ namespace TierDeveloper.Web.Utility
                 }
                 catch
                 {
+                    IDesignerHost host = editFormManagerDesigner.GetDesignerHost();
+                    if (host == null || host.Container.Components[control.ID] == null)
+                        throw;
                     control.ID = Common.NameOfControl(prefix + field + index, type, editFormManager.NamingConvention, editFormManager);
                     index += "1";
                 }
